@@ -1,0 +1,2116 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Data;
+using System.Text.RegularExpressions;
+using System.Xml;
+
+internal sealed class XbrlReportValidator : DocumentBase
+{
+    string strDocumentType = string.Empty;
+    string strNatureOfReports = string.Empty;
+    string strInstanceType = string.Empty;
+    string strAlternateInstanceType = string.Empty;
+    string strCashFlowType = string.Empty;
+    string strMissingElements = string.Empty;
+    string strParentOccurrence = string.Empty;
+    string strAttribute = string.Empty;
+    string strReportingFor = string.Empty;
+    ReportDataSource objDataSource = DataSourceFactory.clc(true);
+
+    public XbrlReportValidator(string strFileXBRLPath, string strFileEntryPath, DateTime FromDate, DateTime ToDate, ConfigurationOptions ImportOption) : base(strFileXBRLPath, strFileEntryPath, FromDate, ToDate, ImportOption)
+    {
+        aqq = new ValidationTableSet();
+        are = new XmlNamespaceManager(ard.NameTable);
+        are.AddNamespace(ResourceStrings.ckz(-733985652), ResourceStrings.ckz(-733985616));
+        are.AddNamespace(ResourceStrings.ckz(-733973520), ResourceStrings.ckz(-733973532));
+        are.AddNamespace(ResourceStrings.ckz(-733974006), ResourceStrings.ckz(-733973960));
+    }
+
+    /// <summary>
+    /// Runs the rules on the loaded document and returns the sorted results.
+    /// </summary>
+    public override DataTable BuildValidationTable()
+    {
+        // CheckDocumentInformation returns true when a header fact or context is missing. In that
+        // case the error table already holds that single error, and no rule is run.
+        if (CheckDocumentInformation())
+        {
+            return aqr;
+        }
+
+        // Base processing runs only after the header facts have been read. The rule loop below
+        // relies on the contexts (arb, aqz) that are created or confirmed there.
+        base.BuildValidationTable();
+
+        ValidationTableSet objValidationTables = new ValidationTableSet();
+        // This local table set gets its entity scope from the nature-of-report text. Any value
+        // other than the consolidated name counts as standalone here, whereas
+        // CheckDocumentInformation defaults to consolidated instead.
+        if (strNatureOfReports.ToLower() == ValueConverter.bew(EntityScope.Consolidated).ToLower())
+        {
+            objValidationTables.agn = EntityScope.Consolidated;
+        }
+        else
+        {
+            objValidationTables.agn = EntityScope.Standalone;
+        }
+
+        string strDescriptionOfLineItem = ResourceStrings.ckz(-733973944);
+        DataTable dtRules = objDataSource.__n4f4da7db261092081918e466(strDescriptionOfLineItem);
+        DataTable dtSchema = aqq.ahk();
+        DataTable dtCalculation = aqq.ahr();
+        DataTable dtScriptData = aqq.ahn();
+        aqq.ahq();
+
+        XmlNodeList objNodes = null;
+        XmlNodeList objParentNodes = null;
+        DataRow objRow = null;
+        // Captured once so every date rule in one run compares against the same instant, even if
+        // the run crosses midnight.
+        DateTime SystemDate = System.DateTime.Now;
+        string strElementId = string.Empty;
+        string strParentElement = string.Empty;
+        int intPeriod = 0;
+        string strPeriodContext = string.Empty;
+        string strTargetElement = string.Empty;
+        string strSecondTargetElement = string.Empty;
+        string strStructure = string.Empty;
+        string strOccurrence = string.Empty;
+        bool isNil = false;
+        string strAttributeValue = string.Empty;
+        string strTargetAttributeValue = string.Empty;
+        string strNodeContext = string.Empty;
+        string strRule = string.Empty;
+
+        if (dtRules.Rows.Count > 0)
+        {
+            for (int num = 0; num < dtRules.Rows.Count; num++)
+            {
+                strTargetElement = string.Empty;
+                strRule = ValueConverter.bew(dtRules.Rows[num][ResourceStrings.ckz(-733901574)]);
+                strElementId = ValueConverter.bew(dtRules.Rows[num][ResourceStrings.ckz(-733887296)]);
+                // The rule table uses a colon in qualified names, but schema keys use an
+                // underscore, so the name is converted before the primary-key lookup. Rules whose
+                // element is not in the schema are skipped.
+                objRow = dtSchema.Rows.Find(strElementId.Replace(':', '_'));
+                if (objRow == null)
+                {
+                    continue;
+                }
+
+                // Period kind 1 means the element is checked against the current instant context
+                // (arb), and 2 means the current duration context (aqz). Anything other than the
+                // single matching schema value becomes 2.
+                intPeriod = ValueConverter.bew(objRow[ResourceStrings.ckz(-733874859)]).ToLower() == ResourceStrings.ckz(-733900477) ? 1 : 2;
+                strPeriodContext = ValueConverter.bew(intPeriod == 1 ? arb.jt() : aqz.jt());
+                strParentElement = ValueConverter.bew(dtRules.Rows[num][ResourceStrings.ckz(-733886597)]);
+
+                if (ValueConverter.bep(objRow[ResourceStrings.ckz(-733874842)]))
+                {
+                    objNodes = ard.SelectNodes(ResourceStrings.ckz(-733973868) + strElementId, are);
+                }
+                else
+                {
+                    objNodes = ard.SelectNodes(ResourceStrings.ckz(-733973888) + strElementId, are);
+                }
+
+                // Indexes [0] with no check for an empty result, so every rule element that is
+                // found in the schema must also have a script-data row, or this throws
+                // IndexOutOfRange.
+                strStructure = ValueConverter.bew(dtScriptData.Select(ResourceStrings.ckz(-733973837) + strElementId.Replace(':', '_') + ResourceStrings.ckz(-733887272))[0][ResourceStrings.ckz(-733875166)]);
+
+                // Applicability depends on the document type read in CheckDocumentInformation, so
+                // that method must have run first. BuildValidationTable calls it at the top.
+                if (!IsApplicable(objValidationTables, strStructure) || ValueConverter.bew(strElementId) == string.Empty)
+                {
+                    continue;
+                }
+
+                // The element is treated as nil-capable or tuple-held when its schema flag is set,
+                // and that flag is passed to arn. Document type 0 and type 1 each use their own
+                // structure-membership test and skip table.
+                if (strRule == ResourceStrings.ckz(-733969866))
+                {
+                    if (ValueConverter.bep(objRow[ResourceStrings.ckz(-733874842)]))
+                    {
+                        isNil = true;
+                    }
+                    else
+                    {
+                        isNil = false;
+                    }
+                    // Document type 0 is checked with cfs and the primary instance and cash-flow
+                    // skip lists. Type 1 falls through to cft and the alternate skip lists. A
+                    // document never goes through both.
+                    if (objValidationTables.cfs(strStructure) && ValueConverter.bet(strDocumentType) == 0)
+                    {
+                        if (!IsSkippedForInstanceType(strStructure))
+                        {
+                            arn(strElementId, objNodes, intPeriod, isNil);
+                        }
+                        continue;
+                    }
+                    if (!objValidationTables.cft(strStructure) || ValueConverter.bet(strDocumentType) != 1)
+                    {
+                        continue;
+                    }
+                    if (!IsSkippedForAlternateType(strStructure))
+                    {
+                        arn(strElementId, objNodes, intPeriod, isNil);
+                    }
+                    continue;
+                }
+
+                if (strRule == ResourceStrings.ckz(-733904484))
+                {
+                    strNodeContext = string.Empty;
+                    // Under a consolidated report, the names in ReferenceData.SpecialNames are
+                    // exempt from this period check.
+                    if (strNatureOfReports.ToLower() == ValueConverter.bew(EntityScope.Consolidated).ToLower() && Array.IndexOf(ReferenceData.SpecialNames, strElementId.Replace(':', '_')) != -1)
+                    {
+                        continue;
+                    }
+                    if (objValidationTables.cfs(strStructure) && ValueConverter.bet(strDocumentType) == 0)
+                    {
+                        if (IsSkippedForInstanceType(strStructure))
+                        {
+                            continue;
+                        }
+                        // When the fact is present, every occurrence must use the expected
+                        // context, and each mismatch is reported with its own occurrence and
+                        // attribute. When the fact is absent, one missing-fact error names the
+                        // expected context instead.
+                        if (objNodes.Count != 0)
+                        {
+                            for (int i = 0; i < objNodes.Count; i++)
+                            {
+                                strOccurrence = GetOccurrence(objRow, objNodes[i]);
+                                strNodeContext = GetContextRef(objNodes[i]);
+                                if (intPeriod == 1)
+                                {
+                                    if (arb.jt() != strNodeContext)
+                                    {
+                                        arq(strElementId, ResourceStrings.ckz(-733972930) + arb.jt() + ResourceStrings.ckz(-733921486), 3, strOccurrence, GetNodeAttribute(objNodes[i]), DocumentBase.aj.Mandatory, arb.jt(), new string[0]);
+                                    }
+                                }
+                                else if (aqz.jt() != strNodeContext)
+                                {
+                                    arq(strElementId, ResourceStrings.ckz(-733972930) + aqz.jt() + ResourceStrings.ckz(-733921486), 3, strOccurrence, GetNodeAttribute(objNodes[i]), DocumentBase.aj.Mandatory, aqz.jt(), new string[0]);
+                                }
+                            }
+                            continue;
+                        }
+                        if (intPeriod == 1)
+                        {
+                            arq(strElementId, ResourceStrings.ckz(-733972914) + arb.jt() + ResourceStrings.ckz(-733921486), 3, string.Empty, string.Empty, DocumentBase.aj.Mandatory, arb.jt(), new string[0]);
+                            continue;
+                        }
+                        arq(strElementId, ResourceStrings.ckz(-733972914) + aqz.jt() + ResourceStrings.ckz(-733921486), 3, string.Empty, string.Empty, DocumentBase.aj.Mandatory, aqz.jt(), new string[0]);
+                        continue;
+                    }
+                    if (!objValidationTables.cft(strStructure) || ValueConverter.bet(strDocumentType) != 1)
+                    {
+                        continue;
+                    }
+                    if (IsSkippedForAlternateType(strStructure))
+                    {
+                        continue;
+                    }
+                    if (objNodes.Count != 0)
+                    {
+                        for (int i = 0; i < objNodes.Count; i++)
+                        {
+                            strOccurrence = GetOccurrence(objRow, objNodes[i]);
+                            strNodeContext = GetContextRef(objNodes[i]);
+                            if (intPeriod == 1)
+                            {
+                                if (arb.jt() != strNodeContext)
+                                {
+                                    arq(strElementId, ResourceStrings.ckz(-733972930) + arb.jt(), 3, strOccurrence, GetNodeAttribute(objNodes[i]), DocumentBase.aj.Mandatory, arb.jt(), new string[0]);
+                                }
+                            }
+                            else if (aqz.jt() != strNodeContext)
+                            {
+                                arq(strElementId, ResourceStrings.ckz(-733972930) + aqz.jt(), 3, strOccurrence, GetNodeAttribute(objNodes[i]), DocumentBase.aj.Mandatory, aqz.jt(), new string[0]);
+                            }
+                        }
+                        continue;
+                    }
+                    // For document type 1, a missing fact is reported with no context in the
+                    // message, unlike the type 0 branch above, which names the expected context.
+                    arq(strElementId, ResourceStrings.ckz(-733972838), 3, string.Empty, string.Empty, DocumentBase.aj.Mandatory, string.Empty, new string[0]);
+                    continue;
+                }
+
+                if (strRule == ResourceStrings.ckz(-733973856))
+                {
+                    strTargetElement = ValueConverter.bew(dtRules.Rows[num][ResourceStrings.ckz(-733972778)]);
+                    // C# && binds tighter than ||. The rule is skipped when the element is present
+                    // at all, or when the report is consolidated and the target matches the
+                    // configured name.
+                    if (strNatureOfReports.ToLower() == ValueConverter.bew(EntityScope.Consolidated).ToLower() && strTargetElement == ResourceStrings.ckz(-733972788) || objNodes.Count > 0)
+                    {
+                        continue;
+                    }
+                    aqr = arq(strElementId, ResourceStrings.ckz(-733972739), 3, string.Empty, string.Empty, DocumentBase.aj.MandatoryAtLeastOneElement, string.Empty, new string[0]);
+                    continue;
+                }
+
+                if (strRule == ResourceStrings.ckz(-733973795))
+                {
+                    bool isEmptyTuple = false;
+                    strTargetElement = ValueConverter.bew(dtRules.Rows[num][ResourceStrings.ckz(-733972778)]);
+                    // Split always returns at least one entry, so the length guard never fires. An
+                    // empty target gives one empty name.
+                    string[] arrTargets = ValueConverter.bew(strTargetElement).Split(',');
+                    if (arrTargets.Length <= 0)
+                    {
+                        continue;
+                    }
+                    // Looks for the first target that is reported. The tuple counts as empty only
+                    // while every reported target's first parent instance has no children; the
+                    // first non-empty instance ends the search as not empty.
+                    for (int i = 0; i < arrTargets.Length; i++)
+                    {
+                        objNodes = ard.SelectNodes(ResourceStrings.ckz(-733973888) + arrTargets[i], are);
+                        if (objNodes.Count > 0)
+                        {
+                            objParentNodes = ard.SelectNodes(ResourceStrings.ckz(-733973888) + strElementId, are);
+                            if (objParentNodes.Count > 0)
+                            {
+                                if (objParentNodes[0].ChildNodes.Count == 0)
+                                {
+                                    isEmptyTuple = true;
+                                }
+                                else
+                                {
+                                    isEmptyTuple = false;
+                                    break;
+                                }
+                            }
+                        }
+                    }
+                    if (!isEmptyTuple)
+                    {
+                        continue;
+                    }
+                    aqr = arq(strElementId, ResourceStrings.ckz(-733976268), 3, string.Empty, string.Empty, DocumentBase.aj.MandatoryAtLeastOneElement, string.Empty, new string[0]);
+                    continue;
+                }
+
+                if (strRule == ResourceStrings.ckz(-733973813))
+                {
+                    if (objNodes.Count <= 0)
+                    {
+                        continue;
+                    }
+                    objParentNodes = null;
+                    for (int i = 0; i < objNodes.Count; i++)
+                    {
+                        strAttributeValue = GetNodeAttribute(objNodes[i]);
+                        strTargetElement = ValueConverter.bew(dtRules.Rows[num][ResourceStrings.ckz(-733972778)]);
+                        if (ValueConverter.bew(strParentElement) != string.Empty)
+                        {
+                            // Rows with a parent element are looked up as siblings under the same
+                            // tuple instance. Other rows are looked up anywhere in the document
+                            // under the same context.
+                            objParentNodes = objNodes[i].ParentNode.SelectNodes(strTargetElement, are);
+                        }
+                        else
+                        {
+                            objParentNodes = ard.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973888), strTargetElement, GetContextRef(objNodes[i])), are);
+                        }
+                        if (objParentNodes.Count == 0)
+                        {
+                            arq(strElementId, ResourceStrings.ckz(-733976168) + strTargetElement + ResourceStrings.ckz(-733976155) + GetContextRef(objNodes[i]), 3, strParentElement.Replace(':', '_'), strAttributeValue, DocumentBase.aj.MandatoryDependency, GetContextRef(objNodes[i]), new string[0]);
+                        }
+                    }
+                    continue;
+                }
+
+                if (strRule == ResourceStrings.ckz(-733973779))
+                {
+                    if (objNodes.Count <= 0)
+                    {
+                        continue;
+                    }
+                    if (ValueConverter.bep(objRow[ResourceStrings.ckz(-733874842)]))
+                    {
+                        isNil = true;
+                    }
+                    else
+                    {
+                        isNil = false;
+                    }
+                    aro(strElementId, objNodes, isNil);
+                    continue;
+                }
+
+                if (strRule == ResourceStrings.ckz(-733973217))
+                {
+                    if (objNodes.Count <= 0)
+                    {
+                        continue;
+                    }
+                    DateTime dtValue = default(DateTime);
+                    for (int i = 0; i < objNodes.Count; i++)
+                    {
+                        strAttributeValue = GetNodeAttribute(objNodes[i]);
+                        // Values that fail DateTime.TryParse are ignored silently here; this rule
+                        // only rejects dates later than the moment the run started.
+                        if (DateTime.TryParse(objNodes[i].InnerText, out dtValue))
+                        {
+                            strOccurrence = GetOccurrence(objRow, objNodes[i]);
+                            if (dtValue > SystemDate)
+                            {
+                                arq(strElementId, ResourceStrings.ckz(-733976119) + GetContextRef(objNodes[i]), 16, strOccurrence, strAttributeValue, DocumentBase.aj.Validity_Against_SystemDate, GetContextRef(objNodes[i]), new string[0]);
+                            }
+                        }
+                    }
+                    continue;
+                }
+
+                if (strRule == ResourceStrings.ckz(-733973191))
+                {
+                    isNil = false;
+                    if (objNodes.Count <= 0)
+                    {
+                        continue;
+                    }
+                    if (ValueConverter.bep(objRow[ResourceStrings.ckz(-733874842)]))
+                    {
+                        isNil = true;
+                    }
+                    else
+                    {
+                        isNil = false;
+                    }
+                    funValidatePAN(strElementId, objNodes, isNil);
+                    continue;
+                }
+
+                if (strRule == ResourceStrings.ckz(-733973162))
+                {
+                    string strValue = string.Empty;
+                    if (objNodes.Count <= 0)
+                    {
+                        continue;
+                    }
+                    strTargetElement = ValueConverter.bew(dtRules.Rows[num][ResourceStrings.ckz(-733972778)]);
+                    for (int i = 0; i < objNodes.Count; i++)
+                    {
+                        strAttributeValue = GetNodeAttribute(objNodes[i]);
+                        strOccurrence = GetOccurrence(objRow, objNodes[i]);
+                        strValue = ValueConverter.bew(objNodes[i].InnerText);
+                        // Only the first target fact in the same context is compared. An equal
+                        // value is an error because this rule requires the two elements to differ.
+                        objParentNodes = ard.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973868), strTargetElement, GetContextRef(objNodes[i])), are);
+                        if (objParentNodes.Count > 0 && strValue == objParentNodes[0].InnerText)
+                        {
+                            aqr = arq(strElementId, ResourceStrings.ckz(-733976566) + strTargetElement + ResourceStrings.ckz(-733976485), 11, strOccurrence, strAttributeValue, DocumentBase.aj.DifferentFrom_TargetElement, GetContextRef(objParentNodes[0]), new string[0]);
+                        }
+                    }
+                    continue;
+                }
+
+                if (strRule == ResourceStrings.ckz(-733973136))
+                {
+                    for (int i = 0; i < objNodes.Count; i++)
+                    {
+                        // Compared against a fixed upper-case code, so the filed value's case does
+                        // not matter, while leading or trailing spaces still count as a mismatch.
+                        // Empty values are flagged too.
+                        if (ValueConverter.bew(objNodes[i].InnerText).ToUpper() != ResourceStrings.ckz(-733903255))
+                        {
+                            strOccurrence = GetOccurrence(objRow, objNodes[i]);
+                            arq(strElementId, ResourceStrings.ckz(-733976500) + GetContextRef(objNodes[i]) + ResourceStrings.ckz(-733921486), 3, strOccurrence, GetNodeAttribute(objNodes[i]), DocumentBase.aj.IndianCurrencyCode, GetContextRef(objNodes[i]), new string[0]);
+                        }
+                    }
+                    continue;
+                }
+
+                if (strRule == ResourceStrings.ckz(-733973149))
+                {
+                    if (objNodes.Count <= 0)
+                    {
+                        continue;
+                    }
+                    for (int i = 0; i < objNodes.Count; i++)
+                    {
+                        strAttributeValue = GetNodeAttribute(objNodes[i]);
+                        strOccurrence = GetOccurrence(objRow, objNodes[i]);
+                        DateTime dtBirth = default(DateTime);
+                        // Compares only the year numbers, so someone born in December who reaches
+                        // 18 later this year already passes in January. Dates that are not in the
+                        // past are skipped, and so is any text that does not parse.
+                        if (DateTime.TryParse(objNodes[i].InnerText, out dtBirth) && dtBirth < SystemDate && ValueConverter.bet(SystemDate.Year) - ValueConverter.bet(dtBirth.Year) < 18)
+                        {
+                            arq(strElementId, ResourceStrings.ckz(-733976423) + GetContextRef(objNodes[i]) + ResourceStrings.ckz(-733921486), 19, strOccurrence, strAttributeValue, DocumentBase.aj.DateBelow18Year, GetContextRef(objNodes[i]), new string[0]);
+                        }
+                    }
+                    continue;
+                }
+
+                if (strRule == ResourceStrings.ckz(-733973095))
+                {
+                    if (objNodes.Count <= 0)
+                    {
+                        continue;
+                    }
+                    strTargetElement = ValueConverter.bew(dtRules.Rows[num][ResourceStrings.ckz(-733972778)]);
+                    for (int i = 0; i < objNodes.Count; i++)
+                    {
+                        strAttributeValue = GetNodeAttribute(objNodes[i]);
+                        strOccurrence = GetOccurrence(objRow, objNodes[i]);
+                        DateTime dtValue = default(DateTime);
+                        if (DateTime.TryParse(objNodes[i].InnerText, out dtValue))
+                        {
+                            objParentNodes = ard.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973868), strTargetElement, GetContextRef(objNodes[i])), are);
+                            if (objParentNodes.Count > 0)
+                            {
+                                DateTime dtTarget = default(DateTime);
+                                if (DateTime.TryParse(objParentNodes[0].InnerText, out dtTarget) && dtValue < dtTarget)
+                                {
+                                    arq(strElementId, ResourceStrings.ckz(-733975788) + strTargetElement + ResourceStrings.ckz(-733975764) + GetContextRef(objNodes[i]) + ResourceStrings.ckz(-733921486), 18, strOccurrence, strAttributeValue, DocumentBase.aj.ValidityOfDateAgainst_NonSameTupleElement, string.Empty, new string[0]);
+                                }
+                            }
+                        }
+                    }
+                    continue;
+                }
+
+                if (strRule == ResourceStrings.ckz(-733973075))
+                {
+                    if (objNodes.Count <= 0)
+                    {
+                        continue;
+                    }
+                    strTargetElement = ValueConverter.bew(dtRules.Rows[num][ResourceStrings.ckz(-733972778)]);
+                    for (int i = 0; i < objNodes.Count; i++)
+                    {
+                        strAttributeValue = GetNodeAttribute(objNodes[i]);
+                        strOccurrence = GetOccurrence(objRow, objNodes[i]);
+                        DateTime dtValue = default(DateTime);
+                        if (DateTime.TryParse(objNodes[i].InnerText, out dtValue))
+                        {
+                            objParentNodes = objNodes[i].ParentNode.SelectNodes(strTargetElement, are);
+                            if (objParentNodes.Count > 0)
+                            {
+                                DateTime dtTarget = default(DateTime);
+                                if (DateTime.TryParse(objParentNodes[0].InnerText, out dtTarget) && dtValue < dtTarget)
+                                {
+                                    arq(strElementId, ResourceStrings.ckz(-733975788) + strTargetElement + ResourceStrings.ckz(-733975732) + GetContextRef(objNodes[i]) + ResourceStrings.ckz(-733921486), 17, strOccurrence, strAttributeValue, DocumentBase.aj.ValidityOfDateAgainst_SameTupleElement, GetContextRef(objNodes[i]), new string[0]);
+                                }
+                            }
+                        }
+                    }
+                    continue;
+                }
+
+                if (strRule == ResourceStrings.ckz(-733973006))
+                {
+                    strTargetElement = ValueConverter.bew(dtRules.Rows[num][ResourceStrings.ckz(-733972778)]);
+                    if (ValueConverter.bew(strTargetElement) == string.Empty || objNodes.Count <= 0)
+                    {
+                        continue;
+                    }
+                    if (ValueConverter.bep(objRow[ResourceStrings.ckz(-733874842)]))
+                    {
+                        isNil = true;
+                    }
+                    else
+                    {
+                        isNil = false;
+                    }
+                    // aro runs its own checks first. The comparison against the target happens
+                    // only when aro returns true.
+                    if (!aro(strElementId, objNodes, isNil))
+                    {
+                        continue;
+                    }
+                    for (int i = 0; i < objNodes.Count; i++)
+                    {
+                        strAttributeValue = GetNodeAttribute(objNodes[i]);
+                        strOccurrence = GetOccurrence(objRow, objNodes[i]);
+                        objParentNodes = ard.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973888), strTargetElement, GetContextRef(objNodes[i])), are);
+                        // The value must not exceed the target fact in the same context. Only the
+                        // first target fact is used, and a missing target is not reported by this
+                        // rule.
+                        if (objParentNodes.Count > 0 && ValueConverter.beq(objNodes[i].InnerText) > ValueConverter.beq(objParentNodes[0].InnerText))
+                        {
+                            arq(strElementId, ResourceStrings.ckz(-733975703) + strTargetElement + ResourceStrings.ckz(-733975636) + GetContextRef(objNodes[i]) + ResourceStrings.ckz(-733975615), 6, strOccurrence, strAttributeValue, DocumentBase.aj.NonNegativeAndLessThanElement, GetContextRef(objNodes[i]), new string[0]);
+                        }
+                    }
+                    continue;
+                }
+
+                if (strRule == ResourceStrings.ckz(-733901039))
+                {
+                    strNodeContext = string.Empty;
+                    // This rule applies only to consolidated reports. Any fact outside the
+                    // expected period context is reported, with severity 1 and no occurrence.
+                    if (strNatureOfReports.ToLower() == ValueConverter.bew(EntityScope.Standalone).ToLower() || objNodes.Count <= 0)
+                    {
+                        continue;
+                    }
+                    for (int i = 0; i < objNodes.Count; i++)
+                    {
+                        strAttributeValue = GetNodeAttribute(objNodes[i]);
+                        strNodeContext = GetContextRef(objNodes[i]);
+                        if (strNodeContext != strPeriodContext)
+                        {
+                            arq(strElementId, ResourceStrings.ckz(-733975606) + strNodeContext + ResourceStrings.ckz(-733921486), 1, string.Empty, strAttributeValue, DocumentBase.aj.NotInConsolidatedDocument, string.Empty, new string[0]);
+                        }
+                    }
+                    continue;
+                }
+
+                if (strRule == ResourceStrings.ckz(-733973474))
+                {
+                    isNil = false;
+                    if (objNodes.Count <= 0)
+                    {
+                        continue;
+                    }
+                    if (ValueConverter.bep(objRow[ResourceStrings.ckz(-733874842)]))
+                    {
+                        isNil = true;
+                    }
+                    else
+                    {
+                        isNil = false;
+                    }
+                    funValidatePercent(strElementId, objNodes, isNil);
+                    continue;
+                }
+
+                if (strRule == ResourceStrings.ckz(-733973492))
+                {
+                    strTargetElement = ValueConverter.bew(dtRules.Rows[num][ResourceStrings.ckz(-733972778)]);
+                    // objNodes is replaced by the target element's facts. From here on, objRow
+                    // still describes the rule element, so GetOccurrence uses its tuple flag with
+                    // the target's nodes.
+                    objNodes = ard.SelectNodes(ResourceStrings.ckz(-733973888) + strTargetElement, are);
+                    if (objNodes.Count <= 0)
+                    {
+                        continue;
+                    }
+                    for (int i = 0; i < objNodes.Count; i++)
+                    {
+                        strAttributeValue = GetNodeAttribute(objNodes[i]);
+                        // A positive target fact makes the rule element mandatory in the same
+                        // context. Zero, negative or unparsable values impose nothing.
+                        if (ValueConverter.ber(objNodes[i].InnerText) > 0d)
+                        {
+                            objParentNodes = ard.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973888), strElementId, GetContextRef(objNodes[i])), are);
+                            strOccurrence = GetOccurrence(objRow, objNodes[i]);
+                            if (objParentNodes.Count == 0)
+                            {
+                                aqr = arq(strElementId, ResourceStrings.ckz(-733976013) + strTargetElement + ResourceStrings.ckz(-733975983) + GetContextRef(objNodes[i]), 7, strOccurrence, string.Empty, DocumentBase.aj.ElementMandatory_IfCorrespondingElementNotZero, GetContextRef(objNodes[i]), new string[0]);
+                            }
+                        }
+                    }
+                    continue;
+                }
+
+                if (strRule == ResourceStrings.ckz(-733973415))
+                {
+                    string strChildContext = string.Empty;
+                    strTargetElement = ValueConverter.bew(dtRules.Rows[num][ResourceStrings.ckz(-733972778)]);
+                    // Only the rule element's fact in the expected period context is considered,
+                    // and only the first one. At least one tuple child must then carry either
+                    // current context.
+                    objNodes = ard.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973888), strElementId, strPeriodContext), are);
+                    objParentNodes = ard.SelectNodes(ResourceStrings.ckz(-733973888) + strTargetElement, are);
+                    if (objNodes.Count <= 0 || !(ValueConverter.ber(objNodes[0].InnerText) > 0d))
+                    {
+                        continue;
+                    }
+                    strOccurrence = GetOccurrence(objRow, objNodes[0]);
+                    if (objParentNodes.Count == 0)
+                    {
+                        arq(strElementId, ResourceStrings.ckz(-733975913) + strTargetElement + ResourceStrings.ckz(-733975865) + strPeriodContext, 8, strOccurrence, string.Empty, DocumentBase.aj.GreaterthanZeroCurrentPeriod_OneTupleShouldbePresent, strPeriodContext, new string[0]);
+                        continue;
+                    }
+                    bool isTupleFound = false;
+                    for (int i = 0; i < objParentNodes.Count; i++)
+                    {
+                        if (objParentNodes[i].ChildNodes.Count > 0)
+                        {
+                            for (int j = 0; j < objParentNodes[i].ChildNodes.Count; j++)
+                            {
+                                strChildContext = GetContextRef(objParentNodes[i].ChildNodes[j]);
+                                // A child with the current instant or the current duration context
+                                // is enough. Contexts from earlier periods do not satisfy the
+                                // rule.
+                                if (strChildContext == arb.jt() || strChildContext == aqz.jt())
+                                {
+                                    isTupleFound = true;
+                                    break;
+                                }
+                            }
+                        }
+                        if (isTupleFound)
+                        {
+                            break;
+                        }
+                    }
+                    if (isTupleFound)
+                    {
+                        continue;
+                    }
+                    arq(strElementId, ResourceStrings.ckz(-733975913) + strTargetElement + ResourceStrings.ckz(-733975865) + strPeriodContext + ResourceStrings.ckz(-733921486), 8, strOccurrence, string.Empty, DocumentBase.aj.GreaterthanZeroCurrentPeriod_OneTupleShouldbePresent, strPeriodContext, new string[0]);
+                    continue;
+                }
+
+                if (strRule == ResourceStrings.ckz(-733973348))
+                {
+                    string strChildContext = string.Empty;
+                    if (objNodes.Count <= 0)
+                    {
+                        continue;
+                    }
+                    strTargetElement = ValueConverter.bew(dtRules.Rows[num][ResourceStrings.ckz(-733972778)]);
+                    for (int i = 0; i < objNodes.Count; i++)
+                    {
+                        if (objNodes[i].ChildNodes.Count <= 0)
+                        {
+                            continue;
+                        }
+                        // Child names are lower-cased so that funValidateTupleDetails can match
+                        // the required list case-insensitively.
+                        string[] arrChildNames = new string[objNodes[i].ChildNodes.Count];
+                        for (int j = 0; j < objNodes[i].ChildNodes.Count; j++)
+                        {
+                            XmlNode objChild = objNodes[i].ChildNodes[j];
+                            strChildContext = GetContextRef(objChild);
+                            strAttributeValue = GetNodeAttribute(objChild);
+                            arrChildNames[j] = objChild.Name.ToLower();
+                            // When a child holds nested elements, its first nested element
+                            // supplies the context and attribute instead. After the loop, only the
+                            // values from the last child are kept and reported.
+                            if (objChild.ChildNodes.Count > 0 && objChild.ChildNodes[0].NodeType != XmlNodeType.Text)
+                            {
+                                strChildContext = GetContextRef(objChild.ChildNodes[0]);
+                                strAttributeValue = GetNodeAttribute(objChild.ChildNodes[0]);
+                            }
+                        }
+                        // For this one element, the details are checked only for each flag fact
+                        // whose text equals the configured value, ignoring case. Several matching
+                        // flags each add the same check again.
+                        if (strElementId == ResourceStrings.ckz(-733975838))
+                        {
+                            XmlNodeList objFlagNodes = ard.SelectNodes(ResourceStrings.ckz(-733973888) + strElementId + ResourceStrings.ckz(-733975236), are);
+                            if (objFlagNodes.Count > 0)
+                            {
+                                for (int k = 0; k < objFlagNodes.Count; k++)
+                                {
+                                    if (ValueConverter.bew(objFlagNodes[k].InnerText).ToLower() == ResourceStrings.ckz(-733975183).ToLower())
+                                    {
+                                        funValidateTupleDetails(strElementId, strTargetElement, arrChildNames, strChildContext, strAttributeValue);
+                                    }
+                                }
+                            }
+                        }
+                        else
+                        {
+                            funValidateTupleDetails(strElementId, strTargetElement, arrChildNames, strChildContext, strAttributeValue);
+                        }
+                    }
+                    continue;
+                }
+
+                if (strRule == ResourceStrings.ckz(-733973321))
+                {
+                    if (objNodes.Count <= 0)
+                    {
+                        continue;
+                    }
+                    strTargetElement = ValueConverter.bew(dtRules.Rows[num][ResourceStrings.ckz(-733972778)]);
+                    for (int i = 0; i < objNodes.Count; i++)
+                    {
+                        strAttributeValue = GetNodeAttribute(objNodes[i]);
+                        strOccurrence = GetOccurrence(objRow, objNodes[i]);
+                        DateTime dtFrom = default(DateTime);
+                        DateTime dtTo = default(DateTime);
+                        if (DateTime.TryParse(objNodes[i].InnerText, out dtFrom))
+                        {
+                            objParentNodes = ard.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973888), strTargetElement, GetContextRef(objNodes[i])), are);
+                            if (objParentNodes.Count > 0)
+                            {
+                                strTargetAttributeValue = GetNodeAttribute(objParentNodes[0]);
+                                if (DateTime.TryParse(objParentNodes[0].InnerText, out dtTo))
+                                {
+                                    // Counts the calendar months covered, including both end
+                                    // months, so the day of the month is ignored. For example,
+                                    // 2020-04-15 to 2021-09-01 gives 12*1 + 9 - 4 = 17, plus 1,
+                                    // which is 18 and is accepted; one month later gives 19, which
+                                    // is flagged. Because of Math.Abs, reversed dates are measured
+                                    // the same way.
+                                    int intMonths = Math.Abs(12 * (dtTo.Year - dtFrom.Year) + dtTo.Month - dtFrom.Month) + 1;
+                                    if (intMonths > 18)
+                                    {
+                                        aqr = arq(strElementId, ResourceStrings.ckz(-733975090) + strTargetElement + ResourceStrings.ckz(-733975522) + GetContextRef(objNodes[i]), 20, strOccurrence, strAttributeValue, DocumentBase.aj.DateDifference_NotBeGreaterThan18Months, GetContextRef(objNodes[i]), new string[0]);
+                                    }
+                                }
+                                else
+                                {
+                                    // Here the target date failed to parse, so the error is filed
+                                    // against the target element with an empty occurrence, and the
+                                    // source element is not flagged.
+                                    aqr = arq(strTargetElement, ResourceStrings.ckz(-733975470) + GetContextRef(objNodes[i]), 20, string.Empty, strTargetAttributeValue, DocumentBase.aj.ValidDate, GetContextRef(objNodes[i]), new string[0]);
+                                }
+                            }
+                        }
+                        else
+                        {
+                            // If the source date does not parse, it is reported as an invalid date
+                            // and no range check is made.
+                            aqr = arq(strElementId, ResourceStrings.ckz(-733975470) + GetContextRef(objNodes[i]), 20, strOccurrence, strAttributeValue, DocumentBase.aj.ValidDate, GetContextRef(objNodes[i]), new string[0]);
+                        }
+                    }
+                    continue;
+                }
+
+                if (strRule == ResourceStrings.ckz(-733973307))
+                {
+                    List<string> lstValues = new List<string>();
+                    if (objNodes.Count <= 0)
+                    {
+                        continue;
+                    }
+                    strTargetElement = ValueConverter.bew(dtRules.Rows[num][ResourceStrings.ckz(-733972778)]);
+                    strSecondTargetElement = ValueConverter.bew(dtRules.Rows[num][ResourceStrings.ckz(-733975407)]);
+                    // The array has one slot for each node, and a duplicate context leaves its
+                    // slot null. The loop below still visits null slots, so BuildContextXPath is
+                    // given an empty context for them.
+                    string[] arrContexts = new string[objNodes.Count];
+                    for (int i = 0; i < objNodes.Count; i++)
+                    {
+                        // Assumes every node has at least one child. ChildNodes[0] on an empty
+                        // node is null, and GetContextRef is then passed null.
+                        if (Array.IndexOf(arrContexts, GetContextRef(objNodes[i].ChildNodes[0])) == -1)
+                        {
+                            arrContexts[i] = GetContextRef(objNodes[i].ChildNodes[0]);
+                        }
+                    }
+                    for (int i = 0; i < arrContexts.GetLength(0); i++)
+                    {
+                        lstValues.Clear();
+                        objParentNodes = ard.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973888), strElementId + ResourceStrings.ckz(-733877437) + strTargetElement, arrContexts[i]), are);
+                        if (objParentNodes.Count > 0)
+                        {
+                            for (int j = 0; j < objParentNodes.Count; j++)
+                            {
+                                lstValues.Add(ValueConverter.bew(objParentNodes[j].InnerText));
+                            }
+                        }
+                        // Uniqueness is only meaningful once two or more values share a context.
+                        if (lstValues.Count > 1)
+                        {
+                            funValidateUniqueInTuple(strTargetElement, strElementId, lstValues, arrContexts[i]);
+                        }
+                    }
+                    continue;
+                }
+
+                if (strRule == ResourceStrings.ckz(-733973254))
+                {
+                    if (objNodes.Count <= 0)
+                    {
+                        continue;
+                    }
+                    strTargetElement = ValueConverter.bew(dtRules.Rows[num][ResourceStrings.ckz(-733972778)]);
+                    strSecondTargetElement = ValueConverter.bew(dtRules.Rows[num][ResourceStrings.ckz(-733975407)]);
+                    for (int i = 0; i < objNodes.Count; i++)
+                    {
+                        strAttributeValue = GetNodeAttribute(objNodes[i]);
+                        strOccurrence = GetOccurrence(objRow, objNodes[i]);
+                        string strValue = objNodes[i].InnerText;
+                        // The dependency is triggered only when the value equals the configured
+                        // trigger text, ignoring case. The configured second target chooses
+                        // between a document-wide parent lookup and a lookup in the same context.
+                        if (strValue.ToLower() == strTargetElement.ToLower())
+                        {
+                            if (strSecondTargetElement == ResourceStrings.ckz(-733975409))
+                            {
+                                objParentNodes = ard.SelectNodes(ResourceStrings.ckz(-733973888) + strParentElement, are);
+                            }
+                            else
+                            {
+                                objParentNodes = ard.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973868), strSecondTargetElement, GetContextRef(objNodes[i])), are);
+                            }
+                            if (objParentNodes.Count == 0)
+                            {
+                                aqr = arq(strElementId, ResourceStrings.ckz(-733975375) + strValue + ResourceStrings.ckz(-733975344) + strSecondTargetElement + ResourceStrings.ckz(-733975308) + GetContextRef(objNodes[i]) + ResourceStrings.ckz(-733921486), 3, strOccurrence, strAttributeValue, DocumentBase.aj.MandatoryElement_If_YesNo_InTarget, GetContextRef(objNodes[i]), new string[0]);
+                            }
+                        }
+                    }
+                    continue;
+                }
+
+                if (strRule == ResourceStrings.ckz(-733972733))
+                {
+                    if (objNodes.Count <= 0)
+                    {
+                        continue;
+                    }
+                    strTargetElement = ValueConverter.bew(dtRules.Rows[num][ResourceStrings.ckz(-733972778)]);
+                    for (int i = 0; i < objNodes.Count; i++)
+                    {
+                        strAttributeValue = GetNodeAttribute(objNodes[i]);
+                        strOccurrence = GetOccurrence(objRow, objNodes[i]);
+                        strSecondTargetElement = ValueConverter.bew(dtRules.Rows[num][ResourceStrings.ckz(-733975407)]);
+                        if (strSecondTargetElement != string.Empty)
+                        {
+                            objParentNodes = ard.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973888), strSecondTargetElement + ResourceStrings.ckz(-733877437) + strTargetElement, GetContextRef(objNodes[i])), are);
+                        }
+                        else
+                        {
+                            objParentNodes = ard.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973888), strTargetElement, GetContextRef(objNodes[i])), are);
+                        }
+                        // The comparison ignores case and uses only the first matching target
+                        // fact. Equal values are reported because the two identifiers must differ.
+                        if (objParentNodes.Count > 0 && objNodes[i].InnerText.ToLower() == objParentNodes[0].InnerText.ToLower())
+                        {
+                            aqr = arq(strElementId, ResourceStrings.ckz(-733974768) + strTargetElement + ResourceStrings.ckz(-733974749) + GetContextRef(objNodes[i]) + ResourceStrings.ckz(-733921486), 12, strOccurrence, strAttributeValue, DocumentBase.aj.DifferentCIN_FromElement, GetContextRef(objNodes[i]), new string[0]);
+                        }
+                    }
+                    continue;
+                }
+
+                if (strRule == ResourceStrings.ckz(-733972702))
+                {
+                    if (objNodes.Count <= 0)
+                    {
+                        continue;
+                    }
+                    strTargetElement = ValueConverter.bew(dtRules.Rows[num][ResourceStrings.ckz(-733972778)]);
+                    strSecondTargetElement = ValueConverter.bew(dtRules.Rows[num][ResourceStrings.ckz(-733975407)]);
+                    for (int i = 0; i < objNodes.Count; i++)
+                    {
+                        strAttributeValue = GetNodeAttribute(objNodes[i]);
+                        // Only nodes whose lower-cased text equals the configured value trigger
+                        // the dependency. All other values are skipped before any lookup.
+                        if (objNodes[i].InnerText.ToLower() != ResourceStrings.ckz(-733974712))
+                        {
+                            continue;
+                        }
+                        strOccurrence = GetOccurrence(objRow, objNodes[i]);
+                        // For tuple-held elements, the targets are looked up as siblings in the
+                        // same tuple. Otherwise they are matched by context across the document.
+                        bool isTupleElement = ValueConverter.bep(objRow[ResourceStrings.ckz(-733874842)]);
+                        if (isTupleElement)
+                        {
+                            objParentNodes = objNodes[i].ParentNode.SelectNodes(strTargetElement, are);
+                        }
+                        else
+                        {
+                            objParentNodes = ard.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973868), strTargetElement, GetContextRef(objNodes[i])), are);
+                        }
+                        // This element is satisfied when either target is present. For every other
+                        // element, the first target alone is required, and the error is filed
+                        // against that target.
+                        if (strElementId == ResourceStrings.ckz(-733974660))
+                        {
+                            XmlNodeList objSecondNodes = null;
+                            if (isTupleElement)
+                            {
+                                objSecondNodes = objNodes[i].ParentNode.SelectNodes(strSecondTargetElement, are);
+                            }
+                            else
+                            {
+                                objSecondNodes = ard.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973868), strSecondTargetElement, GetContextRef(objNodes[i])), are);
+                            }
+                            if (objParentNodes.Count == 0 && objSecondNodes.Count == 0)
+                            {
+                                aqr = arq(strElementId, ResourceStrings.ckz(-733974606) + strTargetElement + ResourceStrings.ckz(-733974540) + strSecondTargetElement + ResourceStrings.ckz(-733975308) + GetContextRef(objNodes[i]) + ResourceStrings.ckz(-733976485), 3, strOccurrence, strAttributeValue, DocumentBase.aj.Country_MandatoryElement, GetContextRef(objNodes[i]), new string[0]);
+                            }
+                        }
+                        else if (objParentNodes.Count == 0)
+                        {
+                            aqr = arq(strTargetElement, ResourceStrings.ckz(-733976013) + strElementId + ResourceStrings.ckz(-733974553) + GetContextRef(objNodes[i]) + ResourceStrings.ckz(-733976485), 3, string.Empty, string.Empty, DocumentBase.aj.Country_MandatoryElement, GetContextRef(objNodes[i]), new string[0]);
+                        }
+                    }
+                    continue;
+                }
+
+                if (strRule == ResourceStrings.ckz(-733972671))
+                {
+                    if (objNodes.Count <= 0)
+                    {
+                        continue;
+                    }
+                    for (int i = 0; i < objNodes.Count; i++)
+                    {
+                        strAttributeValue = GetNodeAttribute(objNodes[i]);
+                        if (objNodes[i].InnerText.ToLower() != ResourceStrings.ckz(-733983817).ToLower())
+                        {
+                            aqr = arq(strElementId, ResourceStrings.ckz(-733975001) + GetContextRef(objNodes[i]), 1, string.Empty, strAttributeValue, DocumentBase.aj.Only_Commercial, GetContextRef(objNodes[i]), new string[0]);
+                        }
+                    }
+                    continue;
+                }
+
+                if (strRule == ResourceStrings.ckz(-733972609))
+                {
+                    decimal decValue = 0m;
+                    bool hasValue = false;
+                    // Runs only for the configured element in a report whose nature matches the
+                    // configured text. Every other row using this rule is skipped.
+                    if (strNatureOfReports.ToLower() != ResourceStrings.ckz(-733972788) || ValueConverter.bew(strElementId) != ResourceStrings.ckz(-733974889))
+                    {
+                        continue;
+                    }
+                    Dictionary<string, decimal> dicTotals = new Dictionary<string, decimal>();
+                    ArrayList lstNames = ReferenceData.GetEnumeratedNames();
+                    if (lstNames.Count <= 0)
+                    {
+                        continue;
+                    }
+                    for (int i = 0; i < lstNames.Count; i++)
+                    {
+                        objParentNodes = ard.SelectNodes(ResourceStrings.ckz(-733973888) + lstNames[i], are);
+                        if (objParentNodes.Count <= 0)
+                        {
+                            continue;
+                        }
+                        for (int j = 0; j < objParentNodes.Count; j++)
+                        {
+                            strAttributeValue = GetNodeAttribute(objParentNodes[j]);
+                            strNodeContext = GetContextRef(objParentNodes[j]);
+                            // A share equal to zero, which is also what beq yields for text it
+                            // cannot read, is reported and left out of the totals.
+                            if (ValueConverter.beq(objParentNodes[j].InnerText) == 0m)
+                            {
+                                aqr = arq(ValueConverter.bew(lstNames[i]), ResourceStrings.ckz(-733974876) + strNodeContext, 15, string.Empty, strAttributeValue, DocumentBase.aj.NumericValue, strNodeContext, new string[0]);
+                            }
+                            else if (strNodeContext == arb.jt() || strNodeContext == aqz.jt())
+                            {
+                                if (!dicTotals.ContainsKey(strNodeContext))
+                                {
+                                    dicTotals[strNodeContext] = 0m;
+                                }
+                                if (decimal.TryParse(objParentNodes[j].InnerText, out decValue))
+                                {
+                                    dicTotals[strNodeContext] = dicTotals[strNodeContext] + decValue;
+                                    hasValue = true;
+                                }
+                                else
+                                {
+                                    aqr = arq(ValueConverter.bew(lstNames[i]), ResourceStrings.ckz(-733978347) + strNodeContext, 15, string.Empty, strAttributeValue, DocumentBase.aj.NumericValue, strNodeContext, new string[0]);
+                                }
+                            }
+                        }
+                    }
+                    if (hasValue)
+                    {
+                        foreach (KeyValuePair<string, decimal> objTotal in dicTotals)
+                        {
+                            // Shares are decimals that must total exactly 1 in each current
+                            // context. For example, 0.6 + 0.4 passes, while 60 + 40 fails.
+                            if (objTotal.Value != 1m)
+                            {
+                                aqr = arq(strElementId, ResourceStrings.ckz(-733978281) + objTotal.Key, 15, string.Empty, string.Empty, DocumentBase.aj.Total_100_Percent, string.Empty, new string[0]);
+                            }
+                        }
+                        continue;
+                    }
+                    // Reached when no share was summed at all. This includes the case where every
+                    // share was zero and already reported.
+                    aqr = arq(strElementId, ResourceStrings.ckz(-733978213), 15, string.Empty, string.Empty, DocumentBase.aj.MandatoryAtLeastOneElement, string.Empty, new string[0]);
+                    continue;
+                }
+
+                if (strRule == ResourceStrings.ckz(-733972631))
+                {
+                    if (objNodes.Count <= 0)
+                    {
+                        continue;
+                    }
+                    for (int i = 0; i < objNodes.Count; i++)
+                    {
+                        strAttributeValue = GetNodeAttribute(objNodes[i]);
+                        strOccurrence = GetOccurrence(objRow, objNodes[i]);
+                        if (ValueConverter.beq(objNodes[i].InnerText) > 0m)
+                        {
+                            strNodeContext = GetContextRef(objNodes[i]);
+                            strTargetElement = ValueConverter.bew(dtRules.Rows[num][ResourceStrings.ckz(-733972778)]);
+                            strSecondTargetElement = ValueConverter.bew(dtRules.Rows[num][ResourceStrings.ckz(-733975407)]);
+                            objParentNodes = objNodes[i].ParentNode.SelectNodes(strTargetElement, are);
+                            XmlNodeList objSecondNodes = objNodes[i].ParentNode.SelectNodes(strSecondTargetElement, are);
+                            // The value must equal target times second target within the same
+                            // tuple. Convert.ToDecimal throws on text that is not numeric, where
+                            // the factor on the other side goes through beq instead.
+                            if (objParentNodes.Count > 0 && objSecondNodes.Count > 0 && Convert.ToDecimal(objParentNodes[0].InnerText) * ValueConverter.beq(objSecondNodes[0].InnerText) != ValueConverter.beq(objNodes[i].InnerText))
+                            {
+                                aqr = arq(strElementId, ResourceStrings.ckz(-733978116) + strTargetElement + ResourceStrings.ckz(-733978572) + strSecondTargetElement + ResourceStrings.ckz(-733978567) + strNodeContext + ResourceStrings.ckz(-733921486), 14, strOccurrence, strAttributeValue, DocumentBase.aj.Product, strNodeContext, new string[0]);
+                            }
+                        }
+                    }
+                    continue;
+                }
+
+                if (strRule == ResourceStrings.ckz(-733972577))
+                {
+                    if (objNodes.Count <= 0)
+                    {
+                        continue;
+                    }
+                    strTargetElement = ValueConverter.bew(dtRules.Rows[num][ResourceStrings.ckz(-733972778)]);
+                    // The target must list at least three comma-separated date elements; with
+                    // fewer, indexes 1 or 2 throw.
+                    string[] arrDateElements = strTargetElement.Split(',');
+                    for (int i = 0; i < objNodes.Count; i++)
+                    {
+                        strAttributeValue = GetNodeAttribute(objNodes[i]);
+                        strOccurrence = GetOccurrence(objRow, objNodes[i]);
+                        strNodeContext = GetContextRef(objNodes[i]);
+                        string strDates = null;
+                        XmlNodeList objFirstNodes = ard.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973888), arrDateElements[0], strNodeContext), are);
+                        XmlNodeList objSecondNodes = ard.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973888), arrDateElements[1], strNodeContext), are);
+                        XmlNodeList objThirdNodes = ard.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973888), arrDateElements[2], strNodeContext), are);
+                        // Every date collected here is reformatted with the shared date format and
+                        // followed by a separator, which ParseLatestDate trims. If no date is
+                        // found, strDates stays null and the check is skipped.
+                        if (objSecondNodes.Count > 0)
+                        {
+                            strDates = strDates + ValueConverter.bfc(objSecondNodes[0].InnerText).ToString(ResourceStrings.ckz(-733973600)) + ResourceStrings.ckz(-733874617);
+                        }
+                        for (int j = 0; j < objFirstNodes.Count; j++)
+                        {
+                            strDates = strDates + ValueConverter.bfc(objFirstNodes[j].InnerText).ToString(ResourceStrings.ckz(-733973600)) + ResourceStrings.ckz(-733874617);
+                        }
+                        for (int j = 0; j < objThirdNodes.Count; j++)
+                        {
+                            strDates = strDates + ValueConverter.bfc(objThirdNodes[j].InnerText).ToString(ResourceStrings.ckz(-733973600)) + ResourceStrings.ckz(-733874617);
+                        }
+                        if (strDates != null)
+                        {
+                            DateTime dtLatest = ParseLatestDate(strDates);
+                            DateTime dtValue = default(DateTime);
+                            // The element's date must not be earlier than the latest of the listed
+                            // dates in the same context.
+                            if (DateTime.TryParse(objNodes[i].InnerText, out dtValue) && dtValue < dtLatest)
+                            {
+                                arq(strElementId, ResourceStrings.ckz(-733978544) + arrDateElements[0] + ResourceStrings.ckz(-733914843) + arrDateElements[1] + ResourceStrings.ckz(-733914843) + arrDateElements[2] + ResourceStrings.ckz(-733978481) + strNodeContext + ResourceStrings.ckz(-733921486), 18, strOccurrence, strAttributeValue, DocumentBase.aj.ValidateAgainset_MaxDate, strNodeContext, new string[0]);
+                            }
+                        }
+                    }
+                    continue;
+                }
+
+                if (strRule == ResourceStrings.ckz(-733972546))
+                {
+                    if (objNodes.Count <= 0)
+                    {
+                        continue;
+                    }
+                    strTargetElement = ValueConverter.bew(dtRules.Rows[num][ResourceStrings.ckz(-733972778)]);
+                    strSecondTargetElement = ValueConverter.bew(dtRules.Rows[num][ResourceStrings.ckz(-733975407)]);
+                    funValidateTypedSummation(strElementId, strParentElement, strTargetElement, strSecondTargetElement, objNodes, objRow, ResourceStrings.ckz(-733978457), ResourceStrings.ckz(-733978412), ResourceStrings.ckz(-733978419), ResourceStrings.ckz(-733978370));
+                    continue;
+                }
+
+                if (strRule == ResourceStrings.ckz(-733972567))
+                {
+                    if (objNodes.Count <= 0)
+                    {
+                        continue;
+                    }
+                    strTargetElement = ValueConverter.bew(dtRules.Rows[num][ResourceStrings.ckz(-733972778)]);
+                    strSecondTargetElement = ValueConverter.bew(dtRules.Rows[num][ResourceStrings.ckz(-733975407)]);
+                    funValidateTypedSummation(strElementId, strParentElement, strTargetElement, strSecondTargetElement, objNodes, objRow, ResourceStrings.ckz(-733977677), ResourceStrings.ckz(-733977684), ResourceStrings.ckz(-733977662), ResourceStrings.ckz(-733977610));
+                    continue;
+                }
+
+                if (strRule == ResourceStrings.ckz(-733972544))
+                {
+                    string strContexts = string.Empty;
+                    decimal decFirstType = 0m;
+                    decimal decSecondType = 0m;
+                    decimal decThirdType = 0m;
+                    strTargetElement = ValueConverter.bew(dtRules.Rows[num][ResourceStrings.ckz(-733972778)]);
+                    strSecondTargetElement = ValueConverter.bew(dtRules.Rows[num][ResourceStrings.ckz(-733975407)]);
+                    string[] arrSumElements = ValueConverter.bew(strSecondTargetElement).Split(',');
+                    if (objNodes.Count <= 0)
+                    {
+                        continue;
+                    }
+                    for (int i = 0; i < objNodes.Count; i++)
+                    {
+                        // The containment test works on substrings, so a context whose id is part
+                        // of an id already collected is skipped.
+                        if (!strContexts.Contains(GetContextRef(objNodes[i])))
+                        {
+                            strContexts = strContexts + GetContextRef(objNodes[i]) + ResourceStrings.ckz(-733874617);
+                        }
+                    }
+                    string[] arrContexts = strContexts.Trim(',').Split(',');
+                    if (arrContexts.GetLength(0) <= 0)
+                    {
+                        continue;
+                    }
+                    for (int i = 0; i < arrContexts.GetLength(0); i++)
+                    {
+                        objParentNodes = ard.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973888), strParentElement + ResourceStrings.ckz(-733877437) + strElementId, arrContexts[i]), are);
+                        decFirstType = 0m;
+                        decSecondType = 0m;
+                        decThirdType = 0m;
+                        if (objParentNodes.Count <= 0)
+                        {
+                            continue;
+                        }
+                        for (int j = 0; j < objParentNodes.Count; j++)
+                        {
+                            XmlNodeList objTypeNodes = objParentNodes[j].ParentNode.SelectNodes(strTargetElement, are);
+                            if (objTypeNodes.Count > 0)
+                            {
+                                // Amounts are sorted into three buckets by the lower-cased type
+                                // text. A type matching none of the three values is ignored.
+                                if (ValueConverter.bew(objTypeNodes[0].InnerText).ToLower() == ResourceStrings.ckz(-733978103))
+                                {
+                                    decFirstType += ValueConverter.beq(objParentNodes[j].InnerText);
+                                }
+                                if (ValueConverter.bew(objTypeNodes[0].InnerText).ToLower() == ResourceStrings.ckz(-733978028))
+                                {
+                                    decSecondType += ValueConverter.beq(objParentNodes[j].InnerText);
+                                }
+                                if (ValueConverter.bew(objTypeNodes[0].InnerText).ToLower() == ResourceStrings.ckz(-733978000))
+                                {
+                                    decThirdType += ValueConverter.beq(objParentNodes[j].InnerText);
+                                }
+                            }
+                        }
+                        // A bucket is checked against its pair of elements only when it is
+                        // positive. The second-target list needs six entries, two for each type,
+                        // in the order of the three types.
+                        if (decFirstType > 0m)
+                        {
+                            funValidatePairSum(strElementId, strParentElement, arrSumElements[0], arrSumElements[1], arrContexts[i], decFirstType, ResourceStrings.ckz(-733977937));
+                        }
+                        if (decSecondType > 0m)
+                        {
+                            funValidatePairSum(strElementId, strParentElement, arrSumElements[2], arrSumElements[3], arrContexts[i], decSecondType, ResourceStrings.ckz(-733977338));
+                        }
+                        if (decThirdType > 0m)
+                        {
+                            funValidatePairSum(strElementId, strParentElement, arrSumElements[4], arrSumElements[5], arrContexts[i], decThirdType, ResourceStrings.ckz(-733977218));
+                        }
+                    }
+                    continue;
+                }
+
+                if (strRule == ResourceStrings.ckz(-733972481))
+                {
+                    string strMismatchContext = string.Empty;
+                    int intMismatchCount = 0;
+                    strTargetElement = ValueConverter.bew(dtRules.Rows[num][ResourceStrings.ckz(-733972778)]);
+                    strSecondTargetElement = ValueConverter.bew(dtRules.Rows[num][ResourceStrings.ckz(-733975407)]);
+                    string[] arrPairs = ValueConverter.bew(strSecondTargetElement).Split(',');
+                    string[] arrTypeValues = new string[] { ResourceStrings.ckz(-733978103), ResourceStrings.ckz(-733978028), ResourceStrings.ckz(-733978000) };
+                    // Each pair is tried with its first element and then with its second element,
+                    // if the first is absent. The three pairs are matched in order to the three
+                    // type values.
+                    for (int p = 0; p < 3; p++)
+                    {
+                        objNodes = ard.SelectNodes(ResourceStrings.ckz(-733973888) + arrPairs[2 * p], are);
+                        if (objNodes.Count <= 0)
+                        {
+                            objNodes = ard.SelectNodes(ResourceStrings.ckz(-733973888) + arrPairs[2 * p + 1], are);
+                        }
+                        if (objNodes.Count > 0)
+                        {
+                            funValidateTypedDependency(strElementId, strParentElement, objNodes, arrPairs[2 * p], arrPairs[2 * p + 1], arrTypeValues[p], ref intMismatchCount, ref strMismatchContext);
+                        }
+                    }
+                    continue;
+                }
+
+                if (strRule == ResourceStrings.ckz(-733972497))
+                {
+                    if (!objValidationTables.cfs(strStructure) || ValueConverter.bet(strDocumentType) != 0)
+                    {
+                        continue;
+                    }
+                    // A rule whose structure is skipped for the current instance type is ignored
+                    // here, using the same skip pairs as IsSkippedForInstanceType, apart from the
+                    // cash-flow ones.
+                    if (strStructure.ToLower() == ResourceStrings.ckz(-733904264).ToLower())
+                    {
+                        if (strInstanceType.ToLower() == ResourceStrings.ckz(-733905886).ToLower())
+                        {
+                            continue;
+                        }
+                    }
+                    else if (strStructure.ToLower() == ResourceStrings.ckz(-733904215).ToLower() && strInstanceType.ToLower() == ResourceStrings.ckz(-733905431).ToLower())
+                    {
+                        continue;
+                    }
+                    strTargetElement = ValueConverter.bew(dtRules.Rows[num][ResourceStrings.ckz(-733972778)]);
+                    XmlNodeList objTargetNodes = ard.SelectNodes(ResourceStrings.ckz(-733973888) + strTargetElement, are);
+                    if (objNodes.Count <= 0 && objTargetNodes.Count <= 0)
+                    {
+                        continue;
+                    }
+                    // When the source facts exist, each one must match the target in the same
+                    // context. Otherwise every target fact is checked in the opposite direction,
+                    // so a fact on either side is never left unpaired.
+                    if (objNodes.Count > 0)
+                    {
+                        for (int i = 0; i < objNodes.Count; i++)
+                        {
+                            XmlNodeList objMatchNodes = ard.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973888), strTargetElement, GetContextRef(objNodes[i])), are);
+                            if (objMatchNodes.Count > 0)
+                            {
+                                strAttributeValue = GetNodeAttribute(objMatchNodes[0]);
+                                if (ValueConverter.beq(objNodes[i].InnerText) != ValueConverter.beq(objMatchNodes[0].InnerText))
+                                {
+                                    arq(strTargetElement, ResourceStrings.ckz(-733976830) + strElementId + ResourceStrings.ckz(-733978567) + GetContextRef(objNodes[i]), 18, string.Empty, strAttributeValue, DocumentBase.aj.CompareTotalOfElements, GetContextRef(objNodes[i]), new string[0]);
+                                }
+                            }
+                            else
+                            {
+                                arq(strTargetElement, ResourceStrings.ckz(-733976830) + strElementId + ResourceStrings.ckz(-733978567) + GetContextRef(objNodes[i]), 18, string.Empty, string.Empty, DocumentBase.aj.CompareTotalOfElements, GetContextRef(objNodes[i]), new string[0]);
+                            }
+                        }
+                        continue;
+                    }
+                    for (int i = 0; i < objTargetNodes.Count; i++)
+                    {
+                        XmlNodeList objMatchNodes = ard.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973888), strElementId, GetContextRef(objTargetNodes[i])), are);
+                        if (objMatchNodes.Count > 0)
+                        {
+                            strAttributeValue = GetNodeAttribute(objMatchNodes[0]);
+                            if (ValueConverter.beq(objTargetNodes[i].InnerText) != ValueConverter.beq(objMatchNodes[0].InnerText))
+                            {
+                                arq(strElementId, ResourceStrings.ckz(-733976756) + strTargetElement + ResourceStrings.ckz(-733978481) + GetContextRef(objTargetNodes[i]), 18, string.Empty, strAttributeValue, DocumentBase.aj.CompareTotalOfElements, GetContextRef(objTargetNodes[i]), new string[0]);
+                            }
+                        }
+                        else
+                        {
+                            arq(strElementId, ResourceStrings.ckz(-733976756) + strTargetElement + ResourceStrings.ckz(-733978481) + GetContextRef(objTargetNodes[i]), 18, string.Empty, string.Empty, DocumentBase.aj.CompareTotalOfElements, GetContextRef(objTargetNodes[i]), new string[0]);
+                        }
+                    }
+                    continue;
+                }
+
+                if (strRule == ResourceStrings.ckz(-733972980))
+                {
+                    decimal decValue = 0m;
+                    strTargetElement = ValueConverter.bew(dtRules.Rows[num][ResourceStrings.ckz(-733972778)]);
+                    strSecondTargetElement = ValueConverter.bew(dtRules.Rows[num][ResourceStrings.ckz(-733975407)]);
+                    // This rule runs only for document type 1.
+                    if (ValueConverter.bet(strDocumentType) != 1)
+                    {
+                        continue;
+                    }
+                    if (objNodes.Count > 0)
+                    {
+                        for (int i = 0; i < objNodes.Count; i++)
+                        {
+                            decValue = ValueConverter.beq(objNodes[i].InnerText);
+                            if (decValue <= 0m)
+                            {
+                                continue;
+                            }
+                            strAttributeValue = GetNodeAttribute(objNodes[i]);
+                            objParentNodes = ard.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973888), strTargetElement, GetContextRef(objNodes[i])), are);
+                            XmlNodeList objSecondNodes = ard.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973888), strSecondTargetElement, GetContextRef(objNodes[i])), are);
+                            if (objParentNodes.Count > 0 && objSecondNodes.Count > 0)
+                            {
+                                // A positive value must equal the sum of the two targets in its
+                                // context. If either target is missing, a different error is
+                                // raised that names both.
+                                if (ValueConverter.beq(objParentNodes[0].InnerText) + ValueConverter.beq(objSecondNodes[0].InnerText) != decValue)
+                                {
+                                    arq(strElementId, ResourceStrings.ckz(-733976689) + strTargetElement + ResourceStrings.ckz(-733977935) + strSecondTargetElement + ResourceStrings.ckz(-733978481) + GetContextRef(objNodes[i]), 18, string.Empty, strAttributeValue, DocumentBase.aj.Summation, GetContextRef(objNodes[i]), new string[0]);
+                                }
+                            }
+                            else
+                            {
+                                arq(strElementId, ResourceStrings.ckz(-733976636) + strTargetElement + ResourceStrings.ckz(-733977935) + strSecondTargetElement + ResourceStrings.ckz(-733977087) + GetContextRef(objNodes[i]), 18, string.Empty, strAttributeValue, DocumentBase.aj.NonNegativeAndLessThanElement, GetContextRef(objNodes[i]), new string[0]);
+                            }
+                        }
+                    }
+                    else
+                    {
+                        // When the source element is absent, a positive first target is reported.
+                        // Only when the first target is entirely absent is the second target
+                        // checked instead.
+                        objParentNodes = ard.SelectNodes(ResourceStrings.ckz(-733973888) + strTargetElement, are);
+                        if (objParentNodes.Count > 0)
+                        {
+                            for (int i = 0; i < objParentNodes.Count; i++)
+                            {
+                                strAttributeValue = GetNodeAttribute(objParentNodes[i]);
+                                if (ValueConverter.beq(objParentNodes[i].InnerText) > 0m && objNodes.Count == 0)
+                                {
+                                    arq(strTargetElement, ResourceStrings.ckz(-733977003) + strElementId + ResourceStrings.ckz(-733976963) + strSecondTargetElement + ResourceStrings.ckz(-733976989) + GetContextRef(objParentNodes[i]) + ResourceStrings.ckz(-733921486), 18, string.Empty, strAttributeValue, DocumentBase.aj.NonNegativeAndLessThanElement, GetContextRef(objParentNodes[i]), new string[0]);
+                                }
+                            }
+                        }
+                        else
+                        {
+                            XmlNodeList objSecondNodes = ard.SelectNodes(ResourceStrings.ckz(-733973888) + strSecondTargetElement, are);
+                            for (int i = 0; i < objSecondNodes.Count; i++)
+                            {
+                                strAttributeValue = GetNodeAttribute(objSecondNodes[i]);
+                                if (ValueConverter.beq(objSecondNodes[i].InnerText) > 0m && objNodes.Count == 0)
+                                {
+                                    arq(strSecondTargetElement, ResourceStrings.ckz(-733977003) + strElementId + ResourceStrings.ckz(-733976963) + strTargetElement + ResourceStrings.ckz(-733976989) + GetContextRef(objSecondNodes[i]) + ResourceStrings.ckz(-733921486), 18, string.Empty, strAttributeValue, DocumentBase.aj.NonNegativeAndLessThanElement, GetContextRef(objSecondNodes[i]), new string[0]);
+                                }
+                            }
+                        }
+                    }
+                }
+            }
+        }
+
+        // Elements that must not appear in the consolidated or standalone document.
+        string strScopeMessage = string.Empty;
+        DataRow[] arrReportedRows = null;
+        DataRow[] arrScopeRows = dtScriptData.Select(ResourceStrings.ckz(-733976949));
+        if (arrScopeRows.Length > 0)
+        {
+            for (int d = 0; d < arrScopeRows.Length; d++)
+            {
+                // Second pass over script-data rows selected by the configured filter. It reports
+                // facts that the scope rules forbid for this report's nature.
+                if (!IsApplicable(objValidationTables, ValueConverter.bew(arrScopeRows[d][ResourceStrings.ckz(-733875166)])))
+                {
+                    continue;
+                }
+                if (ValueConverter.bep(arrScopeRows[d][ResourceStrings.ckz(-733874842)]))
+                {
+                    objNodes = ard.SelectNodes(ResourceStrings.ckz(-733973868) + ValueConverter.bew(arrScopeRows[d][ResourceStrings.ckz(-733875463)]).Replace('_', ':'), are);
+                }
+                else
+                {
+                    objNodes = ard.SelectNodes(ResourceStrings.ckz(-733973888) + ValueConverter.bew(arrScopeRows[d][ResourceStrings.ckz(-733875463)]).Replace('_', ':'), are);
+                }
+                for (int i = 0; i < objNodes.Count; i++)
+                {
+                    intPeriod = ValueConverter.bew(arrScopeRows[d][ResourceStrings.ckz(-733874859)]).ToLower() == ResourceStrings.ckz(-733900477) ? 1 : 2;
+                    strPeriodContext = ValueConverter.bew(intPeriod == 1 ? arb.jt() : aqz.jt());
+                    strParentOccurrence = GetOccurrence(arrScopeRows[d], objNodes[i]);
+                    strNodeContext = GetContextRef(objNodes[i]);
+                    strAttributeValue = GetNodeAttribute(objNodes[i]);
+                    // The call decides, from the element, its structure and whether the fact is in
+                    // the expected period context, whether the fact is allowed. An allowed fact is
+                    // skipped.
+                    if (objValidationTables.__n3acb87f2e76390033ddaa031(ValueConverter.bew(arrScopeRows[d][ResourceStrings.ckz(-733875463)]), ValueConverter.bew(arrScopeRows[d][ResourceStrings.ckz(-733875166)]), strNodeContext == strPeriodContext))
+                    {
+                        continue;
+                    }
+                    if (strNatureOfReports.ToLower() == ValueConverter.bew(EntityScope.Consolidated).ToLower())
+                    {
+                        strScopeMessage = ResourceStrings.ckz(-733976881) + strNodeContext + ResourceStrings.ckz(-733921486);
+                        // Looks for an existing row with the same element, message and occurrence,
+                        // so that a fact already reported is not added again.
+                        arrReportedRows = aqr.Select(ResourceStrings.ckz(-733996752) + ValueConverter.bew(arrScopeRows[d][ResourceStrings.ckz(-733875463)]) + ResourceStrings.ckz(-733996755) + strScopeMessage + ResourceStrings.ckz(-733996729) + strParentOccurrence + ResourceStrings.ckz(-733887272));
+                        if (arrReportedRows.Length == 0)
+                        {
+                            arq(ValueConverter.bew(arrScopeRows[d][ResourceStrings.ckz(-733875463)]), strScopeMessage, 2, strParentOccurrence, strAttributeValue, DocumentBase.aj.NotInConsolidatedDocument, strNodeContext, new string[0]);
+                        }
+                    }
+                    else if (strNatureOfReports.ToLower() == ValueConverter.bew(EntityScope.Standalone).ToLower())
+                    {
+                        strScopeMessage = ResourceStrings.ckz(-733996699) + strNodeContext + ResourceStrings.ckz(-733921486);
+                        arrReportedRows = aqr.Select(ResourceStrings.ckz(-733996752) + ValueConverter.bew(arrScopeRows[d][ResourceStrings.ckz(-733875463)]) + ResourceStrings.ckz(-733996755) + strScopeMessage + ResourceStrings.ckz(-733996729) + strParentOccurrence + ResourceStrings.ckz(-733887272));
+                        if (arrReportedRows.Length == 0)
+                        {
+                            arq(ValueConverter.bew(arrScopeRows[d][ResourceStrings.ckz(-733875463)]), strScopeMessage, 2, strParentOccurrence, strAttributeValue, DocumentBase.aj.NotInPreviousYear, strNodeContext, new string[0]);
+                        }
+                    }
+                }
+            }
+        }
+
+        // Elements reported for one year must also be reported for the other year.
+        if (ara != null)
+        {
+            DataRow[] arrPeriodRows = dtScriptData.Select(ResourceStrings.ckz(-733996620));
+            bool hasCurrentDuration = false;
+            bool hasCurrentInstant = false;
+            bool hasPreviousDuration = false;
+            bool hasPreviousInstant = false;
+            for (int m = 0; m < arrPeriodRows.Length; m++)
+            {
+                string strPeriodElement = ValueConverter.bew(arrPeriodRows[m][ResourceStrings.ckz(-733875463)]);
+                string strPeriodStructure = ValueConverter.bew(arrPeriodRows[m][ResourceStrings.ckz(-733875166)]);
+                // Skipped when the element name is empty, not allowed for the previous period, or
+                // listed in ReferenceData.ExcludedNames after lower-casing.
+                if (strPeriodElement == string.Empty || !objValidationTables.__n3acb87f2e76390033ddaa031(strPeriodElement, strPeriodStructure, false) || ReferenceData.ExcludedNames.IndexOf(strPeriodElement.ToLower()) != -1)
+                {
+                    continue;
+                }
+                if (!IsApplicable(objValidationTables, strPeriodStructure))
+                {
+                    continue;
+                }
+                // Two structures are exempt from the year-to-year pairing.
+                if (strPeriodStructure.ToLower() == ResourceStrings.ckz(-733904457).ToLower() || strPeriodStructure.ToLower() == ResourceStrings.ckz(-733904385).ToLower())
+                {
+                    continue;
+                }
+                XmlNodeList objPeriodNodes = ard.SelectNodes(ResourceStrings.ckz(-733973868) + strPeriodElement.Replace('_', ':'), are);
+                if (objPeriodNodes.Count == 0)
+                {
+                    continue;
+                }
+                hasCurrentDuration = false;
+                hasCurrentInstant = false;
+                hasPreviousDuration = false;
+                hasPreviousInstant = false;
+                // Records which of the four contexts carry this element. A fact in only one year
+                // of a duration or instant pair is then reported against the other year.
+                for (int o = 0; o < objPeriodNodes.Count; o++)
+                {
+                    strParentOccurrence = GetOccurrence(arrPeriodRows[m], objPeriodNodes[o]);
+                    strNodeContext = GetContextRef(objPeriodNodes[o]);
+                    strAttributeValue = GetNodeAttribute(objPeriodNodes[o]);
+                    if (strNodeContext == aqz.jt())
+                    {
+                        hasCurrentDuration = true;
+                    }
+                    if (strNodeContext == arb.jt())
+                    {
+                        hasCurrentInstant = true;
+                    }
+                    if (strNodeContext == ara.jt())
+                    {
+                        hasPreviousDuration = true;
+                    }
+                    if (strNodeContext == arc.jt())
+                    {
+                        hasPreviousInstant = true;
+                    }
+                }
+                if (hasCurrentDuration && !hasPreviousDuration)
+                {
+                    funAddMissingPeriodRow(strPeriodElement, ResourceStrings.ckz(-733996596) + ara.jt() + ResourceStrings.ckz(-733921486), ara.jt(), strAttributeValue);
+                }
+                if (!hasCurrentDuration && hasPreviousDuration)
+                {
+                    funAddMissingPeriodRow(strPeriodElement, ResourceStrings.ckz(-733996993) + aqz.jt() + ResourceStrings.ckz(-733921486), aqz.jt(), strAttributeValue);
+                }
+                if (hasCurrentInstant && !hasPreviousInstant)
+                {
+                    funAddMissingPeriodRow(strPeriodElement, ResourceStrings.ckz(-733996596) + arc.jt() + ResourceStrings.ckz(-733921486), arc.jt(), strAttributeValue);
+                }
+                if (!hasCurrentInstant && hasPreviousInstant)
+                {
+                    // This branch reports the current instant context in the message but passes
+                    // the duration context as the row's context.
+                    funAddMissingPeriodRow(strPeriodElement, ResourceStrings.ckz(-733996993) + arb.jt() + ResourceStrings.ckz(-733921486), aqz.jt(), strAttributeValue);
+                }
+            }
+        }
+
+        // Calculation checks: totals against the weighted sum of their children.
+        int intGroupId = 0;
+        int intMissingCount = 0;
+        decimal decCalculated = 0m;
+        string strChildren = string.Empty;
+        string strCalcStructure = string.Empty;
+        if (dtCalculation.Rows.Count > 0)
+        {
+            // The first filter keeps only the total rows. Reusing DefaultView later resets
+            // RowFilter to a group's children, so dtTotals is copied beforehand to keep the list
+            // of totals stable.
+            dtCalculation.DefaultView.RowFilter = ResourceStrings.ckz(-733996950);
+            DataTable dtTotals = dtCalculation.DefaultView.ToTable();
+            decimal decTotal = 0m;
+            for (int x = 0; x < dtTotals.Rows.Count; x++)
+            {
+                intGroupId = ValueConverter.bet(dtTotals.Rows[x][ResourceStrings.ckz(-733874427)]);
+                strCalcStructure = ValueConverter.bew(dtTotals.Rows[x][ResourceStrings.ckz(-733875166)]);
+                // Calculation groups in the two cash-flow structures are skipped according to the
+                // cash-flow type, before the instance-type skips below.
+                if (strCalcStructure.ToLower() == ResourceStrings.ckz(-733902103).ToLower())
+                {
+                    if (strCashFlowType.ToLower() == ResourceStrings.ckz(-733905762).ToLower())
+                    {
+                        continue;
+                    }
+                }
+                else if (strCalcStructure.ToLower() == ResourceStrings.ckz(-733901385).ToLower() && strCashFlowType.ToLower() == ResourceStrings.ckz(-733905782).ToLower())
+                {
+                    continue;
+                }
+                if (objValidationTables.cfs(strCalcStructure) && ValueConverter.bet(strDocumentType) == 0)
+                {
+                    if (strCalcStructure.ToLower() == ResourceStrings.ckz(-733904264).ToLower())
+                    {
+                        if (strInstanceType.ToLower() == ResourceStrings.ckz(-733905886).ToLower())
+                        {
+                            continue;
+                        }
+                    }
+                    else if (strCalcStructure.ToLower() == ResourceStrings.ckz(-733904215).ToLower() && strInstanceType.ToLower() == ResourceStrings.ckz(-733905431).ToLower())
+                    {
+                        continue;
+                    }
+                }
+                else if (objValidationTables.cft(strCalcStructure) && ValueConverter.bet(strDocumentType) == 1)
+                {
+                    if (strCalcStructure.ToLower() == ResourceStrings.ckz(-733939438).ToLower())
+                    {
+                        if (strAlternateInstanceType.ToLower() == ResourceStrings.ckz(-733905812).ToLower())
+                        {
+                            continue;
+                        }
+                    }
+                    else if (strCalcStructure.ToLower() == ResourceStrings.ckz(-733939383).ToLower() && strAlternateInstanceType.ToLower() == ResourceStrings.ckz(-733905799).ToLower())
+                    {
+                        continue;
+                    }
+                }
+
+                string strTotalElement = ValueConverter.bew(dtTotals.Rows[x][ResourceStrings.ckz(-733874719)]);
+                objNodes = ard.SelectNodes(ResourceStrings.ckz(-733973888) + strTotalElement.Replace('_', ':'), are);
+                for (int y = 0; y < objNodes.Count; y++)
+                {
+                    strAttributeValue = GetNodeAttribute(objNodes[y]);
+                    decCalculated = 0m;
+                    decTotal = ValueConverter.beq(objNodes[y].InnerText);
+                    strNodeContext = GetContextRef(objNodes[y]);
+                    dtCalculation.DefaultView.RowFilter = ResourceStrings.ckz(-733996887) + intGroupId;
+                    strChildren = string.Empty;
+                    if (dtCalculation.DefaultView.Count <= 0)
+                    {
+                        continue;
+                    }
+                    intMissingCount = 0;
+                    for (int z = 0; z < dtCalculation.DefaultView.Count; z++)
+                    {
+                        string strChildElement = ValueConverter.bew(dtCalculation.DefaultView[z][ResourceStrings.ckz(-733874719)]);
+                        strChildren = strChildren + strChildElement + ResourceStrings.ckz(-733938543);
+                        // Children are matched by the total's own context, with the configured
+                        // separator in the XPath. Each child amount is multiplied by its weight,
+                        // so a weight of -1 subtracts it. For example, children 100 (weight 1) and
+                        // 30 (weight -1) give 70.
+                        objParentNodes = ard.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973888), strChildElement.Replace('_', ':'), ResourceStrings.ckz(-733996858), strNodeContext), are);
+                        if (objParentNodes.Count == 0)
+                        {
+                            intMissingCount++;
+                        }
+                        else
+                        {
+                            for (int a = 0; a < objParentNodes.Count; a++)
+                            {
+                                decCalculated += ValueConverter.beq(objParentNodes[a].InnerText) * ValueConverter.beq(dtCalculation.DefaultView[z][ResourceStrings.ckz(-733875013)]);
+                            }
+                        }
+                    }
+                    // When no child is reported at all, only a non-zero total is an error, and the
+                    // message lists the expected children. When some children are present, the
+                    // weighted sum must equal the total exactly.
+                    if (intMissingCount == dtCalculation.DefaultView.Count)
+                    {
+                        if (decTotal != 0m)
+                        {
+                            aqr = arq(strTotalElement, ResourceStrings.ckz(-733996802) + strTotalElement + ResourceStrings.ckz(-733996266) + strNodeContext + ResourceStrings.ckz(-733996228) + strChildren.Trim() + ResourceStrings.ckz(-733996222), 25, string.Empty, strAttributeValue, DocumentBase.aj.Summation, strNodeContext, new string[0]);
+                        }
+                    }
+                    else if (decCalculated != decTotal)
+                    {
+                        aqr = arq(strTotalElement, ResourceStrings.ckz(-733996185) + strNodeContext + ResourceStrings.ckz(-733921486), 25, string.Empty, strAttributeValue, DocumentBase.aj.Summation, strNodeContext, new string[0]);
+                    }
+                }
+            }
+        }
+
+        DataView dvResults = aqr.DefaultView;
+        // Results are sorted, and every row of the sorted view is then given a serial number
+        // starting at 1. The sorted copy is returned while aqr keeps its original order.
+        dvResults.Sort = ResourceStrings.ckz(-733939852);
+        for (int c = 0; c < dvResults.Count; c++)
+        {
+            dvResults[c][ResourceStrings.ckz(-733940503)] = c + 1;
+        }
+        return dvResults.ToTable();
+    }
+
+    private int Compare(string str1, string str2)
+    {
+        // Orders two date strings by comparing characters 6-9 first, then 3-4, then 0-1, so a
+        // string laid out as two digits, separator, two digits, separator, four digits sorts by
+        // the last group, then the middle, then the first. Both strings must be at least 10
+        // characters long or string.Compare throws.
+        int result = string.Compare(str1, 6, str2, 6, 4);
+
+        if (result == 0)
+        {
+            result = string.Compare(str1, 3, str2, 3, 2);
+        }
+        if (result == 0)
+        {
+            result = string.Compare(str1, 0, str2, 0, 2);
+        }
+        return result;
+    }
+
+    /// <summary>
+    /// Returns the latest of a comma-separated list of formatted dates. Each entry must match the
+    /// format passed to DateTime.ParseExact and be long enough for Compare; otherwise this throws.
+    /// </summary>
+    public DateTime ParseLatestDate(object contextRef)
+    {
+        string stringDates = ValueConverter.bew(contextRef);
+        string[] elementValues;
+
+        char[] trimMarks = new char[] { ',' };
+        // Trailing commas are trimmed first because callers append a separator after every date,
+        // which would otherwise leave an empty last entry that Compare cannot handle.
+        elementValues = stringDates.Trim(trimMarks).Split(trimMarks);
+        // The start values are the seeds for the running minimum and maximum. Only the maximum is
+        // returned; the minimum is tracked but never used.
+        string minString = ResourceStrings.ckz(-733996150), maxString = ResourceStrings.ckz(-733996101);
+        foreach (var date in elementValues)
+        {
+            if (Compare(date, minString) < 0)
+            {
+                minString = date;
+            }
+
+            if (Compare(date, maxString) > 0)
+            {
+                maxString = date;
+            }
+        }
+
+        // If no entry compares higher than the seed, the seed itself is parsed and returned, so it
+        // must also match the date format.
+        DateTime maximumDate = DateTime.ParseExact(maxString, ResourceStrings.ckz(-733973600), null);
+        return maximumDate;
+    }
+
+    /// <summary>
+    /// Every value must match the configured pattern. For nil-capable or tuple-held elements, the
+    /// error records the parent name as its occurrence.
+    /// </summary>
+    private void funValidatePAN(string strElementId, XmlNodeList objNodes, bool isDocNil)
+    {
+        string strOccurrence = string.Empty;
+        string strPattern = ResourceStrings.ckz(-733996076);
+
+        for (int index = 0; index < objNodes.Count; index++)
+        {
+            // Writes to the shared field strAttribute rather than a local variable.
+            strAttribute = GetNodeAttribute(objNodes[index]);
+            if (isDocNil)
+            {
+                strOccurrence = objNodes[index].ParentNode.Name.Replace(':', '_');
+            }
+            else
+            {
+                strOccurrence = string.Empty;
+            }
+
+            if (!Regex.IsMatch(ValueConverter.bew(objNodes[index].InnerText), strPattern))
+            {
+                arq(strElementId, ResourceStrings.ckz(-733996041) + objNodes[index].InnerText + ResourceStrings.ckz(-733996037) + GetContextRef(objNodes[index]) + ResourceStrings.ckz(-733921486), 13, strOccurrence, strAttribute, DocumentBase.aj.ValidPANNumber, GetContextRef(objNodes[index]), new string[0]);
+            }
+        }
+    }
+
+    /// <summary>
+    /// A value above 100 or below 0 is out of range. beq-style parsing of text that is not numeric
+    /// yields 0, which passes, so only numeric values outside the range are reported.
+    /// </summary>
+    private void funValidatePercent(string strElementId, XmlNodeList objNodes, bool isDocNil)
+    {
+        string strContextRef = string.Empty;
+
+        for (int index = 0; index < objNodes.Count; index++)
+        {
+            strAttribute = GetNodeAttribute(objNodes[index]);
+            strContextRef = GetContextRef(objNodes[index]);
+            if (isDocNil)
+            {
+                // Overwrites the shared strParentOccurrence field, which funAddMissingPeriodRow
+                // reads later.
+                strParentOccurrence = objNodes[index].ParentNode.Name.Replace(':', '_');
+            }
+            else
+            {
+                strParentOccurrence = string.Empty;
+            }
+
+            if (ValueConverter.ber(objNodes[index].InnerText) > 100d || ValueConverter.ber(objNodes[index].InnerText) < 0d)
+            {
+                arq(strElementId, ResourceStrings.ckz(-733996492) + strContextRef, 5, strParentOccurrence, strAttribute, DocumentBase.aj.Percent, strContextRef, new string[0]);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Reports each value that appears more than once within one context. A value occurring k times
+    /// is reported k times, once from each position.
+    /// </summary>
+    private void funValidateUniqueInTuple(string strElementId, string strParentElement, List<string> lstValues, string strContextRef)
+    {
+        bool isDuplicate = false;
+        string strDuplicateValue = string.Empty;
+
+        if (lstValues.Count > 1)
+        {
+            for (int i = 0; i < lstValues.Count; i++)
+            {
+                isDuplicate = false;
+                for (int j = 0; j < lstValues.Count; j++)
+                {
+                    if (i != j && lstValues[i] == lstValues[j])
+                    {
+                        isDuplicate = true;
+                        strDuplicateValue = lstValues[i];
+                        break;
+                    }
+                }
+                if (isDuplicate)
+                {
+                    aqr = arq(strElementId, ResourceStrings.ckz(-733996471) + strDuplicateValue + ResourceStrings.ckz(-733996442) + strParentElement + ResourceStrings.ckz(-733996390) + strContextRef + ResourceStrings.ckz(-733921486), 10, strParentElement.Replace(':', '_'), string.Empty, DocumentBase.aj.ElementUnique_InTuples, strContextRef, new string[0]);
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// Each required child, comma-separated in the target, must appear among the lower-cased child
+    /// names. All missing names are gathered into one error for the tuple.
+    /// </summary>
+    private void funValidateTupleDetails(string strElementId, string strTargetElement, string[] arrChildNames, string strChildContext, string strAttributeValue)
+    {
+        string[] arrRequired = strTargetElement.Split(',');
+        strMissingElements = string.Empty;
+        for (int i = 0; i < arrRequired.Length; i++)
+        {
+            if (Array.IndexOf(arrChildNames, arrRequired[i].ToLower()) == -1)
+            {
+                strMissingElements = strMissingElements + ValueConverter.bew(arrRequired[i]) + ResourceStrings.ckz(-733938543);
+            }
+        }
+        if (strMissingElements.Trim() != string.Empty)
+        {
+            aqr = arq(strElementId, ResourceStrings.ckz(-733975190) + strChildContext + ResourceStrings.ckz(-733975100) + strMissingElements.Trim(), 9, string.Empty, ResourceStrings.ckz(-733943407) + strAttributeValue, DocumentBase.aj.AllDetailsOfTuple, string.Empty, new string[0]);
+        }
+    }
+
+    /// <summary>
+    /// Sums the target fact across tuple instances whose type element matches strTypeValue, within
+    /// the same context. The element must equal that sum when the sum is positive. When no instance
+    /// exists in that context, a positive element is reported as a missing dependency.
+    /// </summary>
+    private void funValidateTypedSummation(string strElementId, string strParentElement, string strTargetElement, string strTypeElement, XmlNodeList objNodes, DataRow objRow, string strTypeValue, string strMessageStart, string strMessageValue, string strMessageTotal)
+    {
+        decimal decTotal = 0m;
+
+        for (int i = 0; i < objNodes.Count; i++)
+        {
+            string strAttributeValue = GetNodeAttribute(objNodes[i]);
+            string strOccurrence = GetOccurrence(objRow, objNodes[i]);
+            string strContextRef = GetContextRef(objNodes[i]);
+            XmlNodeList objParentNodes = ard.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973888), strParentElement + ResourceStrings.ckz(-733877437) + strTargetElement, strContextRef), are);
+            if (objParentNodes.Count > 0)
+            {
+                // Reset for each node, so a total never carries over between contexts.
+                decTotal = 0m;
+                for (int j = 0; j < objParentNodes.Count; j++)
+                {
+                    XmlNodeList objTypeNodes = objParentNodes[j].ParentNode.SelectNodes(strTypeElement, are);
+                    if (objTypeNodes.Count > 0 && ValueConverter.bew(objTypeNodes[0].InnerText).ToLower() == strTypeValue)
+                    {
+                        decTotal += ValueConverter.beq(objParentNodes[j].InnerText);
+                    }
+                }
+                if (decTotal > 0m && ValueConverter.beq(objNodes[i].InnerText) != decTotal)
+                {
+                    arq(strElementId, strMessageStart + strElementId + strMessageValue + ValueConverter.beq(objNodes[i].InnerText) + strMessageTotal + decTotal + ResourceStrings.ckz(-733977803) + strParentElement + ResourceStrings.ckz(-733977817) + strContextRef + ResourceStrings.ckz(-733921486), 18, strOccurrence, strAttributeValue, DocumentBase.aj.Summation, strContextRef, new string[0]);
+                }
+            }
+            else if (ValueConverter.beq(objNodes[i].InnerText) > 0m)
+            {
+                arq(strElementId, ResourceStrings.ckz(-733978412) + strElementId + ResourceStrings.ckz(-733977768) + strTargetElement + ResourceStrings.ckz(-733977751) + strContextRef + ResourceStrings.ckz(-733921486), 18, strOccurrence, strAttributeValue, DocumentBase.aj.MandatoryDependency, strContextRef, new string[0]);
+            }
+        }
+    }
+
+    /// <summary>
+    /// The expected amount must equal the sum of both elements in the context. Missing elements
+    /// count as zero.
+    /// </summary>
+    private void funValidatePairSum(string strElementId, string strParentElement, string strFirstElement, string strSecondElement, string strContextRef, decimal decExpected, string strMessagePart)
+    {
+        XmlNodeList objFirstNodes = ard.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973888), strFirstElement, strContextRef), are);
+        XmlNodeList objSecondNodes = ard.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973888), strSecondElement, strContextRef), are);
+        decimal decSum = 0m;
+
+        for (int i = 0; i < objFirstNodes.Count; i++)
+        {
+            decSum += ValueConverter.beq(objFirstNodes[i].InnerText);
+        }
+        for (int i = 0; i < objSecondNodes.Count; i++)
+        {
+            decSum += ValueConverter.beq(objSecondNodes[i].InnerText);
+        }
+        if (decExpected != decSum)
+        {
+            arq(strElementId, ResourceStrings.ckz(-733977967) + strFirstElement + ResourceStrings.ckz(-733977935) + strSecondElement + strMessagePart + strParentElement + ResourceStrings.ckz(-733978481) + strContextRef + ResourceStrings.ckz(-733921486), 18, strParentElement.Replace(':', '_'), string.Empty, DocumentBase.aj.Summation, string.Empty, new string[0]);
+        }
+    }
+
+    /// <summary>
+    /// intMismatchCount and strMismatchContext are shared by reference across the three calls made
+    /// by the caller. They reset only when a type list is found, so they describe the last parent
+    /// whose siblings carried the type.
+    /// </summary>
+    private void funValidateTypedDependency(string strElementId, string strParentElement, XmlNodeList objNodes, string strFirstElement, string strSecondElement, string strTypeValue, ref int intMismatchCount, ref string strMismatchContext)
+    {
+        XmlNodeList objParentNodes = null;
+
+        for (int i = 0; i < objNodes.Count; i++)
+        {
+            objParentNodes = ard.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973888), strParentElement, ResourceStrings.ckz(-733977173), GetContextRef(objNodes[i])), are);
+            if (objParentNodes.Count > 0)
+            {
+                for (int j = 0; j < objParentNodes.Count; j++)
+                {
+                    XmlNodeList objTypeNodes = objParentNodes[j].ParentNode.SelectNodes(strElementId, are);
+                    if (objTypeNodes.Count > 0)
+                    {
+                        intMismatchCount = 0;
+                        strMismatchContext = string.Empty;
+                        for (int k = 0; k < objTypeNodes.Count; k++)
+                        {
+                            if (objTypeNodes[k].InnerText.ToLower() != strTypeValue)
+                            {
+                                intMismatchCount++;
+                                strMismatchContext = GetContextRef(objTypeNodes[k]);
+                            }
+                        }
+                    }
+                }
+            }
+            else if (ValueConverter.beq(objNodes[i].InnerText) > 0m)
+            {
+                arq(strElementId, ResourceStrings.ckz(-733977095) + strFirstElement + ResourceStrings.ckz(-733977111) + strSecondElement + ResourceStrings.ckz(-733977594) + strElementId + ResourceStrings.ckz(-733977554) + GetContextRef(objNodes[i]) + ResourceStrings.ckz(-733974225), 18, strParentElement.Replace(':', '_'), string.Empty, DocumentBase.aj.MandatoryDependency, string.Empty, new string[0]);
+            }
+        }
+
+        // objParentNodes is still null here if objNodes is empty, and .Count would then throw; the
+        // caller only calls this method with a non-empty list. The error is raised only when every
+        // type entry of the last inspected parent differs from the expected value.
+        if (objParentNodes.Count == intMismatchCount && intMismatchCount != 0)
+        {
+            string strMessage = ResourceStrings.ckz(-733977487) + strFirstElement + ResourceStrings.ckz(-733974540) + strSecondElement + ResourceStrings.ckz(-733977504) + strElementId + ResourceStrings.ckz(-733977458) + strMismatchContext + ResourceStrings.ckz(-733921486);
+            DataRow[] arrRows = aqr.Select(ResourceStrings.ckz(-733977385) + strElementId.Replace(':', '_') + ResourceStrings.ckz(-733977394) + strMessage + ResourceStrings.ckz(-733977374) + strParentElement.Replace(':', '_') + ResourceStrings.ckz(-733886953));
+            if (arrRows.Length == 0)
+            {
+                arq(strElementId, strMessage, 18, strParentElement.Replace(':', '_'), string.Empty, DocumentBase.aj.MandatoryDependency, string.Empty, new string[0]);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Adds the missing-period error at most once for each element and message. It reads the shared
+    /// strParentOccurrence, which was last set in the period loop.
+    /// </summary>
+    private void funAddMissingPeriodRow(string strElementName, string strMessage, string strContextRef, string strAttributeValue)
+    {
+        DataRow[] arrRows = aqr.Select(ResourceStrings.ckz(-733996752) + strElementName + ResourceStrings.ckz(-733977394) + strMessage + ResourceStrings.ckz(-733887272));
+        if (arrRows.Length == 0)
+        {
+            arq(strElementName, strMessage, 2, strParentOccurrence, strAttributeValue, DocumentBase.aj.NotInPreviousYear, strContextRef, new string[0]);
+        }
+    }
+
+    /// <summary>
+    /// Reads the header facts that steer every rule: document type, instance or alternate instance
+    /// type, cash-flow type and report nature. Returns true, after logging exactly one error, as
+    /// soon as something needed is missing.
+    /// </summary>
+    private bool CheckDocumentInformation()
+    {
+        XmlNodeList objNodes, objTypeNodes;
+        string strContextKey = string.Empty;
+        ReportContextBuilder objContext = new ReportContextBuilder();
+
+        // When the current instant context is missing, one is built at date aqw and keyed by the
+        // year pair it covers. A previous instant is built the same way at aqy when a previous
+        // duration exists. Both branches set up the one shared ReportContextBuilder object.
+        if (arb == null)
+        {
+            strContextKey = string.Empty;
+            objContext.jw(PeriodKind.Instant);
+            objContext.kc(ValueConverter.bfc(aqw));
+            string strPreviousYear = ValueConverter.bew(aqw.Year - 1);
+            objContext.ju(ResourceStrings.ckz(-733996360) + strPreviousYear + ResourceStrings.ckz(-733996371) + ValueConverter.bew(aqw.Year));
+            strContextKey = ResourceStrings.ckz(-733996360) + strPreviousYear + ResourceStrings.ckz(-733996371) + ValueConverter.bew(aqw.Year);
+            aqs[strContextKey] = objContext;
+            arb = objContext;
+        }
+        if (ara != null && arc == null)
+        {
+            strContextKey = string.Empty;
+            objContext.jw(PeriodKind.Instant);
+            objContext.kc(ValueConverter.bfc(aqy));
+            string strPreviousYear = ValueConverter.bew(aqy.Year - 1);
+            objContext.ju(ResourceStrings.ckz(-733996360) + strPreviousYear + ResourceStrings.ckz(-733996371) + ValueConverter.bew(aqy.Year));
+            strContextKey = ResourceStrings.ckz(-733996360) + strPreviousYear + ResourceStrings.ckz(-733996371) + ValueConverter.bew(aqy.Year);
+            aqs[strContextKey] = objContext;
+            arc = objContext;
+        }
+        // Without the current duration context, nothing can be matched, so the run stops after a
+        // single no-context error that names the date range.
+        if (aqz == null)
+        {
+            arq(ResourceStrings.ckz(-733996335), ResourceStrings.ckz(-733996343) + aqv.ToString(ResourceStrings.ckz(-733973600)) + ResourceStrings.ckz(-733973551) + aqw.ToString(ResourceStrings.ckz(-733973600)) + ResourceStrings.ckz(-733921486), 0, string.Empty, string.Empty, DocumentBase.aj.NoContextFound, string.Empty, new string[0]);
+            return true;
+        }
+
+        objNodes = ard.SelectNodes(ResourceStrings.ckz(-733995745) + aqz.jt() + ResourceStrings.ckz(-733970544), are);
+        if (objNodes.Count == 0)
+        {
+            arq(ResourceStrings.ckz(-733995691), ResourceStrings.ckz(-733995699), 0, string.Empty, string.Empty, DocumentBase.aj.ContentOfReport, string.Empty, new string[0]);
+            return true;
+        }
+        // The document type is taken from the first child's raw text and then replaced by a fixed
+        // code, which bet later reads as type 0 or type 1.
+        strDocumentType = objNodes[0].ChildNodes[0].Value;
+        if (strDocumentType == ResourceStrings.ckz(-733980165))
+        {
+            strDocumentType = ResourceStrings.ckz(-733928504);
+            objTypeNodes = ard.SelectNodes(ResourceStrings.ckz(-733995643) + aqz.jt() + ResourceStrings.ckz(-733970544), are);
+            if (objTypeNodes.Count == 0)
+            {
+                arq(ResourceStrings.ckz(-733995554), ResourceStrings.ckz(-733995534), 0, string.Empty, string.Empty, DocumentBase.aj.TypeOfInstanceDocument, string.Empty, new string[0]);
+                return true;
+            }
+            strInstanceType = objTypeNodes[0].InnerText;
+            objNodes = ard.SelectNodes(ResourceStrings.ckz(-733995983) + aqz.jt() + ResourceStrings.ckz(-733970544), are);
+            if (objNodes.Count == 0)
+            {
+                arq(ResourceStrings.ckz(-733995913), ResourceStrings.ckz(-733995888), 0, string.Empty, string.Empty, DocumentBase.aj.TypeOfCashFlowStatement, string.Empty, new string[0]);
+                return true;
+            }
+            strCashFlowType = objNodes[0].InnerText;
+        }
+        else
+        {
+            strDocumentType = ResourceStrings.ckz(-733879097);
+            objTypeNodes = ard.SelectNodes(ResourceStrings.ckz(-733995812) + aqz.jt() + ResourceStrings.ckz(-733970544), are);
+            if (objTypeNodes.Count == 0)
+            {
+                arq(ResourceStrings.ckz(-733995248), ResourceStrings.ckz(-733995210), 0, string.Empty, string.Empty, DocumentBase.aj.TypeOfInstanceDocument, string.Empty, new string[0]);
+                return true;
+            }
+            strAlternateInstanceType = objTypeNodes[0].InnerText;
+        }
+
+        objNodes = ard.SelectNodes(ResourceStrings.ckz(-733995145) + aqz.jt() + ResourceStrings.ckz(-733970544), are);
+        if (objNodes.Count == 0)
+        {
+            arq(ResourceStrings.ckz(-733995078), ResourceStrings.ckz(-733995055), 0, string.Empty, string.Empty, DocumentBase.aj.NatureOfReport, string.Empty, new string[0]);
+            return true;
+        }
+        strNatureOfReports = objNodes[0].ChildNodes[0].Value;
+        // Sets the scope on aqq. Unlike the local table set in BuildValidationTable, anything that
+        // is not the standalone name counts as consolidated here.
+        if (strNatureOfReports.ToLower() == ValueConverter.bew(EntityScope.Standalone).ToLower())
+        {
+            aqq.agn = EntityScope.Standalone;
+        }
+        else
+        {
+            aqq.agn = EntityScope.Consolidated;
+        }
+        return false;
+    }
+
+    private bool IsApplicable(ValidationTableSet objTables, string strStructure)
+    {
+        // A structure applies when it belongs to the table for the current document type, checked
+        // with cfs for type 0 and cft for type 1.
+        return (objTables.cfs(strStructure) && ValueConverter.bet(strDocumentType) == 0) || (objTables.cft(strStructure) && ValueConverter.bet(strDocumentType) == 1);
+    }
+
+    /// <summary>
+    /// Returns true when the structure should be ignored for this instance type or cash-flow type.
+    /// The pairs match the inline checks in the calculation pass.
+    /// </summary>
+    private bool IsSkippedForInstanceType(string strStructure)
+    {
+        if (strStructure.ToLower() == ResourceStrings.ckz(-733904264).ToLower())
+        {
+            return strInstanceType.ToLower() == ResourceStrings.ckz(-733905886).ToLower();
+        }
+        if (strStructure.ToLower() == ResourceStrings.ckz(-733904215).ToLower())
+        {
+            return strInstanceType.ToLower() == ResourceStrings.ckz(-733905431).ToLower();
+        }
+        if (strStructure.ToLower() == ResourceStrings.ckz(-733902103).ToLower())
+        {
+            return strCashFlowType.ToLower() == ResourceStrings.ckz(-733905762).ToLower();
+        }
+        return strStructure.ToLower() == ResourceStrings.ckz(-733901385).ToLower() && strCashFlowType.ToLower() == ResourceStrings.ckz(-733905782).ToLower();
+    }
+
+    private bool IsSkippedForAlternateType(string strStructure)
+    {
+        if (strStructure.ToLower() == ResourceStrings.ckz(-733939438).ToLower())
+        {
+            return strAlternateInstanceType.ToLower() == ResourceStrings.ckz(-733905812).ToLower();
+        }
+        if (strStructure.ToLower() == ResourceStrings.ckz(-733939383).ToLower())
+        {
+            return strAlternateInstanceType.ToLower() == ResourceStrings.ckz(-733905799).ToLower();
+        }
+        if (strStructure.ToLower() == ResourceStrings.ckz(-733902103).ToLower())
+        {
+            return strCashFlowType.ToLower() == ResourceStrings.ckz(-733905762).ToLower();
+        }
+        return strStructure.ToLower() == ResourceStrings.ckz(-733901385).ToLower() && strCashFlowType.ToLower() == ResourceStrings.ckz(-733905782).ToLower();
+    }
+
+    /// <summary>
+    /// Returns the parent name, with the colon replaced by an underscore, for nil-capable or
+    /// tuple-held elements, and an empty string otherwise. Result rows are matched on this value
+    /// when checking for duplicates.
+    /// </summary>
+    private string GetOccurrence(DataRow objRow, XmlNode objNode)
+    {
+        if (ValueConverter.bep(objRow[ResourceStrings.ckz(-733874842)]))
+        {
+            return objNode.ParentNode.Name.Replace(':', '_');
+        }
+        return string.Empty;
+    }
+
+    private string GetContextRef(XmlNode objNode)
+    {
+        return arr(objNode, ResourceStrings.ckz(-733972186));
+    }
+
+    private string GetNodeAttribute(XmlNode objNode)
+    {
+        return arr(objNode, ResourceStrings.ckz(-733900544));
+    }
+
+    private static string BuildContextXPath(string strPrefix, string strElement, string strContextRef)
+    {
+        return BuildContextXPath(strPrefix, strElement, ResourceStrings.ckz(-733976221), strContextRef);
+    }
+
+    /// <summary>
+    /// Builds the XPath from the prefix, the element, the separator and the context, followed by a
+    /// closing part. The context is inserted as it stands, so a context containing a quote breaks
+    /// the expression.
+    /// </summary>
+    private static string BuildContextXPath(string strPrefix, string strElement, string strSeparator, string strContextRef)
+    {
+        return strPrefix + strElement + strSeparator + strContextRef + ResourceStrings.ckz(-733970544);
+    }
+}
