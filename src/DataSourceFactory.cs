@@ -1,0 +1,15 @@
+/// <summary>
+/// Hands out the rule source.
+/// </summary>
+internal static class DataSourceFactory
+{
+    public static ReportDataSource clc(bool shared)
+    {
+        return new ReportDataSource();
+    }
+
+    public static ReportDataSource Create(bool shared)
+    {
+        return clc(shared);
+    }
+}

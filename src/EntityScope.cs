@@ -1,0 +1,8 @@
+/// <summary>
+/// Whether a report covers the group (consolidated) or the company alone (standalone).
+/// </summary>
+public enum EntityScope
+{
+    Consolidated,
+    Standalone
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// The table set that ValidationResult reads through.
+/// </summary>
+internal sealed class NamespaceTable : ColumnKinds
+{
+}

@@ -1,0 +1,31 @@
+using System;
+
+/// <summary>
+/// One XBRL context: its id, the kind of its period and, for an instant, its date.
+/// </summary>
+internal sealed class ReportContextBuilder
+{
+    private string id = string.Empty;
+    private PeriodKind kind = PeriodKind.Duration;
+    private DateTime instant = DateTime.MinValue;
+
+    public string jt()
+    {
+        return id;
+    }
+
+    public void ju(string contextId)
+    {
+        id = contextId;
+    }
+
+    public void jw(PeriodKind periodKind)
+    {
+        kind = periodKind;
+    }
+
+    public void kc(DateTime date)
+    {
+        instant = date;
+    }
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// The table set that XmlDocumentContext reads through.
+/// </summary>
+internal sealed class XmlCache : ColumnKinds
+{
+}
