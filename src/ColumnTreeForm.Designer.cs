@@ -34,7 +34,7 @@ public sealed partial class ColumnTreeForm : RadForm
     private bool suppressEvents;
     private string validationMessage;
     private int FirstDataColumn;
-    private DataTable clonedTable;
+    internal DataTable ClonedTable;
     internal DataSet dataSet;
     private object editorItems;
     private object previousCellValue;
@@ -70,15 +70,6 @@ public sealed partial class ColumnTreeForm : RadForm
         {
             Logger.vw(error);
         }
-    }
-
-    /// <summary>
-    /// The grid binds the related rows as DataMember "main", so the table bears that name.
-    /// </summary>
-    internal DataTable ClonedTable
-    {
-        get { return clonedTable; }
-        set { clonedTable = value; clonedTable.TableName = "main"; }
     }
 
     private void InitializeComponent()
@@ -142,7 +133,6 @@ public sealed partial class ColumnTreeForm : RadForm
         DataGrid.Size = new Size(876, 498);
         DataGrid.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
         DataGrid.MouseMove += OnGridMouseMove;
-        DataGrid.Click += HidePopupTrees;
         DataGrid.Columns.CollectionChanging += OnColumnsChanging;
         DataGrid.CellClick += OnCellClick;
         DataGrid.EditorRequired += OnEditorRequired;
@@ -297,7 +287,15 @@ public sealed partial class ColumnTreeForm : RadForm
     private GridViewRowInfo FindLinkedRow(GridViewRowInfo row, string part)
     {
         DataRowView rowView = (DataRowView)row.DataBoundItem;
-        return AllRows(DataGrid.Rows).FirstOrDefault(other => other.DataBoundItem is DataRowView && ((DataRowView)other.DataBoundItem).Row != rowView.Row && ValueConverter.ToText(((DataRowView)other.DataBoundItem)["parent_of_fg_id"]) == ValueConverter.ToText(rowView["parent_of_fg_id"]) && ValueConverter.ToText(((DataRowView)other.DataBoundItem)["fg_tuple_id"]) == ValueConverter.ToText(rowView["fg_tuple_id"]) && ValueConverter.ToText(((DataRowView)other.DataBoundItem)["fg_tuple_code"]) == part);
+        foreach (GridViewRowInfo other in AllRows(DataGrid.Rows))
+        {
+            DataRowView otherView = other.DataBoundItem as DataRowView;
+            if (otherView != null && otherView.Row != rowView.Row && ValueConverter.ToText(otherView["fg_tuple_code"]) == part && ValueConverter.ToText(otherView["parent_of_fg_id"]) == ValueConverter.ToText(rowView["parent_of_fg_id"]) && ValueConverter.ToText(otherView["fg_tuple_id"]) == ValueConverter.ToText(rowView["fg_tuple_id"]))
+            {
+                return other;
+            }
+        }
+        return null;
     }
 
     private IEnumerable<GridViewDataColumn> DataColumns()

@@ -126,6 +126,8 @@ public sealed class ExportController : RadForm
         Mode = ValueConverter.bet(report.Rows[0]["mode"]);
         bte = report;
         btp = database.ReadTable("select * from report_row where report_id = @p0", reportId);
+        // The editor lists the rows, and the column form's grid binds their clone as DataMember "main".
+        btp.TableName = "main";
         btq = database.ReadTable("select * from column_layout where owner_id = @p0", bsr);
         SettingsTable = database.ReadTable("select * from report_setting where report_id = @p0", reportId);
         TupleValues = database.ReadTable("select tuple_value from tuple_value where report_id = @p0", reportId);
