@@ -5,6 +5,10 @@ using System.Reflection;
 using Telerik.WinControls.UI;
 using Xunit;
 
+// Windows Forms under Mono fails (the test host may crash) when forms are made on several threads
+// at once, so the test classes, which open forms, run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 /// <summary>
 /// The column trees and the grid editing of ColumnTreeForm, opened as the start opens it, and the
 /// rules they rest on. With the hidden-string stand-in, BuildRelatedData stops at its root-row

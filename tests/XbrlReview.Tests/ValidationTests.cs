@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.IO;
+using System.Linq;
 using Xunit;
 
 public class ValidationTests
@@ -63,5 +64,44 @@ public class ValidationTests
         // A year later neither context of the period is there.
         DataTable missing = new XmlDocumentContext(instance, string.Empty, new DateTime(2024, 4, 1), new DateTime(2025, 3, 31), ConfigurationOptions.Validate).BuildValidationTable();
         Assert.Equal(new object[] { "NoContextFound", "NoContextFound" }, new object[] { missing.Rows[0]["Rule"], missing.Rows[1]["Rule"] });
+    }
+
+    private sealed class RuleProbe : DocumentBase
+    {
+        public RuleProbe(string instance) : base(instance, string.Empty, new DateTime(2023, 4, 1), new DateTime(2024, 3, 31), ConfigurationOptions.Validate)
+        {
+            are = new System.Xml.XmlNamespaceManager(ard.NameTable);
+            are.AddNamespace("in", "http://example.com/in");
+        }
+
+        public DataTable Mandatory(string element, int period, bool isNil)
+        {
+            arn(element, ard.SelectNodes("//" + element, are), period, isNil);
+            return aqr;
+        }
+
+        public bool NonNegative(string element, bool isNil)
+        {
+            return aro(element, ard.SelectNodes("//" + element, are), isNil);
+        }
+    }
+
+    [Fact]
+    public void MandatoryAndNonNegativeChecksReportEachFailingFact()
+    {
+        RuleProbe probe = new RuleProbe(WriteInstance(PeriodContexts, "<in:Revenue contextRef='AsOf'>5</in:Revenue><in:Cash contextRef='AsOf'></in:Cash><in:Loss contextRef='FY'>-3</in:Loss><in:Note contextRef='FY'>n/a</in:Note><in:Tax contextRef='FY' xsi:nil='true'/>"));
+
+        // Revenue is only at the instant, not in the duration; Cash is empty; Tax may be nil.
+        probe.Mandatory("in:Revenue", 2, false);
+        probe.Mandatory("in:Revenue", 1, false);
+        probe.Mandatory("in:Cash", 1, false);
+        DataTable results = probe.Mandatory("in:Tax", 2, true);
+        Assert.Equal(new[] { "in:Revenue|FY", "in:Cash|AsOf" }, results.Rows.Cast<DataRow>().Select(row => row["ElementName"] + "|" + row["Period"]).ToArray());
+
+        Assert.True(probe.NonNegative("in:Revenue", false));
+        Assert.True(probe.NonNegative("in:Tax", true));
+        Assert.False(probe.NonNegative("in:Loss", false));
+        Assert.False(probe.NonNegative("in:Note", false));
+        Assert.Equal(new[] { "Mandatory", "Mandatory", "NonNegativeAndLessThanElement", "NonNegativeAndLessThanElement" }, results.Rows.Cast<DataRow>().Select(row => (string)row["Rule"]).ToArray());
     }
 }
