@@ -70,13 +70,9 @@ internal class ColumnKinds
     public DataTable ReadTable(SqliteConnection connection, string sql, params object[] values)
     {
         using (connection)
-        using (SqliteCommand command = new SqliteCommand(sql, connection))
+        using (SqliteCommand command = Command(connection, sql, values))
         using (SqliteDataAdapter adapter = new SqliteDataAdapter(command))
         {
-            for (int i = 0; i < values.Length; i++)
-            {
-                command.Parameters.AddWithValue("@p" + i, values[i] ?? DBNull.Value);
-            }
             DataTable table = new DataTable();
             adapter.Fill(table);
             return table;
@@ -97,14 +93,20 @@ internal class ColumnKinds
     public void Execute(string sql, params object[] values)
     {
         using (SqliteConnection connection = GetConnection())
-        using (SqliteCommand command = new SqliteCommand(sql, connection))
+        using (SqliteCommand command = Command(connection, sql, values))
         {
-            for (int i = 0; i < values.Length; i++)
-            {
-                command.Parameters.AddWithValue("@p" + i, values[i] ?? DBNull.Value);
-            }
             command.ExecuteNonQuery();
         }
+    }
+
+    private static SqliteCommand Command(SqliteConnection connection, string sql, object[] values)
+    {
+        SqliteCommand command = new SqliteCommand(sql, connection);
+        for (int i = 0; i < values.Length; i++)
+        {
+            command.Parameters.AddWithValue("@p" + i, values[i] ?? DBNull.Value);
+        }
+        return command;
     }
 
     /// <summary>

@@ -165,14 +165,15 @@ public sealed class ExportController : RadForm
     internal void SaveLayout()
     {
         database.Execute("delete from column_layout where owner_id = @p0", bsr);
+        string[] columns = btq.Columns.Cast<DataColumn>().Select(column => column.ColumnName).ToArray();
+        string insert = "insert into column_layout (" + string.Join(", ", columns) + ") values (" + string.Join(", ", columns.Select((column, i) => "@p" + i)) + ")";
         foreach (DataRow row in btq.Rows)
         {
             if (row.RowState == DataRowState.Deleted)
             {
                 continue;
             }
-            string[] columns = btq.Columns.Cast<DataColumn>().Select(column => column.ColumnName).ToArray();
-            database.Execute("insert into column_layout (" + string.Join(", ", columns) + ") values (" + string.Join(", ", columns.Select((column, i) => "@p" + i)) + ")", row.ItemArray);
+            database.Execute(insert, row.ItemArray);
         }
         bso = false;
     }
