@@ -486,12 +486,13 @@ public sealed partial class ColumnTreeForm : RadForm
                         else if (ColumnKinds.IsScalableKind(ValueConverter.ToText(rowView["fg_column_for_dimension_count"])) && ValueConverter.ToInt(activeStore.ScaleList.SelectedItem.Value) > 1 && !ValueConverter.IsBlank(e.Value))
                         {
                             // Writing the cell here raises this handler again with the multiplied
-                            // value; the comparison with previousCellValue, taken in
-                            // OnCellValidating before the edit, is what lets a changed value be
+                            // value; previousCellValue, taken in OnCellValidating before the edit,
+                            // is set to that value first, so the amount compared with it is
                             // multiplied once. Example: scale 1000, typed 5, stored 5000.
-                            if (previousCellValue == null || !previousCellValue.Equals(e.Value))
+                            if (previousCellValue == null || ValueConverter.ToDecimal(previousCellValue) != ValueConverter.ToDecimal(e.Value))
                             {
-                                e.Row.Cells[e.ColumnIndex].Value = ValueConverter.ToDecimal(e.Value) * ValueConverter.ToInt(activeStore.ScaleList.SelectedItem.Value);
+                                previousCellValue = ValueConverter.ToDecimal(e.Value) * ValueConverter.ToInt(activeStore.ScaleList.SelectedItem.Value);
+                                e.Row.Cells[e.ColumnIndex].Value = previousCellValue;
                             }
                         }
 

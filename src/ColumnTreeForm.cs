@@ -267,7 +267,7 @@ public sealed partial class ColumnTreeForm : RadForm
         {
             // At most three levels are built. When more exist, levelCount is capped at 3 and the
             // extra rows are logged and skipped.
-            if (level > 3)
+            if (level > 2)
             {
                 levelCount = 3;
                 Logger.vq(ResourceStrings.ckz(-733966658));
@@ -330,9 +330,9 @@ public sealed partial class ColumnTreeForm : RadForm
                 });
                 tree.NodeRemoved += new RadTreeView.RadTreeViewEventHandler((Object sender, Telerik.WinControls.UI.RadTreeViewEventArgs args) =>
                 {
-                    // The tree comes from the one whose context menu opened last, because the
-                    // event itself is used only for the removed node.
-                    RadTreeView removedFrom = contextTree;
+                    // The tree is the one this handler was added to, whether the node was
+                    // removed from its context menu or otherwise; the event gives the node.
+                    RadTreeView removedFrom = tree;
                     String prefix = ValueConverter.bew(removedFrom.Tag) + ResourceStrings.ckz(-733877878) + ValueConverter.bew(args.Node.Name);
                     // This loop walks backwards because RemoveAt shifts the later columns down.
                     // Walking forwards would skip the column right after each removed one.
@@ -342,7 +342,7 @@ public sealed partial class ColumnTreeForm : RadForm
                         if (DataGrid.Columns[columnIndex].Name.Contains(prefix))
                         {
                             columnName = DataGrid.Columns[columnIndex].Name;
-                            foreach (DataRow row in activeStore.btq.Select(ResourceStrings.ckz(-733966762) + columnName + ResourceStrings.ckz(-733942702) + LanguageCode + ResourceStrings.ckz(-733939462)))
+                            foreach (DataRow row in activeStore.btq.Select(ResourceStrings.ckz(-733966762) + columnName + ResourceStrings.ckz(-733942702) + LanguageCode + ResourceStrings.ckz(-733897064) + ProjectKey + ResourceStrings.ckz(-733939462)))
                             {
                                 row[ResourceStrings.ckz(-733896752)] = 1;
                             }

@@ -398,8 +398,9 @@ public sealed class ExportPreviewForm : RadForm
     }
     private void DListGrid_CellDoubleClick(object sender, GridViewCellEventArgs e)
     {
-        // Double-clicks on the column at index 4 are ignored and never navigate.
-        if (e.ColumnIndex == 4)
+        // Double-clicks on the column at index 4, and on rows with no fact such as the header and
+        // filter rows, are ignored and never navigate.
+        if (e.ColumnIndex == 4 || !(e.Row.DataBoundItem is DataRowView))
         {
             return;
         }
@@ -624,10 +625,9 @@ public sealed class ExportPreviewForm : RadForm
                 e.CellElement.ForeColor = System.Drawing.Color.Black;
                 xButton.AutoSize = false;
                 xButton.Size = new System.Drawing.Size(120, 18);
-                // Children[1] is the second link only when the value-link button was added first.
-                // When vReference is empty, the XPath button is the only child, and index 1 does
-                // not exist.
-                e.CellElement.Children[1].Location = new Point(0, 25);
+                // The XPath link goes below the value link when that was added first; alone, it
+                // takes the top of the cell.
+                xButton.Location = new Point(0, vReference != string.Empty ? 25 : 0);
                 xButton.TextAlignment = System.Drawing.ContentAlignment.MiddleLeft;
                 xButton.ButtonFillElement.NumberOfColors = 1;
                 xButton.ForeColor = System.Drawing.Color.Blue;

@@ -441,10 +441,9 @@ internal sealed class XbrlReportValidator : DocumentBase
                         strAttributeValue = GetNodeAttribute(objNodes[i]);
                         strOccurrence = GetOccurrence(objRow, objNodes[i]);
                         DateTime dtBirth = default(DateTime);
-                        // Compares only the year numbers, so someone born in December who reaches
-                        // 18 later this year already passes in January. Dates that are not in the
-                        // past are skipped, and so is any text that does not parse.
-                        if (DateTime.TryParse(objNodes[i].InnerText, out dtBirth) && dtBirth < SystemDate && ValueConverter.bet(SystemDate.Year) - ValueConverter.bet(dtBirth.Year) < 18)
+                        // Under 18 until the eighteenth birthday. Dates that are not in the past
+                        // are skipped, and so is any text that does not parse.
+                        if (DateTime.TryParse(objNodes[i].InnerText, out dtBirth) && dtBirth < SystemDate && dtBirth.AddYears(18) > SystemDate)
                         {
                             arq(strElementId, ResourceStrings.ckz(-733976423) + GetContextRef(objNodes[i]) + ResourceStrings.ckz(-733921486), 19, strOccurrence, strAttributeValue, DocumentBase.aj.DateBelow18Year, GetContextRef(objNodes[i]), new string[0]);
                         }
@@ -1041,9 +1040,8 @@ internal sealed class XbrlReportValidator : DocumentBase
                             objParentNodes = objNodes[i].ParentNode.SelectNodes(strTargetElement, are);
                             XmlNodeList objSecondNodes = objNodes[i].ParentNode.SelectNodes(strSecondTargetElement, are);
                             // The value must equal target times second target within the same
-                            // tuple. Convert.ToDecimal throws on text that is not numeric, where
-                            // the factor on the other side goes through beq instead.
-                            if (objParentNodes.Count > 0 && objSecondNodes.Count > 0 && Convert.ToDecimal(objParentNodes[0].InnerText) * ValueConverter.beq(objSecondNodes[0].InnerText) != ValueConverter.beq(objNodes[i].InnerText))
+                            // tuple; text that is not numeric counts as 0 on either side.
+                            if (objParentNodes.Count > 0 && objSecondNodes.Count > 0 && ValueConverter.beq(objParentNodes[0].InnerText) * ValueConverter.beq(objSecondNodes[0].InnerText) != ValueConverter.beq(objNodes[i].InnerText))
                             {
                                 aqr = arq(strElementId, ResourceStrings.ckz(-733978116) + strTargetElement + ResourceStrings.ckz(-733978572) + strSecondTargetElement + ResourceStrings.ckz(-733978567) + strNodeContext + ResourceStrings.ckz(-733921486), 14, strOccurrence, strAttributeValue, DocumentBase.aj.Product, strNodeContext, new string[0]);
                             }
@@ -1140,9 +1138,8 @@ internal sealed class XbrlReportValidator : DocumentBase
                     }
                     for (int i = 0; i < objNodes.Count; i++)
                     {
-                        // The containment test works on substrings, so a context whose id is part
-                        // of an id already collected is skipped.
-                        if (!strContexts.Contains(GetContextRef(objNodes[i])))
+                        // Each context id is collected once.
+                        if (Array.IndexOf(strContexts.Split(','), GetContextRef(objNodes[i])) < 0)
                         {
                             strContexts = strContexts + GetContextRef(objNodes[i]) + ResourceStrings.ckz(-733874617);
                         }
@@ -1502,9 +1499,7 @@ internal sealed class XbrlReportValidator : DocumentBase
                 }
                 if (!hasCurrentInstant && hasPreviousInstant)
                 {
-                    // This branch reports the current instant context in the message but passes
-                    // the duration context as the row's context.
-                    funAddMissingPeriodRow(strPeriodElement, ResourceStrings.ckz(-733996993) + arb.jt() + ResourceStrings.ckz(-733921486), aqz.jt(), strAttributeValue);
+                    funAddMissingPeriodRow(strPeriodElement, ResourceStrings.ckz(-733996993) + arb.jt() + ResourceStrings.ckz(-733921486), arb.jt(), strAttributeValue);
                 }
             }
         }
@@ -1940,7 +1935,7 @@ internal sealed class XbrlReportValidator : DocumentBase
 
         // When the current instant context is missing, one is built at date aqw and keyed by the
         // year pair it covers. A previous instant is built the same way at aqy when a previous
-        // duration exists. Both branches set up the one shared ReportContextBuilder object.
+        // duration exists, in a ReportContextBuilder of its own.
         if (arb == null)
         {
             strContextKey = string.Empty;
@@ -1955,6 +1950,7 @@ internal sealed class XbrlReportValidator : DocumentBase
         if (ara != null && arc == null)
         {
             strContextKey = string.Empty;
+            objContext = new ReportContextBuilder();
             objContext.jw(PeriodKind.Instant);
             objContext.kc(ValueConverter.bfc(aqy));
             string strPreviousYear = ValueConverter.bew(aqy.Year - 1);

@@ -84,6 +84,13 @@ public class ReviewPanelTests
         label.Children[1].RaiseClick();
         Assert.Equal("/xbrli:xbrl[1]/in:Revenue[1]", Clipboard.GetText());
         Assert.Equal("Revenue", grid.AskToolTip(label));
+
+        // A fact with no value link gets the XPath link alone.
+        DataTable unlinked = facts.Copy();
+        unlinked.Rows[0]["ValueLink"] = string.Empty;
+        RadGridView unlinkedGrid = OpenPanel(unlinked, out panel);
+        GridDataCellElement xpathOnly = unlinkedGrid.Rows.Single(row => ValueConverter.bew(row.Cells["Row_Num"].Value) == "1").CellElement(unlinkedGrid.Columns["Label"]);
+        Assert.Equal("Copy XPath", xpathOnly.Children.Cast<RadButtonElement>().Single().Text);
     }
 
     [Fact]

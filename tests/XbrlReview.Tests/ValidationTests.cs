@@ -35,6 +35,13 @@ public class ValidationTests
         Assert.Single(results.Rows);
         Assert.Equal("ContentOfReport", results.Rows[0]["Rule"]);
         Assert.Equal(1, results.Rows[0]["Row_Num"]);
+
+        // With only the two years' durations, the missing instants are built each at its own date.
+        XbrlReportValidator validator = new XbrlReportValidator(WriteInstance(Context("FY", "<xbrli:startDate>2023-04-01</xbrli:startDate><xbrli:endDate>2024-03-31</xbrli:endDate>") + Context("PY", "<xbrli:startDate>2022-04-01</xbrli:startDate><xbrli:endDate>2023-03-31</xbrli:endDate>"), string.Empty), string.Empty, new DateTime(2023, 4, 1), new DateTime(2024, 3, 31), ConfigurationOptions.Validate);
+        validator.BuildValidationTable();
+        Func<string, string> instant = name => ((ReportContextBuilder)typeof(DocumentBase).GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(validator)).jt();
+        Assert.EndsWith("2024", instant("arb"));
+        Assert.EndsWith("2023", instant("arc"));
     }
 
     [Fact]
