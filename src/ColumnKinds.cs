@@ -45,7 +45,7 @@ internal class ColumnKinds
 
     private DataTable structures;
 
-    public EntityScope agn = EntityScope.Consolidated;
+    public EntityScope Scope = EntityScope.Consolidated;
 
     public SqliteConnection GetConnection()
     {
@@ -113,7 +113,7 @@ internal class ColumnKinds
     /// The first row that the filter selects, or null. A lookup that may not throw returns null for
     /// a filter the table cannot evaluate.
     /// </summary>
-    public DataRow aig(DataTable table, string filter, bool caseSensitive = false, bool throwOnError = true)
+    public DataRow FindRow(DataTable table, string filter, bool caseSensitive = false, bool throwOnError = true)
     {
         bool wasCaseSensitive = table.CaseSensitive;
         try
@@ -128,7 +128,7 @@ internal class ColumnKinds
             {
                 throw;
             }
-            Logger.vq(error.Message);
+            Logger.Write(error.Message);
             return null;
         }
         finally
@@ -139,20 +139,20 @@ internal class ColumnKinds
 
     public bool IsBatchMode()
     {
-        return ValueConverter.bep(ConfigurationManager.AppSettings["BatchMode"]);
+        return ValueConverter.ToBool(ConfigurationManager.AppSettings["BatchMode"]);
     }
 
     /// <summary>
     /// The schema table, keyed by the element name with '_' for ':'.
     /// </summary>
-    public DataTable ahk()
+    public DataTable GetSchema()
     {
         DataTable table = ReadTable("select * from xbrl_schema");
         table.PrimaryKey = new DataColumn[] { table.Columns["element_key"] };
         return table;
     }
 
-    public DataTable ahn()
+    public DataTable GetScriptData()
     {
         return ReadTable("select * from xbrl_script_data");
     }
@@ -160,7 +160,7 @@ internal class ColumnKinds
     /// <summary>
     /// The structures and the document type (0 or 1) each belongs to, read once.
     /// </summary>
-    public DataTable ahq()
+    public DataTable GetStructures()
     {
         if (structures == null)
         {
@@ -169,7 +169,7 @@ internal class ColumnKinds
         return structures;
     }
 
-    public DataTable ahr()
+    public DataTable GetCalculations()
     {
         return ReadTable("select * from xbrl_calculation");
     }
@@ -190,7 +190,7 @@ internal class ColumnKinds
     /// </summary>
     public static bool HasValueList(string valueList)
     {
-        return !ValueConverter.beo(valueList);
+        return !ValueConverter.IsBlank(valueList);
     }
 
     private static bool Is(string kind, Kind flag)

@@ -64,11 +64,11 @@ public sealed partial class ColumnTreeForm : RadForm
                 SetRowExpanded(row, true);
             }
             BuildPageTrees();
-            cvl();
+            AfterColumnChange();
         }
         catch (Exception error)
         {
-            Logger.vw(error);
+            Logger.WriteError(error);
         }
     }
 
@@ -151,7 +151,7 @@ public sealed partial class ColumnTreeForm : RadForm
     /// <summary>
     /// The drop-down's location on the form, where the trees stand.
     /// </summary>
-    internal Point cvz(RadDropDownList dropDown)
+    internal Point DropDownLocation(RadDropDownList dropDown)
     {
         return PointToClient(dropDown.PointToScreen(Point.Empty));
     }
@@ -161,7 +161,7 @@ public sealed partial class ColumnTreeForm : RadForm
     /// is the node names, the second piece of each pair; a name without the separator is its own
     /// header.
     /// </summary>
-    internal string cvt(string columnName)
+    internal string ColumnHeaderText(string columnName)
     {
         string[] pieces = columnName.Split(new string[] { ResourceStrings.ckz(-733877878) }, StringSplitOptions.None);
         return pieces.Length < 2 ? columnName : string.Join(" / ", pieces.Where((piece, index) => index % 2 == 1));
@@ -171,7 +171,7 @@ public sealed partial class ColumnTreeForm : RadForm
     /// "Column" and the lowest number that no node of the tree bears as name or text, at any depth
     /// and in any case, since edited names are compared that way.
     /// </summary>
-    internal string cvw(RadTreeView tree)
+    internal string NewNodeName(RadTreeView tree)
     {
         List<string> used = AllNodes(tree.Nodes).SelectMany(node => new string[] { node.Name, node.Text }).Select(name => (name ?? string.Empty).ToLower().Trim()).ToList();
         int number = 1;
@@ -189,32 +189,32 @@ public sealed partial class ColumnTreeForm : RadForm
     /// column added from the trees is stored in the list too. A renamed column takes its field and
     /// its stored values along, and a new field gets its stored values.
     /// </summary>
-    internal void cvl()
+    internal void AfterColumnChange()
     {
-        DataRow settingsRow = columnKinds.aig(activeStore.btq, ResourceStrings.ckz(-733886543) + PageName + ResourceStrings.ckz(-733895576) + ProjectKey + ResourceStrings.ckz(-733942702) + LanguageCode + ResourceStrings.ckz(-733966773));
-        List<string> names = settingsRow == null ? new List<string>() : ValueConverter.bew(settingsRow[ResourceStrings.ckz(-733896963)]).Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries).ToList();
+        DataRow settingsRow = columnKinds.FindRow(activeStore.ColumnLayouts, ResourceStrings.ckz(-733886543) + PageName + ResourceStrings.ckz(-733895576) + ProjectKey + ResourceStrings.ckz(-733942702) + LanguageCode + ResourceStrings.ckz(-733966773));
+        List<string> names = settingsRow == null ? new List<string>() : ValueConverter.ToText(settingsRow[ResourceStrings.ckz(-733896963)]).Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries).ToList();
         string prefix = string.Empty;
         for (int level = 1; level < levelCount && prefix != null; level++)
         {
-            prefix = levelTrees[level].SelectedNode == null ? null : prefix + ValueConverter.bew(levelTrees[level].Tag) + ResourceStrings.ckz(-733877878) + levelTrees[level].SelectedNode.Name + ResourceStrings.ckz(-733877878);
+            prefix = levelTrees[level].SelectedNode == null ? null : prefix + ValueConverter.ToText(levelTrees[level].Tag) + ResourceStrings.ckz(-733877878) + levelTrees[level].SelectedNode.Name + ResourceStrings.ckz(-733877878);
         }
         if (prefix != null && levelCount > 0)
         {
-            names.AddRange(AllNodes(levelTrees[levelCount].Nodes).Where(node => node.CheckState == ToggleState.On && ValueConverter.bep(node.Tag)).Select(node => prefix + ValueConverter.bew(levelTrees[levelCount].Tag) + ResourceStrings.ckz(-733877878) + node.Name));
+            names.AddRange(AllNodes(levelTrees[levelCount].Nodes).Where(node => node.CheckState == ToggleState.On && ValueConverter.ToBool(node.Tag)).Select(node => prefix + ValueConverter.ToText(levelTrees[levelCount].Tag) + ResourceStrings.ckz(-733877878) + node.Name));
         }
         bool added = false;
         foreach (string name in names.Distinct())
         {
             if (!DataColumns().Any(column => column.Name == name))
             {
-                DataGrid.Columns.Add(name, ResourceStrings.ckz(-733966782) + cvt(name), name);
+                DataGrid.Columns.Add(name, ResourceStrings.ckz(-733966782) + ColumnHeaderText(name), name);
                 added = true;
             }
         }
         if (added && settingsRow != null)
         {
             settingsRow[ResourceStrings.ckz(-733896963)] = string.Join("|", DataColumns().Select(column => column.Name));
-            activeStore.bso = true;
+            activeStore.HasChanges = true;
         }
         foreach (GridViewDataColumn column in DataColumns())
         {
@@ -246,7 +246,7 @@ public sealed partial class ColumnTreeForm : RadForm
     /// </summary>
     internal void SaveCellValue(int fgId, int reportId, string tupleId, string tupleCode, string columnName, object value, object conceptId, object labelId)
     {
-        columnKinds.Execute("insert into cell_value (report_id, project_key, fg_id, fg_tuple_id, fg_tuple_code, column_name, cell_value, fg_mem_concept_id, fg_mem_label_id) values (@p0, @p1, @p2, @p3, @p4, @p5, @p6, @p7, @p8) on conflict (report_id, project_key, fg_id, column_name) do update set fg_tuple_id = excluded.fg_tuple_id, fg_tuple_code = excluded.fg_tuple_code, cell_value = excluded.cell_value, fg_mem_concept_id = coalesce(excluded.fg_mem_concept_id, fg_mem_concept_id), fg_mem_label_id = coalesce(excluded.fg_mem_label_id, fg_mem_label_id)", reportId, ProjectKey, fgId, tupleId, tupleCode, columnName, ValueConverter.IsNull(value) ? null : ValueConverter.bew(value), conceptId, labelId);
+        columnKinds.Execute("insert into cell_value (report_id, project_key, fg_id, fg_tuple_id, fg_tuple_code, column_name, cell_value, fg_mem_concept_id, fg_mem_label_id) values (@p0, @p1, @p2, @p3, @p4, @p5, @p6, @p7, @p8) on conflict (report_id, project_key, fg_id, column_name) do update set fg_tuple_id = excluded.fg_tuple_id, fg_tuple_code = excluded.fg_tuple_code, cell_value = excluded.cell_value, fg_mem_concept_id = coalesce(excluded.fg_mem_concept_id, fg_mem_concept_id), fg_mem_label_id = coalesce(excluded.fg_mem_label_id, fg_mem_label_id)", reportId, ProjectKey, fgId, tupleId, tupleCode, columnName, ValueConverter.IsNull(value) ? null : ValueConverter.ToText(value), conceptId, labelId);
     }
 
     /// <summary>

@@ -44,7 +44,7 @@ public sealed partial class ColumnTreeForm : RadForm
     {
         // The tree is placed 20 pixels below the drop-down's location and matches its width, so it
         // looks like that list's popup.
-        Point location = cvz(dropDown);
+        Point location = DropDownLocation(dropDown);
         tree.Visible = true;
         tree.Top = location.Y + 20;
         tree.Left = location.X;
@@ -56,7 +56,7 @@ public sealed partial class ColumnTreeForm : RadForm
     {
         Telerik.WinControls.UI.RadDropDownListElement element = (Telerik.WinControls.UI.RadDropDownListElement)sender;
         // The element's AccessibleName carries the level number that selects the matching tree.
-        RadTreeView tree = levelTrees[ValueConverter.bet(element.AccessibleName)];
+        RadTreeView tree = levelTrees[ValueConverter.ToInt(element.AccessibleName)];
         Point clientPoint = tree.PointToClient(Control.MousePosition);
         RadElement hitElement = tree.ElementTree.GetElementAtPoint(clientPoint);
         // If the click landed inside the popup tree, the trees stay open so the user can pick a
@@ -82,7 +82,7 @@ public sealed partial class ColumnTreeForm : RadForm
     {
         // Nodes whose Tag is not true cannot be selected, so fixed heading nodes stay out of the
         // selection.
-        if (args.Node != null && !ValueConverter.bep(args.Node.Tag))
+        if (args.Node != null && !ValueConverter.ToBool(args.Node.Tag))
         {
             args.Cancel = true;
         }
@@ -96,21 +96,21 @@ public sealed partial class ColumnTreeForm : RadForm
         }
         // When an unselectable node is reached, the selection is cleared and the level's drop-down
         // text is emptied, so the list never shows such a node.
-        if (!ValueConverter.bep(args.Node.Tag))
+        if (!ValueConverter.ToBool(args.Node.Tag))
         {
             args.TreeView.SelectedNodes.Clear();
             // The level number is taken from the tree name with a fixed substring removed. Tree
             // names must follow that pattern for the drop-down index to resolve.
-            levelDropDowns[ValueConverter.bet(args.TreeView.Name.Replace(ResourceStrings.ckz(-733966363), String.Empty))].Text = String.Empty;
+            levelDropDowns[ValueConverter.ToInt(args.TreeView.Name.Replace(ResourceStrings.ckz(-733966363), String.Empty))].Text = String.Empty;
             return;
         }
         // A checkbox tree can hold several picks, so its drop-down shows no single text.
         if (args.TreeView.CheckBoxes)
         {
-            levelDropDowns[ValueConverter.bet(args.TreeView.Name.Replace(ResourceStrings.ckz(-733966363), String.Empty))].Text = String.Empty;
+            levelDropDowns[ValueConverter.ToInt(args.TreeView.Name.Replace(ResourceStrings.ckz(-733966363), String.Empty))].Text = String.Empty;
             return;
         }
-        levelDropDowns[ValueConverter.bet(args.TreeView.Name.Replace(ResourceStrings.ckz(-733966363), String.Empty))].Text = args.TreeView.SelectedNode.Text;
+        levelDropDowns[ValueConverter.ToInt(args.TreeView.Name.Replace(ResourceStrings.ckz(-733966363), String.Empty))].Text = args.TreeView.SelectedNode.Text;
         // A right-click selects a node while keeping the popup open for the context menu.
         if (MouseButtons == MouseButtons.Right)
         {
@@ -126,12 +126,12 @@ public sealed partial class ColumnTreeForm : RadForm
         RadTreeView tree = args.TreeView;
         // An empty value cancels the edit. So does a value that becomes empty once the listed
         // substrings are stripped.
-        if (ValueConverter.beo(args.NewValue))
+        if (ValueConverter.IsBlank(args.NewValue))
         {
             args.Cancel = true;
             return;
         }
-        String text = ValueConverter.bew(args.NewValue);
+        String text = ValueConverter.ToText(args.NewValue);
         text = text.Replace(ResourceStrings.ckz(-733887272), String.Empty).Replace(ResourceStrings.ckz(-733874617), String.Empty).Replace(ResourceStrings.ckz(-733966354), String.Empty).Replace(ResourceStrings.ckz(-733886897), String.Empty).Replace(ResourceStrings.ckz(-733872746), ResourceStrings.ckz(-733966826)).Replace(ResourceStrings.ckz(-733915064), String.Empty).Replace(ResourceStrings.ckz(-733938022), String.Empty);
         if (text.Length <= 0)
         {
@@ -150,7 +150,7 @@ public sealed partial class ColumnTreeForm : RadForm
         // spaces. The node being edited is skipped so that saving an unchanged name is allowed.
         for (index = 0; index < tree.Nodes.Count; index++)
         {
-            if (!args.Node.Equals(tree.Nodes[index]) && tree.Nodes[index].Text.ToLower().Trim() == ValueConverter.bew(args.NewValue).ToLower().Trim())
+            if (!args.Node.Equals(tree.Nodes[index]) && tree.Nodes[index].Text.ToLower().Trim() == ValueConverter.ToText(args.NewValue).ToLower().Trim())
             {
                 args.Cancel = true;
                 validationMessage = ResourceStrings.ckz(-733966822);
@@ -159,11 +159,11 @@ public sealed partial class ColumnTreeForm : RadForm
         }
         if (!args.TreeView.CheckBoxes)
         {
-            levelDropDowns[ValueConverter.bet(args.TreeView.Name.Replace(ResourceStrings.ckz(-733966363), String.Empty))].Text = args.NewValue.ToString();
+            levelDropDowns[ValueConverter.ToInt(args.TreeView.Name.Replace(ResourceStrings.ckz(-733966363), String.Empty))].Text = args.NewValue.ToString();
         }
         args.Node.Name = args.NewValue.ToString();
-        String oldPrefix = ValueConverter.bew(tree.Tag) + ResourceStrings.ckz(-733877878) + ValueConverter.bew(args.OldValue);
-        String newPrefix = ValueConverter.bew(tree.Tag) + ResourceStrings.ckz(-733877878) + ValueConverter.bew(args.NewValue);
+        String oldPrefix = ValueConverter.ToText(tree.Tag) + ResourceStrings.ckz(-733877878) + ValueConverter.ToText(args.OldValue);
+        String newPrefix = ValueConverter.ToText(tree.Tag) + ResourceStrings.ckz(-733877878) + ValueConverter.ToText(args.NewValue);
         // Grid columns whose name contains the old "tree tag + separator + node name" prefix are
         // renamed in place. Matching is by substring, so every column built under this entry
         // follows the rename, and so does any column that merely contains the prefix.
@@ -177,26 +177,26 @@ public sealed partial class ColumnTreeForm : RadForm
                 // The stored layout rows for this column in the current language and project are
                 // repointed at the new name before the grid column changes. The lookup uses the
                 // old name, so this step must run first.
-                foreach (DataRow row in activeStore.btq.Select(ResourceStrings.ckz(-733966762) + columnName + ResourceStrings.ckz(-733942702) + LanguageCode + ResourceStrings.ckz(-733897064) + ProjectKey + ResourceStrings.ckz(-733939462)))
+                foreach (DataRow row in activeStore.ColumnLayouts.Select(ResourceStrings.ckz(-733966762) + columnName + ResourceStrings.ckz(-733942702) + LanguageCode + ResourceStrings.ckz(-733897064) + ProjectKey + ResourceStrings.ckz(-733939462)))
                 {
                     row[ResourceStrings.ckz(-733897169)] = renamedColumn;
                 }
                 DataGrid.Columns[columnIndex].Name = renamedColumn;
-                DataGrid.Columns[columnIndex].HeaderText = ResourceStrings.ckz(-733966782) + cvt(renamedColumn);
+                DataGrid.Columns[columnIndex].HeaderText = ResourceStrings.ckz(-733966782) + ColumnHeaderText(renamedColumn);
             }
         }
         // A settings row for this page, project and language is created on first use, so the
         // column list always has a row to land in.
-        DataRow settingsRow = columnKinds.aig(activeStore.btq, ResourceStrings.ckz(-733886543) + PageName + ResourceStrings.ckz(-733895576) + ProjectKey + ResourceStrings.ckz(-733942702) + LanguageCode + ResourceStrings.ckz(-733966773));
+        DataRow settingsRow = columnKinds.FindRow(activeStore.ColumnLayouts, ResourceStrings.ckz(-733886543) + PageName + ResourceStrings.ckz(-733895576) + ProjectKey + ResourceStrings.ckz(-733942702) + LanguageCode + ResourceStrings.ckz(-733966773));
         if (settingsRow == null)
         {
-            settingsRow = activeStore.btq.NewRow();
-            activeStore.btq.Rows.Add(settingsRow);
+            settingsRow = activeStore.ColumnLayouts.NewRow();
+            activeStore.ColumnLayouts.Rows.Add(settingsRow);
             settingsRow[ResourceStrings.ckz(-733966485)] = Guid.NewGuid().ToString();
             settingsRow[ResourceStrings.ckz(-733874719)] = PageName;
             settingsRow[ResourceStrings.ckz(-733896795)] = 1;
             settingsRow[ResourceStrings.ckz(-733896991)] = LanguageCode;
-            settingsRow[ResourceStrings.ckz(-733966437)] = activeStore.bsr;
+            settingsRow[ResourceStrings.ckz(-733966437)] = activeStore.OwnerId;
             settingsRow[ResourceStrings.ckz(-733896762)] = ProjectKey;
         }
 
@@ -210,9 +210,9 @@ public sealed partial class ColumnTreeForm : RadForm
         }
         String joined = columnList;
         settingsRow[ResourceStrings.ckz(-733896963)] = columnList = joined.Trim('|');
-        activeStore.bso = true;
+        activeStore.HasChanges = true;
         DataGrid.TableElement.Update(GridUINotifyAction.StateChanged);
-        cvl();
+        AfterColumnChange();
     }
 
     private void HandleNodeEdited(Object sender, TreeNodeEditedEventArgs args)
@@ -225,8 +225,8 @@ public sealed partial class ColumnTreeForm : RadForm
         // Events are suppressed while the node is added and named, so selection handlers do not
         // act on a half-built node.
         suppressEvents = true;
-        Int32 level = ValueConverter.bet(((RadButton)sender).Tag);
-        RadTreeNode node = new RadTreeNode(cvw(levelTrees[level]));
+        Int32 level = ValueConverter.ToInt(((RadButton)sender).Tag);
+        RadTreeNode node = new RadTreeNode(NewNodeName(levelTrees[level]));
         node.Tag = true;
         node.Name = node.Text;
         if (levelTrees[level].CheckBoxes)
@@ -249,13 +249,13 @@ public sealed partial class ColumnTreeForm : RadForm
     {
         // This assumes at least one page row exists, since index 0 is read without a check.
         DataRow[] pageRows = pageTable.Select(ResourceStrings.ckz(-733878344) + PageName + ResourceStrings.ckz(-733887272));
-        titleLabel.Text = ValueConverter.bew(pageRows[0][ResourceStrings.ckz(-733875083)]);
+        titleLabel.Text = ValueConverter.ToText(pageRows[0][ResourceStrings.ckz(-733875083)]);
         DataRow[] levelRows = null;
         // The level rows come from the first page row that has any. The count of those rows
         // becomes the number of levels.
         for (Int32 i = 0; i < pageRows.Length; i++)
         {
-            levelRows = pageTable.Select(ResourceStrings.ckz(-733966737) + ValueConverter.bew(pageRows[i][ResourceStrings.ckz(-733875132)]) + ResourceStrings.ckz(-733966696));
+            levelRows = pageTable.Select(ResourceStrings.ckz(-733966737) + ValueConverter.ToText(pageRows[i][ResourceStrings.ckz(-733875132)]) + ResourceStrings.ckz(-733966696));
             if (levelRows.Length > 0)
             {
                 levelCount = levelRows.Length;
@@ -270,47 +270,47 @@ public sealed partial class ColumnTreeForm : RadForm
             if (level > 2)
             {
                 levelCount = 3;
-                Logger.vq(ResourceStrings.ckz(-733966658));
+                Logger.Write(ResourceStrings.ckz(-733966658));
                 break;
             }
-            DataRow fixedRoot = columnKinds.aig(pageTable, ResourceStrings.ckz(-733966737) + ValueConverter.bew(levelRows[level][ResourceStrings.ckz(-733875132)]) + ResourceStrings.ckz(-733966675));
+            DataRow fixedRoot = columnKinds.FindRow(pageTable, ResourceStrings.ckz(-733966737) + ValueConverter.ToText(levelRows[level][ResourceStrings.ckz(-733875132)]) + ResourceStrings.ckz(-733966675));
             // A level with no fixed root is filled from the stored node list. If it has no source
             // at all, it is logged and left hidden.
             if (fixedRoot == null)
             {
-                if (!ValueConverter.beo(levelRows[level][ResourceStrings.ckz(-733874813)]))
+                if (!ValueConverter.IsBlank(levelRows[level][ResourceStrings.ckz(-733874813)]))
                 {
-                    PopulateTreeNodes(levelTrees[level + 1], ValueConverter.bew(levelRows[level][ResourceStrings.ckz(-733875463)]));
+                    PopulateTreeNodes(levelTrees[level + 1], ValueConverter.ToText(levelRows[level][ResourceStrings.ckz(-733875463)]));
                 }
                 else
                 {
-                    Logger.vq(ResourceStrings.ckz(-733966643));
+                    Logger.Write(ResourceStrings.ckz(-733966643));
                     continue;
                 }
             }
             levelDropDowns[level + 1].Visible = true;
             levelLabels[level + 1].Visible = true;
             RadTreeView tree = levelTrees[level + 1];
-            tree.Tag = ValueConverter.bew(levelRows[level][ResourceStrings.ckz(-733875463)]);
-            levelLabels[level + 1].Text = ValueConverter.bew(levelRows[level][ResourceStrings.ckz(-733875083)]);
+            tree.Tag = ValueConverter.ToText(levelRows[level][ResourceStrings.ckz(-733875463)]);
+            levelLabels[level + 1].Text = ValueConverter.ToText(levelRows[level][ResourceStrings.ckz(-733875083)]);
             // A fixed root is read-only and comes from the page table. Only free-form levels
             // further down get the edit, remove and rename handlers.
             if (fixedRoot != null)
             {
-                RadTreeNode rootNode = new RadTreeNode(ValueConverter.bew(fixedRoot[ResourceStrings.ckz(-733875083)]));
-                rootNode.Name = ValueConverter.bew(fixedRoot[ResourceStrings.ckz(-733875463)]);
-                if (!ValueConverter.bep(fixedRoot[ResourceStrings.ckz(-733966620)]))
+                RadTreeNode rootNode = new RadTreeNode(ValueConverter.ToText(fixedRoot[ResourceStrings.ckz(-733875083)]));
+                rootNode.Name = ValueConverter.ToText(fixedRoot[ResourceStrings.ckz(-733875463)]);
+                if (!ValueConverter.ToBool(fixedRoot[ResourceStrings.ckz(-733966620)]))
                 {
                     rootNode.CheckType = CheckType.None;
                 }
-                rootNode.Tag = ValueConverter.bep(fixedRoot[ResourceStrings.ckz(-733966620)]);
-                if (ValueConverter.bep(fixedRoot[ResourceStrings.ckz(-733966620)]) && ValueConverter.bep(fixedRoot[ResourceStrings.ckz(-733874950)]))
+                rootNode.Tag = ValueConverter.ToBool(fixedRoot[ResourceStrings.ckz(-733966620)]);
+                if (ValueConverter.ToBool(fixedRoot[ResourceStrings.ckz(-733966620)]) && ValueConverter.ToBool(fixedRoot[ResourceStrings.ckz(-733874950)]))
                 {
                     rootNode.AllowDrop = false;
                     rootNode.Text = ResourceStrings.ckz(-733966346) + rootNode.Text;
                 }
                 tree.Nodes.Add(rootNode);
-                LoadChildNodes(tree, rootNode, ValueConverter.bew(fixedRoot[ResourceStrings.ckz(-733875132)]));
+                LoadChildNodes(tree, rootNode, ValueConverter.ToText(fixedRoot[ResourceStrings.ckz(-733875132)]));
             }
             else
             {
@@ -333,7 +333,7 @@ public sealed partial class ColumnTreeForm : RadForm
                     // The tree is the one this handler was added to, whether the node was
                     // removed from its context menu or otherwise; the event gives the node.
                     RadTreeView removedFrom = tree;
-                    String prefix = ValueConverter.bew(removedFrom.Tag) + ResourceStrings.ckz(-733877878) + ValueConverter.bew(args.Node.Name);
+                    String prefix = ValueConverter.ToText(removedFrom.Tag) + ResourceStrings.ckz(-733877878) + ValueConverter.ToText(args.Node.Name);
                     // This loop walks backwards because RemoveAt shifts the later columns down.
                     // Walking forwards would skip the column right after each removed one.
                     for (Int32 columnIndex = DataGrid.ColumnCount - 1; columnIndex >= FirstDataColumn; columnIndex--)
@@ -342,7 +342,7 @@ public sealed partial class ColumnTreeForm : RadForm
                         if (DataGrid.Columns[columnIndex].Name.Contains(prefix))
                         {
                             columnName = DataGrid.Columns[columnIndex].Name;
-                            foreach (DataRow row in activeStore.btq.Select(ResourceStrings.ckz(-733966762) + columnName + ResourceStrings.ckz(-733942702) + LanguageCode + ResourceStrings.ckz(-733897064) + ProjectKey + ResourceStrings.ckz(-733939462)))
+                            foreach (DataRow row in activeStore.ColumnLayouts.Select(ResourceStrings.ckz(-733966762) + columnName + ResourceStrings.ckz(-733942702) + LanguageCode + ResourceStrings.ckz(-733897064) + ProjectKey + ResourceStrings.ckz(-733939462)))
                             {
                                 row[ResourceStrings.ckz(-733896752)] = 1;
                             }
@@ -352,16 +352,16 @@ public sealed partial class ColumnTreeForm : RadForm
                     // The node order is saved after the columns go, so the stored tree order no
                     // longer lists the removed entry.
                     SaveNodeOrder(removedFrom);
-                    DataRow settingsRow = columnKinds.aig(activeStore.btq, ResourceStrings.ckz(-733886543) + PageName + ResourceStrings.ckz(-733895576) + ProjectKey + ResourceStrings.ckz(-733942702) + LanguageCode + ResourceStrings.ckz(-733966773));
+                    DataRow settingsRow = columnKinds.FindRow(activeStore.ColumnLayouts, ResourceStrings.ckz(-733886543) + PageName + ResourceStrings.ckz(-733895576) + ProjectKey + ResourceStrings.ckz(-733942702) + LanguageCode + ResourceStrings.ckz(-733966773));
                     if (settingsRow == null)
                     {
-                        settingsRow = activeStore.btq.NewRow();
-                        activeStore.btq.Rows.Add(settingsRow);
+                        settingsRow = activeStore.ColumnLayouts.NewRow();
+                        activeStore.ColumnLayouts.Rows.Add(settingsRow);
                         settingsRow[ResourceStrings.ckz(-733966485)] = Guid.NewGuid().ToString();
                         settingsRow[ResourceStrings.ckz(-733874719)] = PageName;
                         settingsRow[ResourceStrings.ckz(-733896795)] = 1;
                         settingsRow[ResourceStrings.ckz(-733896991)] = LanguageCode;
-                        settingsRow[ResourceStrings.ckz(-733966437)] = activeStore.bsr;
+                        settingsRow[ResourceStrings.ckz(-733966437)] = activeStore.OwnerId;
                         settingsRow[ResourceStrings.ckz(-733896762)] = ProjectKey;
                     }
                     String columnList = String.Empty;
@@ -371,9 +371,9 @@ public sealed partial class ColumnTreeForm : RadForm
                     }
                     String joined = columnList;
                     settingsRow[ResourceStrings.ckz(-733896963)] = columnList = joined.Trim('|');
-                    activeStore.bso = true;
+                    activeStore.HasChanges = true;
                     DataGrid.TableElement.Update(GridUINotifyAction.StateChanged);
-                    cvl();
+                    AfterColumnChange();
                 });
                 tree.ValueValidating += new TreeNodeValidatingEventHandler(ValidateNodeName);
                 tree.ContextMenuOpening += new TreeViewContextMenuOpeningEventHandler((Object sender, TreeViewContextMenuOpeningEventArgs args) =>
@@ -410,24 +410,24 @@ public sealed partial class ColumnTreeForm : RadForm
         Boolean usedFallback = false;
         // The project-specific node list is tried first, then a shared fallback. When the fallback
         // is used, it is saved back under this project.
-        DataRow row = columnKinds.aig(activeStore.btq, ResourceStrings.ckz(-733886543) + pageName + ResourceStrings.ckz(-733942702) + LanguageCode + ResourceStrings.ckz(-733897064) + ProjectKey + ResourceStrings.ckz(-733966615));
+        DataRow row = columnKinds.FindRow(activeStore.ColumnLayouts, ResourceStrings.ckz(-733886543) + pageName + ResourceStrings.ckz(-733942702) + LanguageCode + ResourceStrings.ckz(-733897064) + ProjectKey + ResourceStrings.ckz(-733966615));
         if (row == null)
         {
             usedFallback = true;
-            row = columnKinds.aig(activeStore.btq, ResourceStrings.ckz(-733886543) + pageName + ResourceStrings.ckz(-733942702) + LanguageCode + ResourceStrings.ckz(-733970164));
+            row = columnKinds.FindRow(activeStore.ColumnLayouts, ResourceStrings.ckz(-733886543) + pageName + ResourceStrings.ckz(-733942702) + LanguageCode + ResourceStrings.ckz(-733970164));
         }
         if (row == null)
         {
             return;
         }
-        String nodeList = ValueConverter.bew(row[ResourceStrings.ckz(-733897040)]);
+        String nodeList = ValueConverter.ToText(row[ResourceStrings.ckz(-733897040)]);
         // Node names are stored separated by "|". Blank entries are skipped, so a trailing or
         // doubled separator adds no node.
         String[] names = nodeList.Split('|');
         for (Int32 i = 0; i < names.Length; i++)
         {
             names[i] = names[i].Trim();
-            if (!ValueConverter.beo(names[i]))
+            if (!ValueConverter.IsBlank(names[i]))
             {
                 RadTreeNode node = new RadTreeNode(names[i]);
                 node.Name = names[i];
@@ -448,19 +448,19 @@ public sealed partial class ColumnTreeForm : RadForm
 
     private void SaveNodeOrder(RadTreeView tree)
     {
-        activeStore.bso = true;
+        activeStore.HasChanges = true;
         // The node order is stored per tree tag, project and language, and a row is created on
         // first save. Saving also marks the store as changed.
-        DataRow row = columnKinds.aig(activeStore.btq, ResourceStrings.ckz(-733886543) + ValueConverter.bew(tree.Tag) + ResourceStrings.ckz(-733895576) + ProjectKey + ResourceStrings.ckz(-733966504) + LanguageCode + ResourceStrings.ckz(-733966615));
+        DataRow row = columnKinds.FindRow(activeStore.ColumnLayouts, ResourceStrings.ckz(-733886543) + ValueConverter.ToText(tree.Tag) + ResourceStrings.ckz(-733895576) + ProjectKey + ResourceStrings.ckz(-733966504) + LanguageCode + ResourceStrings.ckz(-733966615));
         if (row == null)
         {
-            row = activeStore.btq.NewRow();
-            activeStore.btq.Rows.Add(row);
+            row = activeStore.ColumnLayouts.NewRow();
+            activeStore.ColumnLayouts.Rows.Add(row);
             row[ResourceStrings.ckz(-733966485)] = Guid.NewGuid().ToString();
-            row[ResourceStrings.ckz(-733874719)] = ValueConverter.bew(tree.Tag);
+            row[ResourceStrings.ckz(-733874719)] = ValueConverter.ToText(tree.Tag);
             row[ResourceStrings.ckz(-733896795)] = 2;
             row[ResourceStrings.ckz(-733896991)] = LanguageCode;
-            row[ResourceStrings.ckz(-733966437)] = activeStore.bsr;
+            row[ResourceStrings.ckz(-733966437)] = activeStore.OwnerId;
             row[ResourceStrings.ckz(-733896762)] = ProjectKey;
         }
         String order = String.Empty;
@@ -481,38 +481,38 @@ public sealed partial class ColumnTreeForm : RadForm
         DataRow[] rows = pageTable.Select(ResourceStrings.ckz(-733966737) + pageKey + ResourceStrings.ckz(-733970144));
         for (Int32 i = 0; i < rows.Length; i++)
         {
-            RadTreeNode node = new RadTreeNode(ValueConverter.bew(rows[i][ResourceStrings.ckz(-733875083)]));
-            node.Name = ValueConverter.bew(rows[i][ResourceStrings.ckz(-733875463)]);
-            node.Tag = ValueConverter.bep(rows[i][ResourceStrings.ckz(-733966620)]);
-            if (tree.CheckBoxes && !ValueConverter.bep(rows[i][ResourceStrings.ckz(-733966620)]))
+            RadTreeNode node = new RadTreeNode(ValueConverter.ToText(rows[i][ResourceStrings.ckz(-733875083)]));
+            node.Name = ValueConverter.ToText(rows[i][ResourceStrings.ckz(-733875463)]);
+            node.Tag = ValueConverter.ToBool(rows[i][ResourceStrings.ckz(-733966620)]);
+            if (tree.CheckBoxes && !ValueConverter.ToBool(rows[i][ResourceStrings.ckz(-733966620)]))
             {
                 node.CheckType = CheckType.None;
             }
             parent.Nodes.Add(node);
-            LoadChildNodes(tree, node, ValueConverter.bew(rows[i][ResourceStrings.ckz(-733875132)]));
+            LoadChildNodes(tree, node, ValueConverter.ToText(rows[i][ResourceStrings.ckz(-733875132)]));
         }
     }
 
     private void BuildRelatedData()
     {
-        ClonedTable = activeStore.btp.Clone();
+        ClonedTable = activeStore.ReportRows.Clone();
         ClonedTable.BeginLoadData();
         // The root row is searched in the alternate language first, then in the current language,
         // and then under the page name alone.
-        DataRow rootRow = columnKinds.aig(activeStore.btp, ResourceStrings.ckz(-733886543) + RootPageName + ResourceStrings.ckz(-733939518) + AltLanguageCode + ResourceStrings.ckz(-733887272), false, false);
+        DataRow rootRow = columnKinds.FindRow(activeStore.ReportRows, ResourceStrings.ckz(-733886543) + RootPageName + ResourceStrings.ckz(-733939518) + AltLanguageCode + ResourceStrings.ckz(-733887272), false, false);
         if (rootRow == null)
         {
-            rootRow = columnKinds.aig(activeStore.btp, ResourceStrings.ckz(-733886543) + RootPageName + ResourceStrings.ckz(-733939518) + LanguageCode + ResourceStrings.ckz(-733887272), false, false);
+            rootRow = columnKinds.FindRow(activeStore.ReportRows, ResourceStrings.ckz(-733886543) + RootPageName + ResourceStrings.ckz(-733939518) + LanguageCode + ResourceStrings.ckz(-733887272), false, false);
         }
         if (rootRow == null)
         {
-            rootRow = columnKinds.aig(activeStore.btp, ResourceStrings.ckz(-733886543) + RootPageName + ResourceStrings.ckz(-733886953));
+            rootRow = columnKinds.FindRow(activeStore.ReportRows, ResourceStrings.ckz(-733886543) + RootPageName + ResourceStrings.ckz(-733886953));
         }
         ClonedTable.ImportRow(rootRow);
         // The root's parent is cleared so that the self-relation added below treats it as the top
         // row.
         ClonedTable.Rows[0][ResourceStrings.ckz(-733875097)] = DBNull.Value;
-        ImportChildRows(ValueConverter.bet(rootRow[ResourceStrings.ckz(-733900544)]));
+        ImportChildRows(ValueConverter.ToInt(rootRow[ResourceStrings.ckz(-733900544)]));
         ClonedTable.EndLoadData();
         // The primary key and relation are set after EndLoadData, once all the rows are imported.
         ClonedTable.PrimaryKey = new DataColumn[1] { ClonedTable.Columns[ResourceStrings.ckz(-733900544)] };
@@ -525,11 +525,11 @@ public sealed partial class ColumnTreeForm : RadForm
     {
         // Rows are imported recursively, depth first, keeping only rows for this page under each
         // parent id.
-        DataRow[] rows = activeStore.btp.Select(ResourceStrings.ckz(-733970098) + parentId + ResourceStrings.ckz(-733970050) + PageName + ResourceStrings.ckz(-733970030));
+        DataRow[] rows = activeStore.ReportRows.Select(ResourceStrings.ckz(-733970098) + parentId + ResourceStrings.ckz(-733970050) + PageName + ResourceStrings.ckz(-733970030));
         for (Int32 i = 0; i < rows.Length; i++)
         {
             ClonedTable.ImportRow(rows[i]);
-            ImportChildRows(ValueConverter.bet(rows[i][ResourceStrings.ckz(-733900544)]));
+            ImportChildRows(ValueConverter.ToInt(rows[i][ResourceStrings.ckz(-733900544)]));
         }
     }
 }

@@ -3,13 +3,8 @@
 /// </summary>
 internal static class DataSourceFactory
 {
-    public static ReportDataSource clc(bool shared)
-    {
-        return new ReportDataSource();
-    }
-
     public static ReportDataSource Create(bool shared)
     {
-        return clc(shared);
+        return new ReportDataSource();
     }
 }

@@ -12,7 +12,7 @@ internal abstract class DocumentBase
     private const string InstanceNamespace = "http://www.xbrl.org/2003/instance";
     private const string SchemaInstanceNamespace = "http://www.w3.org/2001/XMLSchema-instance";
 
-    public enum aj
+    public enum RuleKind
     {
         AllDetailsOfTuple,
         CompareTotalOfElements,
@@ -51,53 +51,36 @@ internal abstract class DocumentBase
         Validity_Against_SystemDate
     }
 
-    protected internal XmlDocument ard = new XmlDocument();
-    protected internal XmlNamespaceManager are;
-    protected ColumnKinds aqq;
-    protected DataTable aqr = new DataTable();
-    protected Dictionary<string, ReportContextBuilder> aqs = new Dictionary<string, ReportContextBuilder>();
-    protected DateTime aqv;
-    protected DateTime aqw;
-    protected DateTime aqy;
-    protected ReportContextBuilder aqz;
-    protected ReportContextBuilder ara;
-    protected ReportContextBuilder arb;
-    protected ReportContextBuilder arc;
+    protected internal XmlDocument Instance = new XmlDocument();
+    protected internal XmlNamespaceManager lookupNamespaces;
+    protected ColumnKinds tables;
+    protected DataTable results = new DataTable();
+    protected Dictionary<string, ReportContextBuilder> contexts = new Dictionary<string, ReportContextBuilder>();
+    protected DateTime periodStart;
+    protected DateTime periodEnd;
+    protected DateTime previousPeriodEnd;
+    protected ReportContextBuilder currentDuration;
+    protected ReportContextBuilder previousDuration;
+    protected ReportContextBuilder currentInstant;
+    protected ReportContextBuilder previousInstant;
 
     protected DocumentBase(string instancePath, string entryPath, DateTime from, DateTime to, ConfigurationOptions option)
     {
-        ard.Load(instancePath);
-        aqv = from.Date;
-        aqw = to.Date;
-        aqy = aqv.AddDays(-1);
+        Instance.Load(instancePath);
+        periodStart = from.Date;
+        periodEnd = to.Date;
+        previousPeriodEnd = periodStart.AddDays(-1);
         // Column names follow the fields that the review panel binds and reads.
-        aqr.Columns.Add("Row_Num", typeof(int));
-        aqr.Columns.Add("ElementName");
-        aqr.Columns.Add("Value");
-        aqr.Columns.Add("Attribute");
-        aqr.Columns.Add("Occurrence");
-        aqr.Columns.Add("ErrorCode", typeof(int));
-        aqr.Columns.Add("Rule");
-        aqr.Columns.Add("Period");
-        aqr.Columns.Add("Details");
+        results.Columns.Add("Row_Num", typeof(int));
+        results.Columns.Add("ElementName");
+        results.Columns.Add("Value");
+        results.Columns.Add("Attribute");
+        results.Columns.Add("Occurrence");
+        results.Columns.Add("ErrorCode", typeof(int));
+        results.Columns.Add("Rule");
+        results.Columns.Add("Period");
+        results.Columns.Add("Details");
         ReadContexts();
-    }
-
-    protected XmlDocument Instance
-    {
-        get { return ard; }
-    }
-
-    protected XmlNamespaceManager lookupNamespaces
-    {
-        get { return are; }
-        set { are = value; }
-    }
-
-    protected ColumnKinds LocalNames
-    {
-        get { return aqq; }
-        set { aqq = value; }
     }
 
     /// <summary>
@@ -105,24 +88,24 @@ internal abstract class DocumentBase
     /// </summary>
     public virtual DataTable BuildValidationTable()
     {
-        if (aqz == null)
+        if (currentDuration == null)
         {
-            arq("xbrli:context", "No duration context from " + aqv.ToString("yyyy-MM-dd") + " to " + aqw.ToString("yyyy-MM-dd") + " was found.", 0, string.Empty, string.Empty, aj.NoContextFound, string.Empty, new string[0]);
+            AddResult("xbrli:context", "No duration context from " + periodStart.ToString("yyyy-MM-dd") + " to " + periodEnd.ToString("yyyy-MM-dd") + " was found.", 0, string.Empty, string.Empty, RuleKind.NoContextFound, string.Empty, new string[0]);
         }
-        if (arb == null)
+        if (currentInstant == null)
         {
-            arq("xbrli:context", "No instant context at " + aqw.ToString("yyyy-MM-dd") + " was found.", 0, string.Empty, string.Empty, aj.NoContextFound, string.Empty, new string[0]);
+            AddResult("xbrli:context", "No instant context at " + periodEnd.ToString("yyyy-MM-dd") + " was found.", 0, string.Empty, string.Empty, RuleKind.NoContextFound, string.Empty, new string[0]);
         }
-        return aqr;
+        return results;
     }
 
-    protected DataTable arq(string element, string message, int code, string occurrence, string attribute, aj kind, string context, string[] extra)
+    protected DataTable AddResult(string element, string message, int code, string occurrence, string attribute, RuleKind kind, string context, string[] extra)
     {
-        aqr.Rows.Add(aqr.Rows.Count + 1, element, message, attribute, occurrence, code, kind.ToString(), context, string.Join(", ", extra));
-        return aqr;
+        results.Rows.Add(results.Rows.Count + 1, element, message, attribute, occurrence, code, kind.ToString(), context, string.Join(", ", extra));
+        return results;
     }
 
-    protected string arr(XmlNode node, string attribute)
+    protected string AttributeValue(XmlNode node, string attribute)
     {
         XmlAttribute found = node.Attributes == null ? null : node.Attributes[attribute];
         return found == null ? string.Empty : found.Value;
@@ -132,25 +115,25 @@ internal abstract class DocumentBase
     /// The element must be reported in the expected context (1: the current instant, otherwise
     /// the current duration) with a value, unless it may be nil.
     /// </summary>
-    protected void arn(string element, XmlNodeList nodes, int period, bool isNil)
+    protected void CheckMandatory(string element, XmlNodeList nodes, int period, bool isNil)
     {
-        ReportContextBuilder expected = period == 1 ? arb : aqz;
+        ReportContextBuilder expected = period == 1 ? currentInstant : currentDuration;
         bool found = false;
         foreach (XmlNode node in nodes)
         {
-            if (arr(node, "contextRef") != expected.jt())
+            if (AttributeValue(node, "contextRef") != expected.GetId())
             {
                 continue;
             }
             found = true;
             if (node.InnerText.Trim().Length == 0 && !isNil)
             {
-                arq(element, "Element " + element + " has no value in context " + expected.jt() + ".", 3, string.Empty, arr(node, "id"), aj.Mandatory, expected.jt(), new string[0]);
+                AddResult(element, "Element " + element + " has no value in context " + expected.GetId() + ".", 3, string.Empty, AttributeValue(node, "id"), RuleKind.Mandatory, expected.GetId(), new string[0]);
             }
         }
         if (!found)
         {
-            arq(element, "Element " + element + " is mandatory in context " + expected.jt() + ".", 3, string.Empty, string.Empty, aj.Mandatory, expected.jt(), new string[0]);
+            AddResult(element, "Element " + element + " is mandatory in context " + expected.GetId() + ".", 3, string.Empty, string.Empty, RuleKind.Mandatory, expected.GetId(), new string[0]);
         }
     }
 
@@ -158,7 +141,7 @@ internal abstract class DocumentBase
     /// Every value must be a number not below zero; an empty value passes where the element may be
     /// nil. Returns true when all pass.
     /// </summary>
-    protected bool aro(string element, XmlNodeList nodes, bool isNil)
+    protected bool CheckNonNegative(string element, XmlNodeList nodes, bool isNil)
     {
         bool passed = true;
         decimal value;
@@ -172,57 +155,57 @@ internal abstract class DocumentBase
             if (!decimal.TryParse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out value) || value < 0m)
             {
                 passed = false;
-                arq(element, "Value " + text + " of " + element + " in context " + arr(node, "contextRef") + " must be a number not below zero.", 6, string.Empty, arr(node, "id"), aj.NonNegativeAndLessThanElement, arr(node, "contextRef"), new string[0]);
+                AddResult(element, "Value " + text + " of " + element + " in context " + AttributeValue(node, "contextRef") + " must be a number not below zero.", 6, string.Empty, AttributeValue(node, "id"), RuleKind.NonNegativeAndLessThanElement, AttributeValue(node, "contextRef"), new string[0]);
             }
         }
         return passed;
     }
 
     /// <summary>
-    /// Keeps every xbrli:context by id and picks those of the period: the duration from aqv to aqw,
-    /// the instant at aqw, the previous year's duration and the instant at its end. Contexts with a
+    /// Keeps every xbrli:context by id and picks those of the period: the duration from periodStart to periodEnd,
+    /// the instant at periodEnd, the previous year's duration and the instant at its end. Contexts with a
     /// segment or scenario are not the period's own.
     /// </summary>
     private void ReadContexts()
     {
-        XmlNamespaceManager names = new XmlNamespaceManager(ard.NameTable);
+        XmlNamespaceManager names = new XmlNamespaceManager(Instance.NameTable);
         names.AddNamespace("xbrli", InstanceNamespace);
-        foreach (XmlElement context in ard.SelectNodes("//xbrli:context", names))
+        foreach (XmlElement context in Instance.SelectNodes("//xbrli:context", names))
         {
             ReportContextBuilder builder = new ReportContextBuilder();
-            builder.ju(context.GetAttribute("id"));
-            aqs[builder.jt()] = builder;
+            builder.SetId(context.GetAttribute("id"));
+            contexts[builder.GetId()] = builder;
             bool plain = context.SelectSingleNode(".//xbrli:segment|.//xbrli:scenario", names) == null;
             if (context.SelectSingleNode("xbrli:period/xbrli:instant", names) != null)
             {
                 DateTime instant = PeriodDate(context, "xbrli:period/xbrli:instant", names);
-                builder.jw(PeriodKind.Instant);
-                builder.kc(instant);
-                if (plain && builder.jt() != string.Empty)
+                builder.SetPeriodKind(PeriodKind.Instant);
+                builder.SetInstant(instant);
+                if (plain && builder.GetId() != string.Empty)
                 {
-                    if (arb == null && instant == aqw)
+                    if (currentInstant == null && instant == periodEnd)
                     {
-                        arb = builder;
+                        currentInstant = builder;
                     }
-                    if (arc == null && instant == aqy)
+                    if (previousInstant == null && instant == previousPeriodEnd)
                     {
-                        arc = builder;
+                        previousInstant = builder;
                     }
                 }
                 continue;
             }
-            builder.jw(PeriodKind.Duration);
+            builder.SetPeriodKind(PeriodKind.Duration);
             DateTime start = PeriodDate(context, "xbrli:period/xbrli:startDate", names);
             DateTime end = PeriodDate(context, "xbrli:period/xbrli:endDate", names);
-            if (plain && builder.jt() != string.Empty)
+            if (plain && builder.GetId() != string.Empty)
             {
-                if (aqz == null && start == aqv && end == aqw)
+                if (currentDuration == null && start == periodStart && end == periodEnd)
                 {
-                    aqz = builder;
+                    currentDuration = builder;
                 }
-                if (ara == null && start == aqv.AddYears(-1) && end == aqy)
+                if (previousDuration == null && start == periodStart.AddYears(-1) && end == previousPeriodEnd)
                 {
-                    ara = builder;
+                    previousDuration = builder;
                 }
             }
         }
@@ -231,6 +214,6 @@ internal abstract class DocumentBase
     private static DateTime PeriodDate(XmlNode context, string path, XmlNamespaceManager names)
     {
         XmlNode node = context.SelectSingleNode(path, names);
-        return ValueConverter.bfc(node == null ? null : node.InnerText).Date;
+        return ValueConverter.ToDate(node == null ? null : node.InnerText).Date;
     }
 }

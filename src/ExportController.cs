@@ -20,20 +20,20 @@ public sealed class ExportController : RadForm
     private bool filterOn;
 
     // The report details and the names the review's export uses.
-    public DataTable bte = new DataTable();
-    public string bsy = string.Empty;
-    public string bsz = string.Empty;
-    public EntityScope bsp = EntityScope.Consolidated;
+    public DataTable ReportDetails = new DataTable();
+    public string ExportFolder = string.Empty;
+    public string ReportName = string.Empty;
+    public EntityScope ReportScope = EntityScope.Consolidated;
 
     // The report's data that the column trees and the grid edit.
-    public DataTable btp = new DataTable();
-    public DataTable btq = new DataTable();
+    public DataTable ReportRows = new DataTable();
+    public DataTable ColumnLayouts = new DataTable();
     public DataTable SettingsTable = new DataTable();
     public DataTable TupleValues = new DataTable();
     public DataTable CloneValues = new DataTable();
     public RadDropDownList ScaleList = new RadDropDownList();
-    public string bsr = string.Empty;
-    public bool bso;
+    public string OwnerId = string.Empty;
+    public bool HasChanges;
     public int ReportId;
     public string SignDirection = string.Empty;
     public int Mode;
@@ -52,12 +52,6 @@ public sealed class ExportController : RadForm
         Controls.Add(ScaleList);
         ClientSize = new System.Drawing.Size(900, 600);
         Text = "Instance Editor";
-    }
-
-    public bool HasChanges
-    {
-        get { return bso; }
-        set { bso = value; }
     }
 
     /// <summary>
@@ -86,15 +80,15 @@ public sealed class ExportController : RadForm
             string period = context == null ? string.Empty : string.Join(" to ", context.SelectNodes("*").Cast<XmlNode>().Select(date => date.InnerText.Trim()));
             facts.Rows.Add(facts.Rows.Count + 1, link, fact.LocalName, xpath, fact.InnerText.Trim(), fact.Name, fact.GetAttribute("unitRef"), period, string.Empty, string.Empty, string.Empty, path, string.Empty);
         }
-        bsy = Path.GetDirectoryName(path);
-        bsz = Path.GetFileNameWithoutExtension(path);
+        ExportFolder = Path.GetDirectoryName(path);
+        ReportName = Path.GetFileNameWithoutExtension(path);
         XmlNode identifier = document.SelectSingleNode("//xbrli:identifier", names);
-        bte = new DataTable("Report");
-        bte.Columns.Add("report_name");
-        bte.Columns.Add("entity_identifier");
-        bte.Columns.Add("instance_path");
-        bte.Rows.Add(bsz, identifier == null ? string.Empty : identifier.InnerText.Trim(), path);
-        List(facts, "Instance Editor - " + bsz);
+        ReportDetails = new DataTable("Report");
+        ReportDetails.Columns.Add("report_name");
+        ReportDetails.Columns.Add("entity_identifier");
+        ReportDetails.Columns.Add("instance_path");
+        ReportDetails.Rows.Add(ReportName, identifier == null ? string.Empty : identifier.InnerText.Trim(), path);
+        List(facts, "Instance Editor - " + ReportName);
         return facts;
     }
 
@@ -119,29 +113,29 @@ public sealed class ExportController : RadForm
             throw new ArgumentException("Report " + reportId + " is not in the database.");
         }
         ReportId = reportId;
-        bsz = ValueConverter.bew(report.Rows[0]["report_name"]);
-        bsp = ValueConverter.bew(report.Rows[0]["entity_scope"]) == EntityScope.Standalone.ToString() ? EntityScope.Standalone : EntityScope.Consolidated;
-        bsr = ValueConverter.bew(report.Rows[0]["owner_id"]);
-        SignDirection = ValueConverter.bew(report.Rows[0]["sign_direction"]);
-        Mode = ValueConverter.bet(report.Rows[0]["mode"]);
-        bte = report;
-        btp = database.ReadTable("select * from report_row where report_id = @p0", reportId);
+        ReportName = ValueConverter.ToText(report.Rows[0]["report_name"]);
+        ReportScope = ValueConverter.ToText(report.Rows[0]["entity_scope"]) == EntityScope.Standalone.ToString() ? EntityScope.Standalone : EntityScope.Consolidated;
+        OwnerId = ValueConverter.ToText(report.Rows[0]["owner_id"]);
+        SignDirection = ValueConverter.ToText(report.Rows[0]["sign_direction"]);
+        Mode = ValueConverter.ToInt(report.Rows[0]["mode"]);
+        ReportDetails = report;
+        ReportRows = database.ReadTable("select * from report_row where report_id = @p0", reportId);
         // The editor lists the rows, and the column form's grid binds their clone as DataMember "main".
-        btp.TableName = "main";
-        btq = database.ReadTable("select * from column_layout where owner_id = @p0", bsr);
+        ReportRows.TableName = "main";
+        ColumnLayouts = database.ReadTable("select * from column_layout where owner_id = @p0", OwnerId);
         SettingsTable = database.ReadTable("select * from report_setting where report_id = @p0", reportId);
         TupleValues = database.ReadTable("select tuple_value from tuple_value where report_id = @p0", reportId);
         CloneValues = database.ReadTable("select clone_value from clone_value where report_id = @p0", reportId);
         foreach (DataRow factor in database.ReadTable("select factor from scale_factor order by factor").Rows)
         {
-            ScaleList.Items.Add(new RadListDataItem(ValueConverter.bew(factor[0]), factor[0]));
+            ScaleList.Items.Add(new RadListDataItem(ValueConverter.ToText(factor[0]), factor[0]));
         }
         if (ScaleList.Items.Count > 0)
         {
             ScaleList.SelectedIndex = 0;
         }
         ScaleList.Visible = true;
-        List(btp, "Instance Editor - " + bsz);
+        List(ReportRows, "Instance Editor - " + ReportName);
     }
 
     /// <summary>
@@ -153,7 +147,7 @@ public sealed class ExportController : RadForm
         ColumnTreeForm form = new ColumnTreeForm(this, pageName, rootPageName, languageCode, altLanguageCode, projectKey);
         form.FormClosed += delegate(object sender, FormClosedEventArgs e)
         {
-            if (bso)
+            if (HasChanges)
             {
                 SaveLayout();
             }
@@ -164,10 +158,10 @@ public sealed class ExportController : RadForm
 
     internal void SaveLayout()
     {
-        database.Execute("delete from column_layout where owner_id = @p0", bsr);
-        string[] columns = btq.Columns.Cast<DataColumn>().Select(column => column.ColumnName).ToArray();
+        database.Execute("delete from column_layout where owner_id = @p0", OwnerId);
+        string[] columns = ColumnLayouts.Columns.Cast<DataColumn>().Select(column => column.ColumnName).ToArray();
         string insert = "insert into column_layout (" + string.Join(", ", columns) + ") values (" + string.Join(", ", columns.Select((column, i) => "@p" + i)) + ")";
-        foreach (DataRow row in btq.Rows)
+        foreach (DataRow row in ColumnLayouts.Rows)
         {
             if (row.RowState == DataRowState.Deleted)
             {
@@ -175,37 +169,37 @@ public sealed class ExportController : RadForm
             }
             database.Execute(insert, row.ItemArray);
         }
-        bso = false;
+        HasChanges = false;
     }
 
     /// <summary>
     /// Takes the review panel back: it is hidden and the editor comes forward.
     /// </summary>
-    public void ccb(ExportPreviewForm panel)
+    public void TakeBackReview(ExportPreviewForm panel)
     {
         panel.Hide();
         BringForward();
     }
 
-    public void ccc(ConfigurationOptions _option, string value, string elementName)
+    public void GoToFact(ConfigurationOptions _option, string value, string elementName)
     {
-        SelectItem(item => ValueConverter.bew(item["ElementName"]) == elementName && ValueConverter.bew(item["Value"]) == value);
+        SelectItem(item => ValueConverter.ToText(item["ElementName"]) == elementName && ValueConverter.ToText(item["Value"]) == value);
     }
 
-    public void ccd(ConfigurationOptions _option, string rowNumber, string value, string elementName)
+    public void GoToFact(ConfigurationOptions _option, string rowNumber, string value, string elementName)
     {
-        SelectItem(item => ValueConverter.bew(item["Row_Num"]) == rowNumber);
+        SelectItem(item => ValueConverter.ToText(item["Row_Num"]) == rowNumber);
     }
 
-    public void cce(ConfigurationOptions _option, string financeReport, string statement, string label, string rowNumber, string elementName, string value, string detail)
+    public void GoToFact(ConfigurationOptions _option, string financeReport, string statement, string label, string rowNumber, string elementName, string value, string detail)
     {
-        SelectItem(item => ValueConverter.bew(item["Row_Num"]) == rowNumber);
+        SelectItem(item => ValueConverter.ToText(item["Row_Num"]) == rowNumber);
     }
 
     /// <summary>
     /// The review was saved and closed: the editor comes forward.
     /// </summary>
-    public void cch()
+    public void ReviewSaved()
     {
         BringForward();
     }
@@ -213,11 +207,11 @@ public sealed class ExportController : RadForm
     /// <summary>
     /// Switches the editor's filter: on, it lists only the facts of the selected fact's period.
     /// </summary>
-    public void bxk(ConfigurationOptions _option)
+    public void ToggleFilter(ConfigurationOptions _option)
     {
         DataRowView current = itemGrid.CurrentRow == null ? null : itemGrid.CurrentRow.DataBoundItem as DataRowView;
         filterOn = !filterOn && current != null;
-        items.RowFilter = filterOn ? "Period = '" + ValueConverter.bew(current["Period"]).Replace("'", "''") + "'" : string.Empty;
+        items.RowFilter = filterOn ? "Period = '" + ValueConverter.ToText(current["Period"]).Replace("'", "''") + "'" : string.Empty;
     }
 
     /// <summary>
@@ -225,7 +219,7 @@ public sealed class ExportController : RadForm
     /// </summary>
     public void OpenItem(int fgId)
     {
-        SelectItem(item => ValueConverter.bet(item["fg_id"]) == fgId);
+        SelectItem(item => ValueConverter.ToInt(item["fg_id"]) == fgId);
     }
 
     private void List(DataTable table, string title)

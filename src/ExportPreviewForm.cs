@@ -243,7 +243,7 @@ public sealed class ExportPreviewForm : RadForm
             if (AuditTrailForm != null)
             {
                 btnClose.Visible = false;
-                AuditTrailForm.ccb(this);
+                AuditTrailForm.TakeBackReview(this);
             }
         };
         lbl_XBRL_Loading_Status.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
@@ -323,14 +323,14 @@ public sealed class ExportPreviewForm : RadForm
         reportSheet.Cells[1, 0].HorizontalAlignment = CellHorizontalAlignment.Left;
         reportSheet.Cells[1, 0].Value = ResourceStrings.ckz(-733954633);
         reportSheet.Cells[1, 1].HorizontalAlignment = CellHorizontalAlignment.Left;
-        // This reads row 0 of AuditTrailForm.bte, so that table needs at least one row here.
+        // This reads row 0 of AuditTrailForm.ReportDetails, so that table needs at least one row here.
         // AuditTrailForm is dereferenced without a null check, unlike the other handlers.
-        reportSheet.Cells[1, 1].Value = AuditTrailForm.bte.Rows[0][ResourceStrings.ckz(-733886124)];
+        reportSheet.Cells[1, 1].Value = AuditTrailForm.ReportDetails.Rows[0][ResourceStrings.ckz(-733886124)];
         reportSheet.Rows[1].Font = new Font(FontFamily.GenericSansSerif, 9F, FontStyle.Bold);
         reportSheet.Cells[2, 0].HorizontalAlignment = CellHorizontalAlignment.Left;
         reportSheet.Cells[2, 0].Value = ResourceStrings.ckz(-733954644);
         reportSheet.Cells[2, 1].HorizontalAlignment = CellHorizontalAlignment.Left;
-        reportSheet.Cells[2, 1].Value = ValueConverter.bfc(DateTime.Now).ToString(ResourceStrings.ckz(-733954606));
+        reportSheet.Cells[2, 1].Value = ValueConverter.ToDate(DateTime.Now).ToString(ResourceStrings.ckz(-733954606));
         reportSheet.Rows[2].Font = new Font(FontFamily.GenericSansSerif, 9F, FontStyle.Bold);
         reportSheet.Cells[4, 0].HorizontalAlignment = CellHorizontalAlignment.Right;
         reportSheet.Cells[4, 0].Value = ResourceStrings.ckz(-733954572);
@@ -341,9 +341,9 @@ public sealed class ExportPreviewForm : RadForm
         for (rowIndex = 0; rowIndex < DetailsDataTable.Rows.Count; rowIndex++)
         {
             reportSheet.Cells[n, 0].HorizontalAlignment = CellHorizontalAlignment.Right;
-            reportSheet.Cells[n, 0].Value = ValueConverter.bew(DetailsDataTable.Rows[rowIndex][ResourceStrings.ckz(-733940503)]);
-            reportSheet.Cells[n, 1].Value = ValueConverter.bew(DetailsDataTable.Rows[rowIndex][ResourceStrings.ckz(-733939964)]);
-            reportSheet.Cells[n, 2].Value = ValueConverter.bew(DetailsDataTable.Rows[rowIndex][ResourceStrings.ckz(-733939878)]);
+            reportSheet.Cells[n, 0].Value = ValueConverter.ToText(DetailsDataTable.Rows[rowIndex][ResourceStrings.ckz(-733940503)]);
+            reportSheet.Cells[n, 1].Value = ValueConverter.ToText(DetailsDataTable.Rows[rowIndex][ResourceStrings.ckz(-733939964)]);
+            reportSheet.Cells[n, 2].Value = ValueConverter.ToText(DetailsDataTable.Rows[rowIndex][ResourceStrings.ckz(-733939878)]);
             n++;
         }
         reportSheet.Columns[0].Width = 100F;
@@ -361,23 +361,23 @@ public sealed class ExportPreviewForm : RadForm
         {
             // If the stored directory does not exist, the dialog falls back to a fixed folder
             // instead of opening at a missing path.
-            if (Directory.Exists(AuditTrailForm.bsy))
+            if (Directory.Exists(AuditTrailForm.ExportFolder))
             {
-                SaveFileDialog_InstanceReport.InitialDirectory = AuditTrailForm.bsy;
+                SaveFileDialog_InstanceReport.InitialDirectory = AuditTrailForm.ExportFolder;
             }
             else
             {
                 SaveFileDialog_InstanceReport.InitialDirectory = ResourceStrings.ckz(-733890544);
             }
-            // Each Replace strips one fixed substring from AuditTrailForm.bsz before it becomes
+            // Each Replace strips one fixed substring from AuditTrailForm.ReportName before it becomes
             // part of the suggested file name. The order does not matter because each substring is
             // removed with an empty string.
-            reportName = AuditTrailForm.bsz.Replace(ResourceStrings.ckz(-733900510), string.Empty).Replace(ResourceStrings.ckz(-733877437), string.Empty).Replace(ResourceStrings.ckz(-733886897), string.Empty).Replace(ResourceStrings.ckz(-733880938), string.Empty).Replace(ResourceStrings.ckz(-733909181), string.Empty).Replace(ResourceStrings.ckz(-733882324), string.Empty).Replace(ResourceStrings.ckz(-733900391), string.Empty).Replace(ResourceStrings.ckz(-733886905), string.Empty);
+            reportName = AuditTrailForm.ReportName.Replace(ResourceStrings.ckz(-733900510), string.Empty).Replace(ResourceStrings.ckz(-733877437), string.Empty).Replace(ResourceStrings.ckz(-733886897), string.Empty).Replace(ResourceStrings.ckz(-733880938), string.Empty).Replace(ResourceStrings.ckz(-733909181), string.Empty).Replace(ResourceStrings.ckz(-733882324), string.Empty).Replace(ResourceStrings.ckz(-733900391), string.Empty).Replace(ResourceStrings.ckz(-733886905), string.Empty);
             SaveFileDialog_InstanceReport.FileName = string.Concat(new string[] {
                 ResourceStrings.ckz(-733955069),
                 reportName,
                 ResourceStrings.ckz(-733888123),
-                AuditTrailForm.bsp == EntityScope.Consolidated ? ResourceStrings.ckz(-733938976) : ResourceStrings.ckz(-733938954),
+                AuditTrailForm.ReportScope == EntityScope.Consolidated ? ResourceStrings.ckz(-733938976) : ResourceStrings.ckz(-733938954),
                 CI.ToString(),
                 ResourceStrings.ckz(-733888123),
                 DateTime.Now.ToString(ResourceStrings.ckz(-733955016)),
@@ -388,12 +388,12 @@ public sealed class ExportPreviewForm : RadForm
             if (SaveFileDialog_InstanceReport.ShowDialog() == DialogResult.OK && SaveFileDialog_InstanceReport.FileName != string.Empty)
             {
                 ws.SaveExcel(SaveFileDialog_InstanceReport.FileName);
-                Logger.vr(ResourceStrings.ckz(-733954962));
+                Logger.ShowMessage(ResourceStrings.ckz(-733954962));
             }
         }
         catch (Exception ex)
         {
-            Logger.vw(ex);
+            Logger.WriteError(ex);
         }
     }
     private void DListGrid_CellDoubleClick(object sender, GridViewCellEventArgs e)
@@ -418,29 +418,29 @@ public sealed class ExportPreviewForm : RadForm
             // statement, label and element details.
             if (AgentRowView.Row.Table.Columns.Contains("Row_Num"))
             {
-                if (AgentRowView.Row.Table.Columns.Contains("FinanceReport") && (!ValueConverter.beo(AgentRowView["FinanceReport"])))
+                if (AgentRowView.Row.Table.Columns.Contains("FinanceReport") && (!ValueConverter.IsBlank(AgentRowView["FinanceReport"])))
                 {
-                    AuditTrailForm.cce(CI, ValueConverter.bew(AgentRowView["FinanceReport"]), ValueConverter.bew(AgentRowView["_StatementShortName"]), ValueConverter.bew(AgentRowView["Label"]), ValueConverter.bew(AgentRowView["Row_Num"]), ValueConverter.bew(AgentRowView["ElementName"]), ValueConverter.bew(AgentRowView["Value"]), ValueConverter.bew(AgentRowView[ResourceStrings.ckz(-733954715)]));
+                    AuditTrailForm.GoToFact(CI, ValueConverter.ToText(AgentRowView["FinanceReport"]), ValueConverter.ToText(AgentRowView["_StatementShortName"]), ValueConverter.ToText(AgentRowView["Label"]), ValueConverter.ToText(AgentRowView["Row_Num"]), ValueConverter.ToText(AgentRowView["ElementName"]), ValueConverter.ToText(AgentRowView["Value"]), ValueConverter.ToText(AgentRowView[ResourceStrings.ckz(-733954715)]));
                 }
                 else
                 {
-                    AuditTrailForm.ccd(CI, ValueConverter.bew(AgentRowView["Row_Num"]), ValueConverter.bew(AgentRowView["Value"]), ValueConverter.bew(AgentRowView["ElementName"]));
+                    AuditTrailForm.GoToFact(CI, ValueConverter.ToText(AgentRowView["Row_Num"]), ValueConverter.ToText(AgentRowView["Value"]), ValueConverter.ToText(AgentRowView["ElementName"]));
                 }
             }
             else
             {
-                AuditTrailForm.ccc(CI, ValueConverter.bew(AgentRowView["Value"]), ValueConverter.bew(AgentRowView["ElementName"]));
+                AuditTrailForm.GoToFact(CI, ValueConverter.ToText(AgentRowView["Value"]), ValueConverter.ToText(AgentRowView["ElementName"]));
             }
         }
     }
     private void btnSave_Click(object sender, EventArgs e)
     {
-        // The form closes before AuditTrailForm.cch runs, so that call sees the form already
+        // The form closes before AuditTrailForm.ReviewSaved runs, so that call sees the form already
         // closed. This button is also the form's CancelButton, so Esc takes the same path.
         Close();
         if (AuditTrailForm != null)
         {
-            AuditTrailForm.cch();
+            AuditTrailForm.ReviewSaved();
         }
     }
     private void radGridView1_ToolTipTextNeeded(object sender, ToolTipTextNeededEventArgs e)
@@ -464,7 +464,7 @@ public sealed class ExportPreviewForm : RadForm
     {
         if (AuditTrailForm != null)
         {
-            AuditTrailForm.bxk(CI);
+            AuditTrailForm.ToggleFilter(CI);
         }
     }
     private void DListGrid_RowFormatting(object sender, RowFormattingEventArgs e)
@@ -525,7 +525,7 @@ public sealed class ExportPreviewForm : RadForm
                     {
                         gridControl.Cursor = Cursors.Hand;
                         RadButtonElement xxa = (buttonSender as RadButtonElement);
-                        if (ValueConverter.bew(xxa.Tag).Contains("instance.xml"))
+                        if (ValueConverter.ToText(xxa.Tag).Contains("instance.xml"))
                         {
                             xxa.ForeColor = Color.Red;
                             xxa.Font = new Font(xxa.Font, FontStyle.Regular);
@@ -653,7 +653,7 @@ public sealed class ExportPreviewForm : RadForm
         RadButtonElement button = (sender as RadButtonElement);
         // The restore mirrors the hover in the file-link MouseEnter, which recolours only paths
         // containing "instance.xml". Other links are left unchanged in both directions.
-        if (ValueConverter.bew(button.Tag).Contains("instance.xml"))
+        if (ValueConverter.ToText(button.Tag).Contains("instance.xml"))
         {
             button.ForeColor = Color.Blue;
             button.Font = new Font(button.Font, FontStyle.Underline);

@@ -6,25 +6,25 @@ using System.Windows.Forms;
 /// </summary>
 internal static class Logger
 {
-    public static void vq(string message)
+    public static void Write(string message)
     {
         Console.Error.WriteLine(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + " " + message);
     }
 
-    public static void vw(Exception error)
+    public static void WriteError(Exception error)
     {
-        vq(error.ToString());
+        Write(error.ToString());
     }
 
-    public static void vr(string message)
+    public static void ShowMessage(string message)
     {
-        vq(message);
+        Write(message);
         MessageBox.Show(message, Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Information);
     }
 
     public static void ShowWarning(string message)
     {
-        vq(message);
+        Write(message);
         MessageBox.Show(message, Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
     }
 }

@@ -28,7 +28,7 @@ internal static class ReferenceData
         List<string> names = new List<string>();
         foreach (DataRow row in new ColumnKinds().ReadTable("select element_key from reference_name where list_name = @p0", list).Rows)
         {
-            names.Add(ValueConverter.bew(row[0]));
+            names.Add(ValueConverter.ToText(row[0]));
         }
         return names;
     }

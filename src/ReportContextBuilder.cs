@@ -9,22 +9,22 @@ internal sealed class ReportContextBuilder
     private PeriodKind kind = PeriodKind.Duration;
     private DateTime instant = DateTime.MinValue;
 
-    public string jt()
+    public string GetId()
     {
         return id;
     }
 
-    public void ju(string contextId)
+    public void SetId(string contextId)
     {
         id = contextId;
     }
 
-    public void jw(PeriodKind periodKind)
+    public void SetPeriodKind(PeriodKind periodKind)
     {
         kind = periodKind;
     }
 
-    public void kc(DateTime date)
+    public void SetInstant(DateTime date)
     {
         instant = date;
     }

@@ -7,7 +7,7 @@ internal sealed class ReportDataSource
 {
     private readonly ColumnKinds database = new ColumnKinds();
 
-    public DataTable __n4f4da7db261092081918e466(string description)
+    public DataTable GetRules(string description)
     {
         return database.ReadTable("select * from validation_rule where rule_description = @p0 order by rule_order", description);
     }

@@ -7,12 +7,12 @@ using System.Data;
 /// </summary>
 internal class ValidationTableSet : ColumnKinds
 {
-    public bool cfs(string structure)
+    public bool IsPrimaryStructure(string structure)
     {
         return IsOfDocumentType(structure, 0);
     }
 
-    public bool cft(string structure)
+    public bool IsAlternateStructure(string structure)
     {
         return IsOfDocumentType(structure, 1);
     }
@@ -21,17 +21,17 @@ internal class ValidationTableSet : ColumnKinds
     /// A fact is allowed when element_scope lists its element or structure for the report's scope;
     /// outside the expected period context only rows marked any_period allow it.
     /// </summary>
-    public bool __n3acb87f2e76390033ddaa031(string element, string structure, bool inPeriodContext)
+    public bool IsAllowedInScope(string element, string structure, bool inPeriodContext)
     {
-        DataTable rows = ReadTable("select count(*) from element_scope where (element_key = @p0 or structure_name = @p1) and entity_scope = @p2 and (@p3 = 1 or any_period = 1)", element, structure, agn.ToString(), inPeriodContext ? 1 : 0);
-        return ValueConverter.bet(rows.Rows[0][0]) > 0;
+        DataTable rows = ReadTable("select count(*) from element_scope where (element_key = @p0 or structure_name = @p1) and entity_scope = @p2 and (@p3 = 1 or any_period = 1)", element, structure, Scope.ToString(), inPeriodContext ? 1 : 0);
+        return ValueConverter.ToInt(rows.Rows[0][0]) > 0;
     }
 
     private bool IsOfDocumentType(string structure, int documentType)
     {
-        foreach (DataRow row in ahq().Rows)
+        foreach (DataRow row in GetStructures().Rows)
         {
-            if (string.Equals(ValueConverter.bew(row["structure_name"]), structure, StringComparison.OrdinalIgnoreCase) && ValueConverter.bet(row["document_type"]) == documentType)
+            if (string.Equals(ValueConverter.ToText(row["structure_name"]), structure, StringComparison.OrdinalIgnoreCase) && ValueConverter.ToInt(row["document_type"]) == documentType)
             {
                 return true;
             }

@@ -12,27 +12,17 @@ internal static class ValueConverter
         return value == null || value is DBNull;
     }
 
-    public static string bew(object value)
+    public static string ToText(object value)
     {
         return IsNull(value) ? string.Empty : Convert.ToString(value, CultureInfo.InvariantCulture);
     }
 
-    public static string ToText(object value)
-    {
-        return bew(value);
-    }
-
-    public static bool beo(object value)
-    {
-        return bew(value).Trim().Length == 0;
-    }
-
     public static bool IsBlank(object value)
     {
-        return beo(value);
+        return ToText(value).Trim().Length == 0;
     }
 
-    public static decimal beq(object value)
+    public static decimal ToDecimal(object value)
     {
         decimal result;
         if (value is IConvertible && !(value is string) && !IsNull(value))
@@ -46,51 +36,36 @@ internal static class ValueConverter
                 return 0m;
             }
         }
-        return decimal.TryParse(bew(value).Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out result) ? result : 0m;
+        return decimal.TryParse(ToText(value).Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out result) ? result : 0m;
     }
 
-    public static decimal ToDecimal(object value)
+    public static double ToDouble(object value)
     {
-        return beq(value);
-    }
-
-    public static double ber(object value)
-    {
-        return (double)beq(value);
-    }
-
-    public static int bet(object value)
-    {
-        return (int)Math.Truncate(beq(value));
+        return (double)ToDecimal(value);
     }
 
     public static int ToInt(object value)
     {
-        return bet(value);
+        return (int)Math.Truncate(ToDecimal(value));
     }
 
-    public static bool bep(object value)
+    public static bool ToBool(object value)
     {
         bool result;
         if (value is bool)
         {
             return (bool)value;
         }
-        return bool.TryParse(bew(value).Trim(), out result) ? result : beq(value) != 0m;
+        return bool.TryParse(ToText(value).Trim(), out result) ? result : ToDecimal(value) != 0m;
     }
 
-    public static DateTime bfc(object value)
+    public static DateTime ToDate(object value)
     {
         DateTime result;
         if (value is DateTime)
         {
             return (DateTime)value;
         }
-        return DateTime.TryParse(bew(value).Trim(), CultureInfo.InvariantCulture, DateTimeStyles.None, out result) ? result : DateTime.MinValue;
-    }
-
-    public static DateTime ToDate(object value)
-    {
-        return bfc(value);
+        return DateTime.TryParse(ToText(value).Trim(), CultureInfo.InvariantCulture, DateTimeStyles.None, out result) ? result : DateTime.MinValue;
     }
 }

@@ -39,7 +39,7 @@ internal sealed class ValueEditDialog : RadForm
         string[] parts = (tag ?? string.Empty).Split(new char[] { ';' }, 3);
         Text = "Tag value";
         AddBox("plus", "Value", value);
-        AddBox("tag_direction", "Direction", ValueConverter.beo(parts[0]) ? signDirection : parts[0]);
+        AddBox("tag_direction", "Direction", ValueConverter.IsBlank(parts[0]) ? signDirection : parts[0]);
         AddBox("tag_description", "Description", parts.Length > 1 ? parts[1] : string.Empty);
         AddBox("tag_entity_scheme", "Entity scheme", parts.Length > 2 ? parts[2] : string.Empty);
         AddBox("tag_address_company", "Company address", address);

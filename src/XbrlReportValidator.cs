@@ -16,15 +16,15 @@ internal sealed class XbrlReportValidator : DocumentBase
     string strParentOccurrence = string.Empty;
     string strAttribute = string.Empty;
     string strReportingFor = string.Empty;
-    ReportDataSource objDataSource = DataSourceFactory.clc(true);
+    ReportDataSource objDataSource = DataSourceFactory.Create(true);
 
     public XbrlReportValidator(string strFileXBRLPath, string strFileEntryPath, DateTime FromDate, DateTime ToDate, ConfigurationOptions ImportOption) : base(strFileXBRLPath, strFileEntryPath, FromDate, ToDate, ImportOption)
     {
-        aqq = new ValidationTableSet();
-        are = new XmlNamespaceManager(ard.NameTable);
-        are.AddNamespace(ResourceStrings.ckz(-733985652), ResourceStrings.ckz(-733985616));
-        are.AddNamespace(ResourceStrings.ckz(-733973520), ResourceStrings.ckz(-733973532));
-        are.AddNamespace(ResourceStrings.ckz(-733974006), ResourceStrings.ckz(-733973960));
+        tables = new ValidationTableSet();
+        lookupNamespaces = new XmlNamespaceManager(Instance.NameTable);
+        lookupNamespaces.AddNamespace(ResourceStrings.ckz(-733985652), ResourceStrings.ckz(-733985616));
+        lookupNamespaces.AddNamespace(ResourceStrings.ckz(-733973520), ResourceStrings.ckz(-733973532));
+        lookupNamespaces.AddNamespace(ResourceStrings.ckz(-733974006), ResourceStrings.ckz(-733973960));
     }
 
     /// <summary>
@@ -36,32 +36,32 @@ internal sealed class XbrlReportValidator : DocumentBase
         // case the error table already holds that single error, and no rule is run.
         if (CheckDocumentInformation())
         {
-            return aqr;
+            return results;
         }
 
         // Base processing runs only after the header facts have been read. The rule loop below
-        // relies on the contexts (arb, aqz) that are created or confirmed there.
+        // relies on the contexts (currentInstant, currentDuration) that are created or confirmed there.
         base.BuildValidationTable();
 
         ValidationTableSet objValidationTables = new ValidationTableSet();
         // This local table set gets its entity scope from the nature-of-report text. Any value
         // other than the consolidated name counts as standalone here, whereas
         // CheckDocumentInformation defaults to consolidated instead.
-        if (strNatureOfReports.ToLower() == ValueConverter.bew(EntityScope.Consolidated).ToLower())
+        if (strNatureOfReports.ToLower() == ValueConverter.ToText(EntityScope.Consolidated).ToLower())
         {
-            objValidationTables.agn = EntityScope.Consolidated;
+            objValidationTables.Scope = EntityScope.Consolidated;
         }
         else
         {
-            objValidationTables.agn = EntityScope.Standalone;
+            objValidationTables.Scope = EntityScope.Standalone;
         }
 
         string strDescriptionOfLineItem = ResourceStrings.ckz(-733973944);
-        DataTable dtRules = objDataSource.__n4f4da7db261092081918e466(strDescriptionOfLineItem);
-        DataTable dtSchema = aqq.ahk();
-        DataTable dtCalculation = aqq.ahr();
-        DataTable dtScriptData = aqq.ahn();
-        aqq.ahq();
+        DataTable dtRules = objDataSource.GetRules(strDescriptionOfLineItem);
+        DataTable dtSchema = tables.GetSchema();
+        DataTable dtCalculation = tables.GetCalculations();
+        DataTable dtScriptData = tables.GetScriptData();
+        tables.GetStructures();
 
         XmlNodeList objNodes = null;
         XmlNodeList objParentNodes = null;
@@ -88,8 +88,8 @@ internal sealed class XbrlReportValidator : DocumentBase
             for (int num = 0; num < dtRules.Rows.Count; num++)
             {
                 strTargetElement = string.Empty;
-                strRule = ValueConverter.bew(dtRules.Rows[num][ResourceStrings.ckz(-733901574)]);
-                strElementId = ValueConverter.bew(dtRules.Rows[num][ResourceStrings.ckz(-733887296)]);
+                strRule = ValueConverter.ToText(dtRules.Rows[num][ResourceStrings.ckz(-733901574)]);
+                strElementId = ValueConverter.ToText(dtRules.Rows[num][ResourceStrings.ckz(-733887296)]);
                 // The rule table uses a colon in qualified names, but schema keys use an
                 // underscore, so the name is converted before the primary-key lookup. Rules whose
                 // element is not in the schema are skipped.
@@ -100,39 +100,39 @@ internal sealed class XbrlReportValidator : DocumentBase
                 }
 
                 // Period kind 1 means the element is checked against the current instant context
-                // (arb), and 2 means the current duration context (aqz). Anything other than the
+                // (currentInstant), and 2 means the current duration context (currentDuration). Anything other than the
                 // single matching schema value becomes 2.
-                intPeriod = ValueConverter.bew(objRow[ResourceStrings.ckz(-733874859)]).ToLower() == ResourceStrings.ckz(-733900477) ? 1 : 2;
-                strPeriodContext = ValueConverter.bew(intPeriod == 1 ? arb.jt() : aqz.jt());
-                strParentElement = ValueConverter.bew(dtRules.Rows[num][ResourceStrings.ckz(-733886597)]);
+                intPeriod = ValueConverter.ToText(objRow[ResourceStrings.ckz(-733874859)]).ToLower() == ResourceStrings.ckz(-733900477) ? 1 : 2;
+                strPeriodContext = ValueConverter.ToText(intPeriod == 1 ? currentInstant.GetId() : currentDuration.GetId());
+                strParentElement = ValueConverter.ToText(dtRules.Rows[num][ResourceStrings.ckz(-733886597)]);
 
-                if (ValueConverter.bep(objRow[ResourceStrings.ckz(-733874842)]))
+                if (ValueConverter.ToBool(objRow[ResourceStrings.ckz(-733874842)]))
                 {
-                    objNodes = ard.SelectNodes(ResourceStrings.ckz(-733973868) + strElementId, are);
+                    objNodes = Instance.SelectNodes(ResourceStrings.ckz(-733973868) + strElementId, lookupNamespaces);
                 }
                 else
                 {
-                    objNodes = ard.SelectNodes(ResourceStrings.ckz(-733973888) + strElementId, are);
+                    objNodes = Instance.SelectNodes(ResourceStrings.ckz(-733973888) + strElementId, lookupNamespaces);
                 }
 
                 // Indexes [0] with no check for an empty result, so every rule element that is
                 // found in the schema must also have a script-data row, or this throws
                 // IndexOutOfRange.
-                strStructure = ValueConverter.bew(dtScriptData.Select(ResourceStrings.ckz(-733973837) + strElementId.Replace(':', '_') + ResourceStrings.ckz(-733887272))[0][ResourceStrings.ckz(-733875166)]);
+                strStructure = ValueConverter.ToText(dtScriptData.Select(ResourceStrings.ckz(-733973837) + strElementId.Replace(':', '_') + ResourceStrings.ckz(-733887272))[0][ResourceStrings.ckz(-733875166)]);
 
                 // Applicability depends on the document type read in CheckDocumentInformation, so
                 // that method must have run first. BuildValidationTable calls it at the top.
-                if (!IsApplicable(objValidationTables, strStructure) || ValueConverter.bew(strElementId) == string.Empty)
+                if (!IsApplicable(objValidationTables, strStructure) || ValueConverter.ToText(strElementId) == string.Empty)
                 {
                     continue;
                 }
 
                 // The element is treated as nil-capable or tuple-held when its schema flag is set,
-                // and that flag is passed to arn. Document type 0 and type 1 each use their own
+                // and that flag is passed to CheckMandatory. Document type 0 and type 1 each use their own
                 // structure-membership test and skip table.
                 if (strRule == ResourceStrings.ckz(-733969866))
                 {
-                    if (ValueConverter.bep(objRow[ResourceStrings.ckz(-733874842)]))
+                    if (ValueConverter.ToBool(objRow[ResourceStrings.ckz(-733874842)]))
                     {
                         isNil = true;
                     }
@@ -140,24 +140,24 @@ internal sealed class XbrlReportValidator : DocumentBase
                     {
                         isNil = false;
                     }
-                    // Document type 0 is checked with cfs and the primary instance and cash-flow
-                    // skip lists. Type 1 falls through to cft and the alternate skip lists. A
+                    // Document type 0 is checked with IsPrimaryStructure and the primary instance and cash-flow
+                    // skip lists. Type 1 falls through to IsAlternateStructure and the alternate skip lists. A
                     // document never goes through both.
-                    if (objValidationTables.cfs(strStructure) && ValueConverter.bet(strDocumentType) == 0)
+                    if (objValidationTables.IsPrimaryStructure(strStructure) && ValueConverter.ToInt(strDocumentType) == 0)
                     {
                         if (!IsSkippedForInstanceType(strStructure))
                         {
-                            arn(strElementId, objNodes, intPeriod, isNil);
+                            CheckMandatory(strElementId, objNodes, intPeriod, isNil);
                         }
                         continue;
                     }
-                    if (!objValidationTables.cft(strStructure) || ValueConverter.bet(strDocumentType) != 1)
+                    if (!objValidationTables.IsAlternateStructure(strStructure) || ValueConverter.ToInt(strDocumentType) != 1)
                     {
                         continue;
                     }
                     if (!IsSkippedForAlternateType(strStructure))
                     {
-                        arn(strElementId, objNodes, intPeriod, isNil);
+                        CheckMandatory(strElementId, objNodes, intPeriod, isNil);
                     }
                     continue;
                 }
@@ -167,11 +167,11 @@ internal sealed class XbrlReportValidator : DocumentBase
                     strNodeContext = string.Empty;
                     // Under a consolidated report, the names in ReferenceData.SpecialNames are
                     // exempt from this period check.
-                    if (strNatureOfReports.ToLower() == ValueConverter.bew(EntityScope.Consolidated).ToLower() && Array.IndexOf(ReferenceData.SpecialNames, strElementId.Replace(':', '_')) != -1)
+                    if (strNatureOfReports.ToLower() == ValueConverter.ToText(EntityScope.Consolidated).ToLower() && Array.IndexOf(ReferenceData.SpecialNames, strElementId.Replace(':', '_')) != -1)
                     {
                         continue;
                     }
-                    if (objValidationTables.cfs(strStructure) && ValueConverter.bet(strDocumentType) == 0)
+                    if (objValidationTables.IsPrimaryStructure(strStructure) && ValueConverter.ToInt(strDocumentType) == 0)
                     {
                         if (IsSkippedForInstanceType(strStructure))
                         {
@@ -189,27 +189,27 @@ internal sealed class XbrlReportValidator : DocumentBase
                                 strNodeContext = GetContextRef(objNodes[i]);
                                 if (intPeriod == 1)
                                 {
-                                    if (arb.jt() != strNodeContext)
+                                    if (currentInstant.GetId() != strNodeContext)
                                     {
-                                        arq(strElementId, ResourceStrings.ckz(-733972930) + arb.jt() + ResourceStrings.ckz(-733921486), 3, strOccurrence, GetNodeAttribute(objNodes[i]), DocumentBase.aj.Mandatory, arb.jt(), new string[0]);
+                                        AddResult(strElementId, ResourceStrings.ckz(-733972930) + currentInstant.GetId() + ResourceStrings.ckz(-733921486), 3, strOccurrence, GetNodeAttribute(objNodes[i]), DocumentBase.RuleKind.Mandatory, currentInstant.GetId(), new string[0]);
                                     }
                                 }
-                                else if (aqz.jt() != strNodeContext)
+                                else if (currentDuration.GetId() != strNodeContext)
                                 {
-                                    arq(strElementId, ResourceStrings.ckz(-733972930) + aqz.jt() + ResourceStrings.ckz(-733921486), 3, strOccurrence, GetNodeAttribute(objNodes[i]), DocumentBase.aj.Mandatory, aqz.jt(), new string[0]);
+                                    AddResult(strElementId, ResourceStrings.ckz(-733972930) + currentDuration.GetId() + ResourceStrings.ckz(-733921486), 3, strOccurrence, GetNodeAttribute(objNodes[i]), DocumentBase.RuleKind.Mandatory, currentDuration.GetId(), new string[0]);
                                 }
                             }
                             continue;
                         }
                         if (intPeriod == 1)
                         {
-                            arq(strElementId, ResourceStrings.ckz(-733972914) + arb.jt() + ResourceStrings.ckz(-733921486), 3, string.Empty, string.Empty, DocumentBase.aj.Mandatory, arb.jt(), new string[0]);
+                            AddResult(strElementId, ResourceStrings.ckz(-733972914) + currentInstant.GetId() + ResourceStrings.ckz(-733921486), 3, string.Empty, string.Empty, DocumentBase.RuleKind.Mandatory, currentInstant.GetId(), new string[0]);
                             continue;
                         }
-                        arq(strElementId, ResourceStrings.ckz(-733972914) + aqz.jt() + ResourceStrings.ckz(-733921486), 3, string.Empty, string.Empty, DocumentBase.aj.Mandatory, aqz.jt(), new string[0]);
+                        AddResult(strElementId, ResourceStrings.ckz(-733972914) + currentDuration.GetId() + ResourceStrings.ckz(-733921486), 3, string.Empty, string.Empty, DocumentBase.RuleKind.Mandatory, currentDuration.GetId(), new string[0]);
                         continue;
                     }
-                    if (!objValidationTables.cft(strStructure) || ValueConverter.bet(strDocumentType) != 1)
+                    if (!objValidationTables.IsAlternateStructure(strStructure) || ValueConverter.ToInt(strDocumentType) != 1)
                     {
                         continue;
                     }
@@ -225,45 +225,45 @@ internal sealed class XbrlReportValidator : DocumentBase
                             strNodeContext = GetContextRef(objNodes[i]);
                             if (intPeriod == 1)
                             {
-                                if (arb.jt() != strNodeContext)
+                                if (currentInstant.GetId() != strNodeContext)
                                 {
-                                    arq(strElementId, ResourceStrings.ckz(-733972930) + arb.jt(), 3, strOccurrence, GetNodeAttribute(objNodes[i]), DocumentBase.aj.Mandatory, arb.jt(), new string[0]);
+                                    AddResult(strElementId, ResourceStrings.ckz(-733972930) + currentInstant.GetId(), 3, strOccurrence, GetNodeAttribute(objNodes[i]), DocumentBase.RuleKind.Mandatory, currentInstant.GetId(), new string[0]);
                                 }
                             }
-                            else if (aqz.jt() != strNodeContext)
+                            else if (currentDuration.GetId() != strNodeContext)
                             {
-                                arq(strElementId, ResourceStrings.ckz(-733972930) + aqz.jt(), 3, strOccurrence, GetNodeAttribute(objNodes[i]), DocumentBase.aj.Mandatory, aqz.jt(), new string[0]);
+                                AddResult(strElementId, ResourceStrings.ckz(-733972930) + currentDuration.GetId(), 3, strOccurrence, GetNodeAttribute(objNodes[i]), DocumentBase.RuleKind.Mandatory, currentDuration.GetId(), new string[0]);
                             }
                         }
                         continue;
                     }
                     // For document type 1, a missing fact is reported with no context in the
                     // message, unlike the type 0 branch above, which names the expected context.
-                    arq(strElementId, ResourceStrings.ckz(-733972838), 3, string.Empty, string.Empty, DocumentBase.aj.Mandatory, string.Empty, new string[0]);
+                    AddResult(strElementId, ResourceStrings.ckz(-733972838), 3, string.Empty, string.Empty, DocumentBase.RuleKind.Mandatory, string.Empty, new string[0]);
                     continue;
                 }
 
                 if (strRule == ResourceStrings.ckz(-733973856))
                 {
-                    strTargetElement = ValueConverter.bew(dtRules.Rows[num][ResourceStrings.ckz(-733972778)]);
+                    strTargetElement = ValueConverter.ToText(dtRules.Rows[num][ResourceStrings.ckz(-733972778)]);
                     // C# && binds tighter than ||. The rule is skipped when the element is present
                     // at all, or when the report is consolidated and the target matches the
                     // configured name.
-                    if (strNatureOfReports.ToLower() == ValueConverter.bew(EntityScope.Consolidated).ToLower() && strTargetElement == ResourceStrings.ckz(-733972788) || objNodes.Count > 0)
+                    if (strNatureOfReports.ToLower() == ValueConverter.ToText(EntityScope.Consolidated).ToLower() && strTargetElement == ResourceStrings.ckz(-733972788) || objNodes.Count > 0)
                     {
                         continue;
                     }
-                    aqr = arq(strElementId, ResourceStrings.ckz(-733972739), 3, string.Empty, string.Empty, DocumentBase.aj.MandatoryAtLeastOneElement, string.Empty, new string[0]);
+                    results = AddResult(strElementId, ResourceStrings.ckz(-733972739), 3, string.Empty, string.Empty, DocumentBase.RuleKind.MandatoryAtLeastOneElement, string.Empty, new string[0]);
                     continue;
                 }
 
                 if (strRule == ResourceStrings.ckz(-733973795))
                 {
                     bool isEmptyTuple = false;
-                    strTargetElement = ValueConverter.bew(dtRules.Rows[num][ResourceStrings.ckz(-733972778)]);
+                    strTargetElement = ValueConverter.ToText(dtRules.Rows[num][ResourceStrings.ckz(-733972778)]);
                     // Split always returns at least one entry, so the length guard never fires. An
                     // empty target gives one empty name.
-                    string[] arrTargets = ValueConverter.bew(strTargetElement).Split(',');
+                    string[] arrTargets = ValueConverter.ToText(strTargetElement).Split(',');
                     if (arrTargets.Length <= 0)
                     {
                         continue;
@@ -273,10 +273,10 @@ internal sealed class XbrlReportValidator : DocumentBase
                     // first non-empty instance ends the search as not empty.
                     for (int i = 0; i < arrTargets.Length; i++)
                     {
-                        objNodes = ard.SelectNodes(ResourceStrings.ckz(-733973888) + arrTargets[i], are);
+                        objNodes = Instance.SelectNodes(ResourceStrings.ckz(-733973888) + arrTargets[i], lookupNamespaces);
                         if (objNodes.Count > 0)
                         {
-                            objParentNodes = ard.SelectNodes(ResourceStrings.ckz(-733973888) + strElementId, are);
+                            objParentNodes = Instance.SelectNodes(ResourceStrings.ckz(-733973888) + strElementId, lookupNamespaces);
                             if (objParentNodes.Count > 0)
                             {
                                 if (objParentNodes[0].ChildNodes.Count == 0)
@@ -295,7 +295,7 @@ internal sealed class XbrlReportValidator : DocumentBase
                     {
                         continue;
                     }
-                    aqr = arq(strElementId, ResourceStrings.ckz(-733976268), 3, string.Empty, string.Empty, DocumentBase.aj.MandatoryAtLeastOneElement, string.Empty, new string[0]);
+                    results = AddResult(strElementId, ResourceStrings.ckz(-733976268), 3, string.Empty, string.Empty, DocumentBase.RuleKind.MandatoryAtLeastOneElement, string.Empty, new string[0]);
                     continue;
                 }
 
@@ -309,21 +309,21 @@ internal sealed class XbrlReportValidator : DocumentBase
                     for (int i = 0; i < objNodes.Count; i++)
                     {
                         strAttributeValue = GetNodeAttribute(objNodes[i]);
-                        strTargetElement = ValueConverter.bew(dtRules.Rows[num][ResourceStrings.ckz(-733972778)]);
-                        if (ValueConverter.bew(strParentElement) != string.Empty)
+                        strTargetElement = ValueConverter.ToText(dtRules.Rows[num][ResourceStrings.ckz(-733972778)]);
+                        if (ValueConverter.ToText(strParentElement) != string.Empty)
                         {
                             // Rows with a parent element are looked up as siblings under the same
                             // tuple instance. Other rows are looked up anywhere in the document
                             // under the same context.
-                            objParentNodes = objNodes[i].ParentNode.SelectNodes(strTargetElement, are);
+                            objParentNodes = objNodes[i].ParentNode.SelectNodes(strTargetElement, lookupNamespaces);
                         }
                         else
                         {
-                            objParentNodes = ard.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973888), strTargetElement, GetContextRef(objNodes[i])), are);
+                            objParentNodes = Instance.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973888), strTargetElement, GetContextRef(objNodes[i])), lookupNamespaces);
                         }
                         if (objParentNodes.Count == 0)
                         {
-                            arq(strElementId, ResourceStrings.ckz(-733976168) + strTargetElement + ResourceStrings.ckz(-733976155) + GetContextRef(objNodes[i]), 3, strParentElement.Replace(':', '_'), strAttributeValue, DocumentBase.aj.MandatoryDependency, GetContextRef(objNodes[i]), new string[0]);
+                            AddResult(strElementId, ResourceStrings.ckz(-733976168) + strTargetElement + ResourceStrings.ckz(-733976155) + GetContextRef(objNodes[i]), 3, strParentElement.Replace(':', '_'), strAttributeValue, DocumentBase.RuleKind.MandatoryDependency, GetContextRef(objNodes[i]), new string[0]);
                         }
                     }
                     continue;
@@ -335,7 +335,7 @@ internal sealed class XbrlReportValidator : DocumentBase
                     {
                         continue;
                     }
-                    if (ValueConverter.bep(objRow[ResourceStrings.ckz(-733874842)]))
+                    if (ValueConverter.ToBool(objRow[ResourceStrings.ckz(-733874842)]))
                     {
                         isNil = true;
                     }
@@ -343,7 +343,7 @@ internal sealed class XbrlReportValidator : DocumentBase
                     {
                         isNil = false;
                     }
-                    aro(strElementId, objNodes, isNil);
+                    CheckNonNegative(strElementId, objNodes, isNil);
                     continue;
                 }
 
@@ -364,7 +364,7 @@ internal sealed class XbrlReportValidator : DocumentBase
                             strOccurrence = GetOccurrence(objRow, objNodes[i]);
                             if (dtValue > SystemDate)
                             {
-                                arq(strElementId, ResourceStrings.ckz(-733976119) + GetContextRef(objNodes[i]), 16, strOccurrence, strAttributeValue, DocumentBase.aj.Validity_Against_SystemDate, GetContextRef(objNodes[i]), new string[0]);
+                                AddResult(strElementId, ResourceStrings.ckz(-733976119) + GetContextRef(objNodes[i]), 16, strOccurrence, strAttributeValue, DocumentBase.RuleKind.Validity_Against_SystemDate, GetContextRef(objNodes[i]), new string[0]);
                             }
                         }
                     }
@@ -378,7 +378,7 @@ internal sealed class XbrlReportValidator : DocumentBase
                     {
                         continue;
                     }
-                    if (ValueConverter.bep(objRow[ResourceStrings.ckz(-733874842)]))
+                    if (ValueConverter.ToBool(objRow[ResourceStrings.ckz(-733874842)]))
                     {
                         isNil = true;
                     }
@@ -397,18 +397,18 @@ internal sealed class XbrlReportValidator : DocumentBase
                     {
                         continue;
                     }
-                    strTargetElement = ValueConverter.bew(dtRules.Rows[num][ResourceStrings.ckz(-733972778)]);
+                    strTargetElement = ValueConverter.ToText(dtRules.Rows[num][ResourceStrings.ckz(-733972778)]);
                     for (int i = 0; i < objNodes.Count; i++)
                     {
                         strAttributeValue = GetNodeAttribute(objNodes[i]);
                         strOccurrence = GetOccurrence(objRow, objNodes[i]);
-                        strValue = ValueConverter.bew(objNodes[i].InnerText);
+                        strValue = ValueConverter.ToText(objNodes[i].InnerText);
                         // Only the first target fact in the same context is compared. An equal
                         // value is an error because this rule requires the two elements to differ.
-                        objParentNodes = ard.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973868), strTargetElement, GetContextRef(objNodes[i])), are);
+                        objParentNodes = Instance.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973868), strTargetElement, GetContextRef(objNodes[i])), lookupNamespaces);
                         if (objParentNodes.Count > 0 && strValue == objParentNodes[0].InnerText)
                         {
-                            aqr = arq(strElementId, ResourceStrings.ckz(-733976566) + strTargetElement + ResourceStrings.ckz(-733976485), 11, strOccurrence, strAttributeValue, DocumentBase.aj.DifferentFrom_TargetElement, GetContextRef(objParentNodes[0]), new string[0]);
+                            results = AddResult(strElementId, ResourceStrings.ckz(-733976566) + strTargetElement + ResourceStrings.ckz(-733976485), 11, strOccurrence, strAttributeValue, DocumentBase.RuleKind.DifferentFrom_TargetElement, GetContextRef(objParentNodes[0]), new string[0]);
                         }
                     }
                     continue;
@@ -421,10 +421,10 @@ internal sealed class XbrlReportValidator : DocumentBase
                         // Compared against a fixed upper-case code, so the filed value's case does
                         // not matter, while leading or trailing spaces still count as a mismatch.
                         // Empty values are flagged too.
-                        if (ValueConverter.bew(objNodes[i].InnerText).ToUpper() != ResourceStrings.ckz(-733903255))
+                        if (ValueConverter.ToText(objNodes[i].InnerText).ToUpper() != ResourceStrings.ckz(-733903255))
                         {
                             strOccurrence = GetOccurrence(objRow, objNodes[i]);
-                            arq(strElementId, ResourceStrings.ckz(-733976500) + GetContextRef(objNodes[i]) + ResourceStrings.ckz(-733921486), 3, strOccurrence, GetNodeAttribute(objNodes[i]), DocumentBase.aj.IndianCurrencyCode, GetContextRef(objNodes[i]), new string[0]);
+                            AddResult(strElementId, ResourceStrings.ckz(-733976500) + GetContextRef(objNodes[i]) + ResourceStrings.ckz(-733921486), 3, strOccurrence, GetNodeAttribute(objNodes[i]), DocumentBase.RuleKind.IndianCurrencyCode, GetContextRef(objNodes[i]), new string[0]);
                         }
                     }
                     continue;
@@ -445,7 +445,7 @@ internal sealed class XbrlReportValidator : DocumentBase
                         // are skipped, and so is any text that does not parse.
                         if (DateTime.TryParse(objNodes[i].InnerText, out dtBirth) && dtBirth < SystemDate && dtBirth.AddYears(18) > SystemDate)
                         {
-                            arq(strElementId, ResourceStrings.ckz(-733976423) + GetContextRef(objNodes[i]) + ResourceStrings.ckz(-733921486), 19, strOccurrence, strAttributeValue, DocumentBase.aj.DateBelow18Year, GetContextRef(objNodes[i]), new string[0]);
+                            AddResult(strElementId, ResourceStrings.ckz(-733976423) + GetContextRef(objNodes[i]) + ResourceStrings.ckz(-733921486), 19, strOccurrence, strAttributeValue, DocumentBase.RuleKind.DateBelow18Year, GetContextRef(objNodes[i]), new string[0]);
                         }
                     }
                     continue;
@@ -457,7 +457,7 @@ internal sealed class XbrlReportValidator : DocumentBase
                     {
                         continue;
                     }
-                    strTargetElement = ValueConverter.bew(dtRules.Rows[num][ResourceStrings.ckz(-733972778)]);
+                    strTargetElement = ValueConverter.ToText(dtRules.Rows[num][ResourceStrings.ckz(-733972778)]);
                     for (int i = 0; i < objNodes.Count; i++)
                     {
                         strAttributeValue = GetNodeAttribute(objNodes[i]);
@@ -465,13 +465,13 @@ internal sealed class XbrlReportValidator : DocumentBase
                         DateTime dtValue = default(DateTime);
                         if (DateTime.TryParse(objNodes[i].InnerText, out dtValue))
                         {
-                            objParentNodes = ard.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973868), strTargetElement, GetContextRef(objNodes[i])), are);
+                            objParentNodes = Instance.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973868), strTargetElement, GetContextRef(objNodes[i])), lookupNamespaces);
                             if (objParentNodes.Count > 0)
                             {
                                 DateTime dtTarget = default(DateTime);
                                 if (DateTime.TryParse(objParentNodes[0].InnerText, out dtTarget) && dtValue < dtTarget)
                                 {
-                                    arq(strElementId, ResourceStrings.ckz(-733975788) + strTargetElement + ResourceStrings.ckz(-733975764) + GetContextRef(objNodes[i]) + ResourceStrings.ckz(-733921486), 18, strOccurrence, strAttributeValue, DocumentBase.aj.ValidityOfDateAgainst_NonSameTupleElement, string.Empty, new string[0]);
+                                    AddResult(strElementId, ResourceStrings.ckz(-733975788) + strTargetElement + ResourceStrings.ckz(-733975764) + GetContextRef(objNodes[i]) + ResourceStrings.ckz(-733921486), 18, strOccurrence, strAttributeValue, DocumentBase.RuleKind.ValidityOfDateAgainst_NonSameTupleElement, string.Empty, new string[0]);
                                 }
                             }
                         }
@@ -485,7 +485,7 @@ internal sealed class XbrlReportValidator : DocumentBase
                     {
                         continue;
                     }
-                    strTargetElement = ValueConverter.bew(dtRules.Rows[num][ResourceStrings.ckz(-733972778)]);
+                    strTargetElement = ValueConverter.ToText(dtRules.Rows[num][ResourceStrings.ckz(-733972778)]);
                     for (int i = 0; i < objNodes.Count; i++)
                     {
                         strAttributeValue = GetNodeAttribute(objNodes[i]);
@@ -493,13 +493,13 @@ internal sealed class XbrlReportValidator : DocumentBase
                         DateTime dtValue = default(DateTime);
                         if (DateTime.TryParse(objNodes[i].InnerText, out dtValue))
                         {
-                            objParentNodes = objNodes[i].ParentNode.SelectNodes(strTargetElement, are);
+                            objParentNodes = objNodes[i].ParentNode.SelectNodes(strTargetElement, lookupNamespaces);
                             if (objParentNodes.Count > 0)
                             {
                                 DateTime dtTarget = default(DateTime);
                                 if (DateTime.TryParse(objParentNodes[0].InnerText, out dtTarget) && dtValue < dtTarget)
                                 {
-                                    arq(strElementId, ResourceStrings.ckz(-733975788) + strTargetElement + ResourceStrings.ckz(-733975732) + GetContextRef(objNodes[i]) + ResourceStrings.ckz(-733921486), 17, strOccurrence, strAttributeValue, DocumentBase.aj.ValidityOfDateAgainst_SameTupleElement, GetContextRef(objNodes[i]), new string[0]);
+                                    AddResult(strElementId, ResourceStrings.ckz(-733975788) + strTargetElement + ResourceStrings.ckz(-733975732) + GetContextRef(objNodes[i]) + ResourceStrings.ckz(-733921486), 17, strOccurrence, strAttributeValue, DocumentBase.RuleKind.ValidityOfDateAgainst_SameTupleElement, GetContextRef(objNodes[i]), new string[0]);
                                 }
                             }
                         }
@@ -509,12 +509,12 @@ internal sealed class XbrlReportValidator : DocumentBase
 
                 if (strRule == ResourceStrings.ckz(-733973006))
                 {
-                    strTargetElement = ValueConverter.bew(dtRules.Rows[num][ResourceStrings.ckz(-733972778)]);
-                    if (ValueConverter.bew(strTargetElement) == string.Empty || objNodes.Count <= 0)
+                    strTargetElement = ValueConverter.ToText(dtRules.Rows[num][ResourceStrings.ckz(-733972778)]);
+                    if (ValueConverter.ToText(strTargetElement) == string.Empty || objNodes.Count <= 0)
                     {
                         continue;
                     }
-                    if (ValueConverter.bep(objRow[ResourceStrings.ckz(-733874842)]))
+                    if (ValueConverter.ToBool(objRow[ResourceStrings.ckz(-733874842)]))
                     {
                         isNil = true;
                     }
@@ -522,9 +522,9 @@ internal sealed class XbrlReportValidator : DocumentBase
                     {
                         isNil = false;
                     }
-                    // aro runs its own checks first. The comparison against the target happens
-                    // only when aro returns true.
-                    if (!aro(strElementId, objNodes, isNil))
+                    // CheckNonNegative runs its own checks first. The comparison against the target happens
+                    // only when CheckNonNegative returns true.
+                    if (!CheckNonNegative(strElementId, objNodes, isNil))
                     {
                         continue;
                     }
@@ -532,13 +532,13 @@ internal sealed class XbrlReportValidator : DocumentBase
                     {
                         strAttributeValue = GetNodeAttribute(objNodes[i]);
                         strOccurrence = GetOccurrence(objRow, objNodes[i]);
-                        objParentNodes = ard.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973888), strTargetElement, GetContextRef(objNodes[i])), are);
+                        objParentNodes = Instance.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973888), strTargetElement, GetContextRef(objNodes[i])), lookupNamespaces);
                         // The value must not exceed the target fact in the same context. Only the
                         // first target fact is used, and a missing target is not reported by this
                         // rule.
-                        if (objParentNodes.Count > 0 && ValueConverter.beq(objNodes[i].InnerText) > ValueConverter.beq(objParentNodes[0].InnerText))
+                        if (objParentNodes.Count > 0 && ValueConverter.ToDecimal(objNodes[i].InnerText) > ValueConverter.ToDecimal(objParentNodes[0].InnerText))
                         {
-                            arq(strElementId, ResourceStrings.ckz(-733975703) + strTargetElement + ResourceStrings.ckz(-733975636) + GetContextRef(objNodes[i]) + ResourceStrings.ckz(-733975615), 6, strOccurrence, strAttributeValue, DocumentBase.aj.NonNegativeAndLessThanElement, GetContextRef(objNodes[i]), new string[0]);
+                            AddResult(strElementId, ResourceStrings.ckz(-733975703) + strTargetElement + ResourceStrings.ckz(-733975636) + GetContextRef(objNodes[i]) + ResourceStrings.ckz(-733975615), 6, strOccurrence, strAttributeValue, DocumentBase.RuleKind.NonNegativeAndLessThanElement, GetContextRef(objNodes[i]), new string[0]);
                         }
                     }
                     continue;
@@ -549,7 +549,7 @@ internal sealed class XbrlReportValidator : DocumentBase
                     strNodeContext = string.Empty;
                     // This rule applies only to consolidated reports. Any fact outside the
                     // expected period context is reported, with severity 1 and no occurrence.
-                    if (strNatureOfReports.ToLower() == ValueConverter.bew(EntityScope.Standalone).ToLower() || objNodes.Count <= 0)
+                    if (strNatureOfReports.ToLower() == ValueConverter.ToText(EntityScope.Standalone).ToLower() || objNodes.Count <= 0)
                     {
                         continue;
                     }
@@ -559,7 +559,7 @@ internal sealed class XbrlReportValidator : DocumentBase
                         strNodeContext = GetContextRef(objNodes[i]);
                         if (strNodeContext != strPeriodContext)
                         {
-                            arq(strElementId, ResourceStrings.ckz(-733975606) + strNodeContext + ResourceStrings.ckz(-733921486), 1, string.Empty, strAttributeValue, DocumentBase.aj.NotInConsolidatedDocument, string.Empty, new string[0]);
+                            AddResult(strElementId, ResourceStrings.ckz(-733975606) + strNodeContext + ResourceStrings.ckz(-733921486), 1, string.Empty, strAttributeValue, DocumentBase.RuleKind.NotInConsolidatedDocument, string.Empty, new string[0]);
                         }
                     }
                     continue;
@@ -572,7 +572,7 @@ internal sealed class XbrlReportValidator : DocumentBase
                     {
                         continue;
                     }
-                    if (ValueConverter.bep(objRow[ResourceStrings.ckz(-733874842)]))
+                    if (ValueConverter.ToBool(objRow[ResourceStrings.ckz(-733874842)]))
                     {
                         isNil = true;
                     }
@@ -586,11 +586,11 @@ internal sealed class XbrlReportValidator : DocumentBase
 
                 if (strRule == ResourceStrings.ckz(-733973492))
                 {
-                    strTargetElement = ValueConverter.bew(dtRules.Rows[num][ResourceStrings.ckz(-733972778)]);
+                    strTargetElement = ValueConverter.ToText(dtRules.Rows[num][ResourceStrings.ckz(-733972778)]);
                     // objNodes is replaced by the target element's facts. From here on, objRow
                     // still describes the rule element, so GetOccurrence uses its tuple flag with
                     // the target's nodes.
-                    objNodes = ard.SelectNodes(ResourceStrings.ckz(-733973888) + strTargetElement, are);
+                    objNodes = Instance.SelectNodes(ResourceStrings.ckz(-733973888) + strTargetElement, lookupNamespaces);
                     if (objNodes.Count <= 0)
                     {
                         continue;
@@ -600,13 +600,13 @@ internal sealed class XbrlReportValidator : DocumentBase
                         strAttributeValue = GetNodeAttribute(objNodes[i]);
                         // A positive target fact makes the rule element mandatory in the same
                         // context. Zero, negative or unparsable values impose nothing.
-                        if (ValueConverter.ber(objNodes[i].InnerText) > 0d)
+                        if (ValueConverter.ToDouble(objNodes[i].InnerText) > 0d)
                         {
-                            objParentNodes = ard.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973888), strElementId, GetContextRef(objNodes[i])), are);
+                            objParentNodes = Instance.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973888), strElementId, GetContextRef(objNodes[i])), lookupNamespaces);
                             strOccurrence = GetOccurrence(objRow, objNodes[i]);
                             if (objParentNodes.Count == 0)
                             {
-                                aqr = arq(strElementId, ResourceStrings.ckz(-733976013) + strTargetElement + ResourceStrings.ckz(-733975983) + GetContextRef(objNodes[i]), 7, strOccurrence, string.Empty, DocumentBase.aj.ElementMandatory_IfCorrespondingElementNotZero, GetContextRef(objNodes[i]), new string[0]);
+                                results = AddResult(strElementId, ResourceStrings.ckz(-733976013) + strTargetElement + ResourceStrings.ckz(-733975983) + GetContextRef(objNodes[i]), 7, strOccurrence, string.Empty, DocumentBase.RuleKind.ElementMandatory_IfCorrespondingElementNotZero, GetContextRef(objNodes[i]), new string[0]);
                             }
                         }
                     }
@@ -616,20 +616,20 @@ internal sealed class XbrlReportValidator : DocumentBase
                 if (strRule == ResourceStrings.ckz(-733973415))
                 {
                     string strChildContext = string.Empty;
-                    strTargetElement = ValueConverter.bew(dtRules.Rows[num][ResourceStrings.ckz(-733972778)]);
+                    strTargetElement = ValueConverter.ToText(dtRules.Rows[num][ResourceStrings.ckz(-733972778)]);
                     // Only the rule element's fact in the expected period context is considered,
                     // and only the first one. At least one tuple child must then carry either
                     // current context.
-                    objNodes = ard.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973888), strElementId, strPeriodContext), are);
-                    objParentNodes = ard.SelectNodes(ResourceStrings.ckz(-733973888) + strTargetElement, are);
-                    if (objNodes.Count <= 0 || !(ValueConverter.ber(objNodes[0].InnerText) > 0d))
+                    objNodes = Instance.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973888), strElementId, strPeriodContext), lookupNamespaces);
+                    objParentNodes = Instance.SelectNodes(ResourceStrings.ckz(-733973888) + strTargetElement, lookupNamespaces);
+                    if (objNodes.Count <= 0 || !(ValueConverter.ToDouble(objNodes[0].InnerText) > 0d))
                     {
                         continue;
                     }
                     strOccurrence = GetOccurrence(objRow, objNodes[0]);
                     if (objParentNodes.Count == 0)
                     {
-                        arq(strElementId, ResourceStrings.ckz(-733975913) + strTargetElement + ResourceStrings.ckz(-733975865) + strPeriodContext, 8, strOccurrence, string.Empty, DocumentBase.aj.GreaterthanZeroCurrentPeriod_OneTupleShouldbePresent, strPeriodContext, new string[0]);
+                        AddResult(strElementId, ResourceStrings.ckz(-733975913) + strTargetElement + ResourceStrings.ckz(-733975865) + strPeriodContext, 8, strOccurrence, string.Empty, DocumentBase.RuleKind.GreaterthanZeroCurrentPeriod_OneTupleShouldbePresent, strPeriodContext, new string[0]);
                         continue;
                     }
                     bool isTupleFound = false;
@@ -643,7 +643,7 @@ internal sealed class XbrlReportValidator : DocumentBase
                                 // A child with the current instant or the current duration context
                                 // is enough. Contexts from earlier periods do not satisfy the
                                 // rule.
-                                if (strChildContext == arb.jt() || strChildContext == aqz.jt())
+                                if (strChildContext == currentInstant.GetId() || strChildContext == currentDuration.GetId())
                                 {
                                     isTupleFound = true;
                                     break;
@@ -659,7 +659,7 @@ internal sealed class XbrlReportValidator : DocumentBase
                     {
                         continue;
                     }
-                    arq(strElementId, ResourceStrings.ckz(-733975913) + strTargetElement + ResourceStrings.ckz(-733975865) + strPeriodContext + ResourceStrings.ckz(-733921486), 8, strOccurrence, string.Empty, DocumentBase.aj.GreaterthanZeroCurrentPeriod_OneTupleShouldbePresent, strPeriodContext, new string[0]);
+                    AddResult(strElementId, ResourceStrings.ckz(-733975913) + strTargetElement + ResourceStrings.ckz(-733975865) + strPeriodContext + ResourceStrings.ckz(-733921486), 8, strOccurrence, string.Empty, DocumentBase.RuleKind.GreaterthanZeroCurrentPeriod_OneTupleShouldbePresent, strPeriodContext, new string[0]);
                     continue;
                 }
 
@@ -670,7 +670,7 @@ internal sealed class XbrlReportValidator : DocumentBase
                     {
                         continue;
                     }
-                    strTargetElement = ValueConverter.bew(dtRules.Rows[num][ResourceStrings.ckz(-733972778)]);
+                    strTargetElement = ValueConverter.ToText(dtRules.Rows[num][ResourceStrings.ckz(-733972778)]);
                     for (int i = 0; i < objNodes.Count; i++)
                     {
                         if (objNodes[i].ChildNodes.Count <= 0)
@@ -700,12 +700,12 @@ internal sealed class XbrlReportValidator : DocumentBase
                         // flags each add the same check again.
                         if (strElementId == ResourceStrings.ckz(-733975838))
                         {
-                            XmlNodeList objFlagNodes = ard.SelectNodes(ResourceStrings.ckz(-733973888) + strElementId + ResourceStrings.ckz(-733975236), are);
+                            XmlNodeList objFlagNodes = Instance.SelectNodes(ResourceStrings.ckz(-733973888) + strElementId + ResourceStrings.ckz(-733975236), lookupNamespaces);
                             if (objFlagNodes.Count > 0)
                             {
                                 for (int k = 0; k < objFlagNodes.Count; k++)
                                 {
-                                    if (ValueConverter.bew(objFlagNodes[k].InnerText).ToLower() == ResourceStrings.ckz(-733975183).ToLower())
+                                    if (ValueConverter.ToText(objFlagNodes[k].InnerText).ToLower() == ResourceStrings.ckz(-733975183).ToLower())
                                     {
                                         funValidateTupleDetails(strElementId, strTargetElement, arrChildNames, strChildContext, strAttributeValue);
                                     }
@@ -726,7 +726,7 @@ internal sealed class XbrlReportValidator : DocumentBase
                     {
                         continue;
                     }
-                    strTargetElement = ValueConverter.bew(dtRules.Rows[num][ResourceStrings.ckz(-733972778)]);
+                    strTargetElement = ValueConverter.ToText(dtRules.Rows[num][ResourceStrings.ckz(-733972778)]);
                     for (int i = 0; i < objNodes.Count; i++)
                     {
                         strAttributeValue = GetNodeAttribute(objNodes[i]);
@@ -735,7 +735,7 @@ internal sealed class XbrlReportValidator : DocumentBase
                         DateTime dtTo = default(DateTime);
                         if (DateTime.TryParse(objNodes[i].InnerText, out dtFrom))
                         {
-                            objParentNodes = ard.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973888), strTargetElement, GetContextRef(objNodes[i])), are);
+                            objParentNodes = Instance.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973888), strTargetElement, GetContextRef(objNodes[i])), lookupNamespaces);
                             if (objParentNodes.Count > 0)
                             {
                                 strTargetAttributeValue = GetNodeAttribute(objParentNodes[0]);
@@ -750,7 +750,7 @@ internal sealed class XbrlReportValidator : DocumentBase
                                     int intMonths = Math.Abs(12 * (dtTo.Year - dtFrom.Year) + dtTo.Month - dtFrom.Month) + 1;
                                     if (intMonths > 18)
                                     {
-                                        aqr = arq(strElementId, ResourceStrings.ckz(-733975090) + strTargetElement + ResourceStrings.ckz(-733975522) + GetContextRef(objNodes[i]), 20, strOccurrence, strAttributeValue, DocumentBase.aj.DateDifference_NotBeGreaterThan18Months, GetContextRef(objNodes[i]), new string[0]);
+                                        results = AddResult(strElementId, ResourceStrings.ckz(-733975090) + strTargetElement + ResourceStrings.ckz(-733975522) + GetContextRef(objNodes[i]), 20, strOccurrence, strAttributeValue, DocumentBase.RuleKind.DateDifference_NotBeGreaterThan18Months, GetContextRef(objNodes[i]), new string[0]);
                                     }
                                 }
                                 else
@@ -758,7 +758,7 @@ internal sealed class XbrlReportValidator : DocumentBase
                                     // Here the target date failed to parse, so the error is filed
                                     // against the target element with an empty occurrence, and the
                                     // source element is not flagged.
-                                    aqr = arq(strTargetElement, ResourceStrings.ckz(-733975470) + GetContextRef(objNodes[i]), 20, string.Empty, strTargetAttributeValue, DocumentBase.aj.ValidDate, GetContextRef(objNodes[i]), new string[0]);
+                                    results = AddResult(strTargetElement, ResourceStrings.ckz(-733975470) + GetContextRef(objNodes[i]), 20, string.Empty, strTargetAttributeValue, DocumentBase.RuleKind.ValidDate, GetContextRef(objNodes[i]), new string[0]);
                                 }
                             }
                         }
@@ -766,7 +766,7 @@ internal sealed class XbrlReportValidator : DocumentBase
                         {
                             // If the source date does not parse, it is reported as an invalid date
                             // and no range check is made.
-                            aqr = arq(strElementId, ResourceStrings.ckz(-733975470) + GetContextRef(objNodes[i]), 20, strOccurrence, strAttributeValue, DocumentBase.aj.ValidDate, GetContextRef(objNodes[i]), new string[0]);
+                            results = AddResult(strElementId, ResourceStrings.ckz(-733975470) + GetContextRef(objNodes[i]), 20, strOccurrence, strAttributeValue, DocumentBase.RuleKind.ValidDate, GetContextRef(objNodes[i]), new string[0]);
                         }
                     }
                     continue;
@@ -779,8 +779,8 @@ internal sealed class XbrlReportValidator : DocumentBase
                     {
                         continue;
                     }
-                    strTargetElement = ValueConverter.bew(dtRules.Rows[num][ResourceStrings.ckz(-733972778)]);
-                    strSecondTargetElement = ValueConverter.bew(dtRules.Rows[num][ResourceStrings.ckz(-733975407)]);
+                    strTargetElement = ValueConverter.ToText(dtRules.Rows[num][ResourceStrings.ckz(-733972778)]);
+                    strSecondTargetElement = ValueConverter.ToText(dtRules.Rows[num][ResourceStrings.ckz(-733975407)]);
                     // The array has one slot for each node, and a duplicate context leaves its
                     // slot null. The loop below still visits null slots, so BuildContextXPath is
                     // given an empty context for them.
@@ -797,12 +797,12 @@ internal sealed class XbrlReportValidator : DocumentBase
                     for (int i = 0; i < arrContexts.GetLength(0); i++)
                     {
                         lstValues.Clear();
-                        objParentNodes = ard.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973888), strElementId + ResourceStrings.ckz(-733877437) + strTargetElement, arrContexts[i]), are);
+                        objParentNodes = Instance.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973888), strElementId + ResourceStrings.ckz(-733877437) + strTargetElement, arrContexts[i]), lookupNamespaces);
                         if (objParentNodes.Count > 0)
                         {
                             for (int j = 0; j < objParentNodes.Count; j++)
                             {
-                                lstValues.Add(ValueConverter.bew(objParentNodes[j].InnerText));
+                                lstValues.Add(ValueConverter.ToText(objParentNodes[j].InnerText));
                             }
                         }
                         // Uniqueness is only meaningful once two or more values share a context.
@@ -820,8 +820,8 @@ internal sealed class XbrlReportValidator : DocumentBase
                     {
                         continue;
                     }
-                    strTargetElement = ValueConverter.bew(dtRules.Rows[num][ResourceStrings.ckz(-733972778)]);
-                    strSecondTargetElement = ValueConverter.bew(dtRules.Rows[num][ResourceStrings.ckz(-733975407)]);
+                    strTargetElement = ValueConverter.ToText(dtRules.Rows[num][ResourceStrings.ckz(-733972778)]);
+                    strSecondTargetElement = ValueConverter.ToText(dtRules.Rows[num][ResourceStrings.ckz(-733975407)]);
                     for (int i = 0; i < objNodes.Count; i++)
                     {
                         strAttributeValue = GetNodeAttribute(objNodes[i]);
@@ -834,15 +834,15 @@ internal sealed class XbrlReportValidator : DocumentBase
                         {
                             if (strSecondTargetElement == ResourceStrings.ckz(-733975409))
                             {
-                                objParentNodes = ard.SelectNodes(ResourceStrings.ckz(-733973888) + strParentElement, are);
+                                objParentNodes = Instance.SelectNodes(ResourceStrings.ckz(-733973888) + strParentElement, lookupNamespaces);
                             }
                             else
                             {
-                                objParentNodes = ard.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973868), strSecondTargetElement, GetContextRef(objNodes[i])), are);
+                                objParentNodes = Instance.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973868), strSecondTargetElement, GetContextRef(objNodes[i])), lookupNamespaces);
                             }
                             if (objParentNodes.Count == 0)
                             {
-                                aqr = arq(strElementId, ResourceStrings.ckz(-733975375) + strValue + ResourceStrings.ckz(-733975344) + strSecondTargetElement + ResourceStrings.ckz(-733975308) + GetContextRef(objNodes[i]) + ResourceStrings.ckz(-733921486), 3, strOccurrence, strAttributeValue, DocumentBase.aj.MandatoryElement_If_YesNo_InTarget, GetContextRef(objNodes[i]), new string[0]);
+                                results = AddResult(strElementId, ResourceStrings.ckz(-733975375) + strValue + ResourceStrings.ckz(-733975344) + strSecondTargetElement + ResourceStrings.ckz(-733975308) + GetContextRef(objNodes[i]) + ResourceStrings.ckz(-733921486), 3, strOccurrence, strAttributeValue, DocumentBase.RuleKind.MandatoryElement_If_YesNo_InTarget, GetContextRef(objNodes[i]), new string[0]);
                             }
                         }
                     }
@@ -855,25 +855,25 @@ internal sealed class XbrlReportValidator : DocumentBase
                     {
                         continue;
                     }
-                    strTargetElement = ValueConverter.bew(dtRules.Rows[num][ResourceStrings.ckz(-733972778)]);
+                    strTargetElement = ValueConverter.ToText(dtRules.Rows[num][ResourceStrings.ckz(-733972778)]);
                     for (int i = 0; i < objNodes.Count; i++)
                     {
                         strAttributeValue = GetNodeAttribute(objNodes[i]);
                         strOccurrence = GetOccurrence(objRow, objNodes[i]);
-                        strSecondTargetElement = ValueConverter.bew(dtRules.Rows[num][ResourceStrings.ckz(-733975407)]);
+                        strSecondTargetElement = ValueConverter.ToText(dtRules.Rows[num][ResourceStrings.ckz(-733975407)]);
                         if (strSecondTargetElement != string.Empty)
                         {
-                            objParentNodes = ard.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973888), strSecondTargetElement + ResourceStrings.ckz(-733877437) + strTargetElement, GetContextRef(objNodes[i])), are);
+                            objParentNodes = Instance.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973888), strSecondTargetElement + ResourceStrings.ckz(-733877437) + strTargetElement, GetContextRef(objNodes[i])), lookupNamespaces);
                         }
                         else
                         {
-                            objParentNodes = ard.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973888), strTargetElement, GetContextRef(objNodes[i])), are);
+                            objParentNodes = Instance.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973888), strTargetElement, GetContextRef(objNodes[i])), lookupNamespaces);
                         }
                         // The comparison ignores case and uses only the first matching target
                         // fact. Equal values are reported because the two identifiers must differ.
                         if (objParentNodes.Count > 0 && objNodes[i].InnerText.ToLower() == objParentNodes[0].InnerText.ToLower())
                         {
-                            aqr = arq(strElementId, ResourceStrings.ckz(-733974768) + strTargetElement + ResourceStrings.ckz(-733974749) + GetContextRef(objNodes[i]) + ResourceStrings.ckz(-733921486), 12, strOccurrence, strAttributeValue, DocumentBase.aj.DifferentCIN_FromElement, GetContextRef(objNodes[i]), new string[0]);
+                            results = AddResult(strElementId, ResourceStrings.ckz(-733974768) + strTargetElement + ResourceStrings.ckz(-733974749) + GetContextRef(objNodes[i]) + ResourceStrings.ckz(-733921486), 12, strOccurrence, strAttributeValue, DocumentBase.RuleKind.DifferentCIN_FromElement, GetContextRef(objNodes[i]), new string[0]);
                         }
                     }
                     continue;
@@ -885,8 +885,8 @@ internal sealed class XbrlReportValidator : DocumentBase
                     {
                         continue;
                     }
-                    strTargetElement = ValueConverter.bew(dtRules.Rows[num][ResourceStrings.ckz(-733972778)]);
-                    strSecondTargetElement = ValueConverter.bew(dtRules.Rows[num][ResourceStrings.ckz(-733975407)]);
+                    strTargetElement = ValueConverter.ToText(dtRules.Rows[num][ResourceStrings.ckz(-733972778)]);
+                    strSecondTargetElement = ValueConverter.ToText(dtRules.Rows[num][ResourceStrings.ckz(-733975407)]);
                     for (int i = 0; i < objNodes.Count; i++)
                     {
                         strAttributeValue = GetNodeAttribute(objNodes[i]);
@@ -899,14 +899,14 @@ internal sealed class XbrlReportValidator : DocumentBase
                         strOccurrence = GetOccurrence(objRow, objNodes[i]);
                         // For tuple-held elements, the targets are looked up as siblings in the
                         // same tuple. Otherwise they are matched by context across the document.
-                        bool isTupleElement = ValueConverter.bep(objRow[ResourceStrings.ckz(-733874842)]);
+                        bool isTupleElement = ValueConverter.ToBool(objRow[ResourceStrings.ckz(-733874842)]);
                         if (isTupleElement)
                         {
-                            objParentNodes = objNodes[i].ParentNode.SelectNodes(strTargetElement, are);
+                            objParentNodes = objNodes[i].ParentNode.SelectNodes(strTargetElement, lookupNamespaces);
                         }
                         else
                         {
-                            objParentNodes = ard.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973868), strTargetElement, GetContextRef(objNodes[i])), are);
+                            objParentNodes = Instance.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973868), strTargetElement, GetContextRef(objNodes[i])), lookupNamespaces);
                         }
                         // This element is satisfied when either target is present. For every other
                         // element, the first target alone is required, and the error is filed
@@ -916,20 +916,20 @@ internal sealed class XbrlReportValidator : DocumentBase
                             XmlNodeList objSecondNodes = null;
                             if (isTupleElement)
                             {
-                                objSecondNodes = objNodes[i].ParentNode.SelectNodes(strSecondTargetElement, are);
+                                objSecondNodes = objNodes[i].ParentNode.SelectNodes(strSecondTargetElement, lookupNamespaces);
                             }
                             else
                             {
-                                objSecondNodes = ard.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973868), strSecondTargetElement, GetContextRef(objNodes[i])), are);
+                                objSecondNodes = Instance.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973868), strSecondTargetElement, GetContextRef(objNodes[i])), lookupNamespaces);
                             }
                             if (objParentNodes.Count == 0 && objSecondNodes.Count == 0)
                             {
-                                aqr = arq(strElementId, ResourceStrings.ckz(-733974606) + strTargetElement + ResourceStrings.ckz(-733974540) + strSecondTargetElement + ResourceStrings.ckz(-733975308) + GetContextRef(objNodes[i]) + ResourceStrings.ckz(-733976485), 3, strOccurrence, strAttributeValue, DocumentBase.aj.Country_MandatoryElement, GetContextRef(objNodes[i]), new string[0]);
+                                results = AddResult(strElementId, ResourceStrings.ckz(-733974606) + strTargetElement + ResourceStrings.ckz(-733974540) + strSecondTargetElement + ResourceStrings.ckz(-733975308) + GetContextRef(objNodes[i]) + ResourceStrings.ckz(-733976485), 3, strOccurrence, strAttributeValue, DocumentBase.RuleKind.Country_MandatoryElement, GetContextRef(objNodes[i]), new string[0]);
                             }
                         }
                         else if (objParentNodes.Count == 0)
                         {
-                            aqr = arq(strTargetElement, ResourceStrings.ckz(-733976013) + strElementId + ResourceStrings.ckz(-733974553) + GetContextRef(objNodes[i]) + ResourceStrings.ckz(-733976485), 3, string.Empty, string.Empty, DocumentBase.aj.Country_MandatoryElement, GetContextRef(objNodes[i]), new string[0]);
+                            results = AddResult(strTargetElement, ResourceStrings.ckz(-733976013) + strElementId + ResourceStrings.ckz(-733974553) + GetContextRef(objNodes[i]) + ResourceStrings.ckz(-733976485), 3, string.Empty, string.Empty, DocumentBase.RuleKind.Country_MandatoryElement, GetContextRef(objNodes[i]), new string[0]);
                         }
                     }
                     continue;
@@ -946,7 +946,7 @@ internal sealed class XbrlReportValidator : DocumentBase
                         strAttributeValue = GetNodeAttribute(objNodes[i]);
                         if (objNodes[i].InnerText.ToLower() != ResourceStrings.ckz(-733983817).ToLower())
                         {
-                            aqr = arq(strElementId, ResourceStrings.ckz(-733975001) + GetContextRef(objNodes[i]), 1, string.Empty, strAttributeValue, DocumentBase.aj.Only_Commercial, GetContextRef(objNodes[i]), new string[0]);
+                            results = AddResult(strElementId, ResourceStrings.ckz(-733975001) + GetContextRef(objNodes[i]), 1, string.Empty, strAttributeValue, DocumentBase.RuleKind.Only_Commercial, GetContextRef(objNodes[i]), new string[0]);
                         }
                     }
                     continue;
@@ -958,7 +958,7 @@ internal sealed class XbrlReportValidator : DocumentBase
                     bool hasValue = false;
                     // Runs only for the configured element in a report whose nature matches the
                     // configured text. Every other row using this rule is skipped.
-                    if (strNatureOfReports.ToLower() != ResourceStrings.ckz(-733972788) || ValueConverter.bew(strElementId) != ResourceStrings.ckz(-733974889))
+                    if (strNatureOfReports.ToLower() != ResourceStrings.ckz(-733972788) || ValueConverter.ToText(strElementId) != ResourceStrings.ckz(-733974889))
                     {
                         continue;
                     }
@@ -970,7 +970,7 @@ internal sealed class XbrlReportValidator : DocumentBase
                     }
                     for (int i = 0; i < lstNames.Count; i++)
                     {
-                        objParentNodes = ard.SelectNodes(ResourceStrings.ckz(-733973888) + lstNames[i], are);
+                        objParentNodes = Instance.SelectNodes(ResourceStrings.ckz(-733973888) + lstNames[i], lookupNamespaces);
                         if (objParentNodes.Count <= 0)
                         {
                             continue;
@@ -979,13 +979,13 @@ internal sealed class XbrlReportValidator : DocumentBase
                         {
                             strAttributeValue = GetNodeAttribute(objParentNodes[j]);
                             strNodeContext = GetContextRef(objParentNodes[j]);
-                            // A share equal to zero, which is also what beq yields for text it
+                            // A share equal to zero, which is also what ToDecimal yields for text it
                             // cannot read, is reported and left out of the totals.
-                            if (ValueConverter.beq(objParentNodes[j].InnerText) == 0m)
+                            if (ValueConverter.ToDecimal(objParentNodes[j].InnerText) == 0m)
                             {
-                                aqr = arq(ValueConverter.bew(lstNames[i]), ResourceStrings.ckz(-733974876) + strNodeContext, 15, string.Empty, strAttributeValue, DocumentBase.aj.NumericValue, strNodeContext, new string[0]);
+                                results = AddResult(ValueConverter.ToText(lstNames[i]), ResourceStrings.ckz(-733974876) + strNodeContext, 15, string.Empty, strAttributeValue, DocumentBase.RuleKind.NumericValue, strNodeContext, new string[0]);
                             }
-                            else if (strNodeContext == arb.jt() || strNodeContext == aqz.jt())
+                            else if (strNodeContext == currentInstant.GetId() || strNodeContext == currentDuration.GetId())
                             {
                                 if (!dicTotals.ContainsKey(strNodeContext))
                                 {
@@ -998,7 +998,7 @@ internal sealed class XbrlReportValidator : DocumentBase
                                 }
                                 else
                                 {
-                                    aqr = arq(ValueConverter.bew(lstNames[i]), ResourceStrings.ckz(-733978347) + strNodeContext, 15, string.Empty, strAttributeValue, DocumentBase.aj.NumericValue, strNodeContext, new string[0]);
+                                    results = AddResult(ValueConverter.ToText(lstNames[i]), ResourceStrings.ckz(-733978347) + strNodeContext, 15, string.Empty, strAttributeValue, DocumentBase.RuleKind.NumericValue, strNodeContext, new string[0]);
                                 }
                             }
                         }
@@ -1011,14 +1011,14 @@ internal sealed class XbrlReportValidator : DocumentBase
                             // context. For example, 0.6 + 0.4 passes, while 60 + 40 fails.
                             if (objTotal.Value != 1m)
                             {
-                                aqr = arq(strElementId, ResourceStrings.ckz(-733978281) + objTotal.Key, 15, string.Empty, string.Empty, DocumentBase.aj.Total_100_Percent, string.Empty, new string[0]);
+                                results = AddResult(strElementId, ResourceStrings.ckz(-733978281) + objTotal.Key, 15, string.Empty, string.Empty, DocumentBase.RuleKind.Total_100_Percent, string.Empty, new string[0]);
                             }
                         }
                         continue;
                     }
                     // Reached when no share was summed at all. This includes the case where every
                     // share was zero and already reported.
-                    aqr = arq(strElementId, ResourceStrings.ckz(-733978213), 15, string.Empty, string.Empty, DocumentBase.aj.MandatoryAtLeastOneElement, string.Empty, new string[0]);
+                    results = AddResult(strElementId, ResourceStrings.ckz(-733978213), 15, string.Empty, string.Empty, DocumentBase.RuleKind.MandatoryAtLeastOneElement, string.Empty, new string[0]);
                     continue;
                 }
 
@@ -1032,18 +1032,18 @@ internal sealed class XbrlReportValidator : DocumentBase
                     {
                         strAttributeValue = GetNodeAttribute(objNodes[i]);
                         strOccurrence = GetOccurrence(objRow, objNodes[i]);
-                        if (ValueConverter.beq(objNodes[i].InnerText) > 0m)
+                        if (ValueConverter.ToDecimal(objNodes[i].InnerText) > 0m)
                         {
                             strNodeContext = GetContextRef(objNodes[i]);
-                            strTargetElement = ValueConverter.bew(dtRules.Rows[num][ResourceStrings.ckz(-733972778)]);
-                            strSecondTargetElement = ValueConverter.bew(dtRules.Rows[num][ResourceStrings.ckz(-733975407)]);
-                            objParentNodes = objNodes[i].ParentNode.SelectNodes(strTargetElement, are);
-                            XmlNodeList objSecondNodes = objNodes[i].ParentNode.SelectNodes(strSecondTargetElement, are);
+                            strTargetElement = ValueConverter.ToText(dtRules.Rows[num][ResourceStrings.ckz(-733972778)]);
+                            strSecondTargetElement = ValueConverter.ToText(dtRules.Rows[num][ResourceStrings.ckz(-733975407)]);
+                            objParentNodes = objNodes[i].ParentNode.SelectNodes(strTargetElement, lookupNamespaces);
+                            XmlNodeList objSecondNodes = objNodes[i].ParentNode.SelectNodes(strSecondTargetElement, lookupNamespaces);
                             // The value must equal target times second target within the same
                             // tuple; text that is not numeric counts as 0 on either side.
-                            if (objParentNodes.Count > 0 && objSecondNodes.Count > 0 && ValueConverter.beq(objParentNodes[0].InnerText) * ValueConverter.beq(objSecondNodes[0].InnerText) != ValueConverter.beq(objNodes[i].InnerText))
+                            if (objParentNodes.Count > 0 && objSecondNodes.Count > 0 && ValueConverter.ToDecimal(objParentNodes[0].InnerText) * ValueConverter.ToDecimal(objSecondNodes[0].InnerText) != ValueConverter.ToDecimal(objNodes[i].InnerText))
                             {
-                                aqr = arq(strElementId, ResourceStrings.ckz(-733978116) + strTargetElement + ResourceStrings.ckz(-733978572) + strSecondTargetElement + ResourceStrings.ckz(-733978567) + strNodeContext + ResourceStrings.ckz(-733921486), 14, strOccurrence, strAttributeValue, DocumentBase.aj.Product, strNodeContext, new string[0]);
+                                results = AddResult(strElementId, ResourceStrings.ckz(-733978116) + strTargetElement + ResourceStrings.ckz(-733978572) + strSecondTargetElement + ResourceStrings.ckz(-733978567) + strNodeContext + ResourceStrings.ckz(-733921486), 14, strOccurrence, strAttributeValue, DocumentBase.RuleKind.Product, strNodeContext, new string[0]);
                             }
                         }
                     }
@@ -1056,7 +1056,7 @@ internal sealed class XbrlReportValidator : DocumentBase
                     {
                         continue;
                     }
-                    strTargetElement = ValueConverter.bew(dtRules.Rows[num][ResourceStrings.ckz(-733972778)]);
+                    strTargetElement = ValueConverter.ToText(dtRules.Rows[num][ResourceStrings.ckz(-733972778)]);
                     // The target must list at least three comma-separated date elements; with
                     // fewer, indexes 1 or 2 throw.
                     string[] arrDateElements = strTargetElement.Split(',');
@@ -1066,23 +1066,23 @@ internal sealed class XbrlReportValidator : DocumentBase
                         strOccurrence = GetOccurrence(objRow, objNodes[i]);
                         strNodeContext = GetContextRef(objNodes[i]);
                         string strDates = null;
-                        XmlNodeList objFirstNodes = ard.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973888), arrDateElements[0], strNodeContext), are);
-                        XmlNodeList objSecondNodes = ard.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973888), arrDateElements[1], strNodeContext), are);
-                        XmlNodeList objThirdNodes = ard.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973888), arrDateElements[2], strNodeContext), are);
+                        XmlNodeList objFirstNodes = Instance.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973888), arrDateElements[0], strNodeContext), lookupNamespaces);
+                        XmlNodeList objSecondNodes = Instance.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973888), arrDateElements[1], strNodeContext), lookupNamespaces);
+                        XmlNodeList objThirdNodes = Instance.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973888), arrDateElements[2], strNodeContext), lookupNamespaces);
                         // Every date collected here is reformatted with the shared date format and
                         // followed by a separator, which ParseLatestDate trims. If no date is
                         // found, strDates stays null and the check is skipped.
                         if (objSecondNodes.Count > 0)
                         {
-                            strDates = strDates + ValueConverter.bfc(objSecondNodes[0].InnerText).ToString(ResourceStrings.ckz(-733973600)) + ResourceStrings.ckz(-733874617);
+                            strDates = strDates + ValueConverter.ToDate(objSecondNodes[0].InnerText).ToString(ResourceStrings.ckz(-733973600)) + ResourceStrings.ckz(-733874617);
                         }
                         for (int j = 0; j < objFirstNodes.Count; j++)
                         {
-                            strDates = strDates + ValueConverter.bfc(objFirstNodes[j].InnerText).ToString(ResourceStrings.ckz(-733973600)) + ResourceStrings.ckz(-733874617);
+                            strDates = strDates + ValueConverter.ToDate(objFirstNodes[j].InnerText).ToString(ResourceStrings.ckz(-733973600)) + ResourceStrings.ckz(-733874617);
                         }
                         for (int j = 0; j < objThirdNodes.Count; j++)
                         {
-                            strDates = strDates + ValueConverter.bfc(objThirdNodes[j].InnerText).ToString(ResourceStrings.ckz(-733973600)) + ResourceStrings.ckz(-733874617);
+                            strDates = strDates + ValueConverter.ToDate(objThirdNodes[j].InnerText).ToString(ResourceStrings.ckz(-733973600)) + ResourceStrings.ckz(-733874617);
                         }
                         if (strDates != null)
                         {
@@ -1092,7 +1092,7 @@ internal sealed class XbrlReportValidator : DocumentBase
                             // dates in the same context.
                             if (DateTime.TryParse(objNodes[i].InnerText, out dtValue) && dtValue < dtLatest)
                             {
-                                arq(strElementId, ResourceStrings.ckz(-733978544) + arrDateElements[0] + ResourceStrings.ckz(-733914843) + arrDateElements[1] + ResourceStrings.ckz(-733914843) + arrDateElements[2] + ResourceStrings.ckz(-733978481) + strNodeContext + ResourceStrings.ckz(-733921486), 18, strOccurrence, strAttributeValue, DocumentBase.aj.ValidateAgainset_MaxDate, strNodeContext, new string[0]);
+                                AddResult(strElementId, ResourceStrings.ckz(-733978544) + arrDateElements[0] + ResourceStrings.ckz(-733914843) + arrDateElements[1] + ResourceStrings.ckz(-733914843) + arrDateElements[2] + ResourceStrings.ckz(-733978481) + strNodeContext + ResourceStrings.ckz(-733921486), 18, strOccurrence, strAttributeValue, DocumentBase.RuleKind.ValidateAgainset_MaxDate, strNodeContext, new string[0]);
                             }
                         }
                     }
@@ -1105,8 +1105,8 @@ internal sealed class XbrlReportValidator : DocumentBase
                     {
                         continue;
                     }
-                    strTargetElement = ValueConverter.bew(dtRules.Rows[num][ResourceStrings.ckz(-733972778)]);
-                    strSecondTargetElement = ValueConverter.bew(dtRules.Rows[num][ResourceStrings.ckz(-733975407)]);
+                    strTargetElement = ValueConverter.ToText(dtRules.Rows[num][ResourceStrings.ckz(-733972778)]);
+                    strSecondTargetElement = ValueConverter.ToText(dtRules.Rows[num][ResourceStrings.ckz(-733975407)]);
                     funValidateTypedSummation(strElementId, strParentElement, strTargetElement, strSecondTargetElement, objNodes, objRow, ResourceStrings.ckz(-733978457), ResourceStrings.ckz(-733978412), ResourceStrings.ckz(-733978419), ResourceStrings.ckz(-733978370));
                     continue;
                 }
@@ -1117,8 +1117,8 @@ internal sealed class XbrlReportValidator : DocumentBase
                     {
                         continue;
                     }
-                    strTargetElement = ValueConverter.bew(dtRules.Rows[num][ResourceStrings.ckz(-733972778)]);
-                    strSecondTargetElement = ValueConverter.bew(dtRules.Rows[num][ResourceStrings.ckz(-733975407)]);
+                    strTargetElement = ValueConverter.ToText(dtRules.Rows[num][ResourceStrings.ckz(-733972778)]);
+                    strSecondTargetElement = ValueConverter.ToText(dtRules.Rows[num][ResourceStrings.ckz(-733975407)]);
                     funValidateTypedSummation(strElementId, strParentElement, strTargetElement, strSecondTargetElement, objNodes, objRow, ResourceStrings.ckz(-733977677), ResourceStrings.ckz(-733977684), ResourceStrings.ckz(-733977662), ResourceStrings.ckz(-733977610));
                     continue;
                 }
@@ -1129,9 +1129,9 @@ internal sealed class XbrlReportValidator : DocumentBase
                     decimal decFirstType = 0m;
                     decimal decSecondType = 0m;
                     decimal decThirdType = 0m;
-                    strTargetElement = ValueConverter.bew(dtRules.Rows[num][ResourceStrings.ckz(-733972778)]);
-                    strSecondTargetElement = ValueConverter.bew(dtRules.Rows[num][ResourceStrings.ckz(-733975407)]);
-                    string[] arrSumElements = ValueConverter.bew(strSecondTargetElement).Split(',');
+                    strTargetElement = ValueConverter.ToText(dtRules.Rows[num][ResourceStrings.ckz(-733972778)]);
+                    strSecondTargetElement = ValueConverter.ToText(dtRules.Rows[num][ResourceStrings.ckz(-733975407)]);
+                    string[] arrSumElements = ValueConverter.ToText(strSecondTargetElement).Split(',');
                     if (objNodes.Count <= 0)
                     {
                         continue;
@@ -1151,7 +1151,7 @@ internal sealed class XbrlReportValidator : DocumentBase
                     }
                     for (int i = 0; i < arrContexts.GetLength(0); i++)
                     {
-                        objParentNodes = ard.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973888), strParentElement + ResourceStrings.ckz(-733877437) + strElementId, arrContexts[i]), are);
+                        objParentNodes = Instance.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973888), strParentElement + ResourceStrings.ckz(-733877437) + strElementId, arrContexts[i]), lookupNamespaces);
                         decFirstType = 0m;
                         decSecondType = 0m;
                         decThirdType = 0m;
@@ -1161,22 +1161,22 @@ internal sealed class XbrlReportValidator : DocumentBase
                         }
                         for (int j = 0; j < objParentNodes.Count; j++)
                         {
-                            XmlNodeList objTypeNodes = objParentNodes[j].ParentNode.SelectNodes(strTargetElement, are);
+                            XmlNodeList objTypeNodes = objParentNodes[j].ParentNode.SelectNodes(strTargetElement, lookupNamespaces);
                             if (objTypeNodes.Count > 0)
                             {
                                 // Amounts are sorted into three buckets by the lower-cased type
                                 // text. A type matching none of the three values is ignored.
-                                if (ValueConverter.bew(objTypeNodes[0].InnerText).ToLower() == ResourceStrings.ckz(-733978103))
+                                if (ValueConverter.ToText(objTypeNodes[0].InnerText).ToLower() == ResourceStrings.ckz(-733978103))
                                 {
-                                    decFirstType += ValueConverter.beq(objParentNodes[j].InnerText);
+                                    decFirstType += ValueConverter.ToDecimal(objParentNodes[j].InnerText);
                                 }
-                                if (ValueConverter.bew(objTypeNodes[0].InnerText).ToLower() == ResourceStrings.ckz(-733978028))
+                                if (ValueConverter.ToText(objTypeNodes[0].InnerText).ToLower() == ResourceStrings.ckz(-733978028))
                                 {
-                                    decSecondType += ValueConverter.beq(objParentNodes[j].InnerText);
+                                    decSecondType += ValueConverter.ToDecimal(objParentNodes[j].InnerText);
                                 }
-                                if (ValueConverter.bew(objTypeNodes[0].InnerText).ToLower() == ResourceStrings.ckz(-733978000))
+                                if (ValueConverter.ToText(objTypeNodes[0].InnerText).ToLower() == ResourceStrings.ckz(-733978000))
                                 {
-                                    decThirdType += ValueConverter.beq(objParentNodes[j].InnerText);
+                                    decThirdType += ValueConverter.ToDecimal(objParentNodes[j].InnerText);
                                 }
                             }
                         }
@@ -1203,19 +1203,19 @@ internal sealed class XbrlReportValidator : DocumentBase
                 {
                     string strMismatchContext = string.Empty;
                     int intMismatchCount = 0;
-                    strTargetElement = ValueConverter.bew(dtRules.Rows[num][ResourceStrings.ckz(-733972778)]);
-                    strSecondTargetElement = ValueConverter.bew(dtRules.Rows[num][ResourceStrings.ckz(-733975407)]);
-                    string[] arrPairs = ValueConverter.bew(strSecondTargetElement).Split(',');
+                    strTargetElement = ValueConverter.ToText(dtRules.Rows[num][ResourceStrings.ckz(-733972778)]);
+                    strSecondTargetElement = ValueConverter.ToText(dtRules.Rows[num][ResourceStrings.ckz(-733975407)]);
+                    string[] arrPairs = ValueConverter.ToText(strSecondTargetElement).Split(',');
                     string[] arrTypeValues = new string[] { ResourceStrings.ckz(-733978103), ResourceStrings.ckz(-733978028), ResourceStrings.ckz(-733978000) };
                     // Each pair is tried with its first element and then with its second element,
                     // if the first is absent. The three pairs are matched in order to the three
                     // type values.
                     for (int p = 0; p < 3; p++)
                     {
-                        objNodes = ard.SelectNodes(ResourceStrings.ckz(-733973888) + arrPairs[2 * p], are);
+                        objNodes = Instance.SelectNodes(ResourceStrings.ckz(-733973888) + arrPairs[2 * p], lookupNamespaces);
                         if (objNodes.Count <= 0)
                         {
-                            objNodes = ard.SelectNodes(ResourceStrings.ckz(-733973888) + arrPairs[2 * p + 1], are);
+                            objNodes = Instance.SelectNodes(ResourceStrings.ckz(-733973888) + arrPairs[2 * p + 1], lookupNamespaces);
                         }
                         if (objNodes.Count > 0)
                         {
@@ -1227,7 +1227,7 @@ internal sealed class XbrlReportValidator : DocumentBase
 
                 if (strRule == ResourceStrings.ckz(-733972497))
                 {
-                    if (!objValidationTables.cfs(strStructure) || ValueConverter.bet(strDocumentType) != 0)
+                    if (!objValidationTables.IsPrimaryStructure(strStructure) || ValueConverter.ToInt(strDocumentType) != 0)
                     {
                         continue;
                     }
@@ -1245,8 +1245,8 @@ internal sealed class XbrlReportValidator : DocumentBase
                     {
                         continue;
                     }
-                    strTargetElement = ValueConverter.bew(dtRules.Rows[num][ResourceStrings.ckz(-733972778)]);
-                    XmlNodeList objTargetNodes = ard.SelectNodes(ResourceStrings.ckz(-733973888) + strTargetElement, are);
+                    strTargetElement = ValueConverter.ToText(dtRules.Rows[num][ResourceStrings.ckz(-733972778)]);
+                    XmlNodeList objTargetNodes = Instance.SelectNodes(ResourceStrings.ckz(-733973888) + strTargetElement, lookupNamespaces);
                     if (objNodes.Count <= 0 && objTargetNodes.Count <= 0)
                     {
                         continue;
@@ -1258,36 +1258,36 @@ internal sealed class XbrlReportValidator : DocumentBase
                     {
                         for (int i = 0; i < objNodes.Count; i++)
                         {
-                            XmlNodeList objMatchNodes = ard.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973888), strTargetElement, GetContextRef(objNodes[i])), are);
+                            XmlNodeList objMatchNodes = Instance.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973888), strTargetElement, GetContextRef(objNodes[i])), lookupNamespaces);
                             if (objMatchNodes.Count > 0)
                             {
                                 strAttributeValue = GetNodeAttribute(objMatchNodes[0]);
-                                if (ValueConverter.beq(objNodes[i].InnerText) != ValueConverter.beq(objMatchNodes[0].InnerText))
+                                if (ValueConverter.ToDecimal(objNodes[i].InnerText) != ValueConverter.ToDecimal(objMatchNodes[0].InnerText))
                                 {
-                                    arq(strTargetElement, ResourceStrings.ckz(-733976830) + strElementId + ResourceStrings.ckz(-733978567) + GetContextRef(objNodes[i]), 18, string.Empty, strAttributeValue, DocumentBase.aj.CompareTotalOfElements, GetContextRef(objNodes[i]), new string[0]);
+                                    AddResult(strTargetElement, ResourceStrings.ckz(-733976830) + strElementId + ResourceStrings.ckz(-733978567) + GetContextRef(objNodes[i]), 18, string.Empty, strAttributeValue, DocumentBase.RuleKind.CompareTotalOfElements, GetContextRef(objNodes[i]), new string[0]);
                                 }
                             }
                             else
                             {
-                                arq(strTargetElement, ResourceStrings.ckz(-733976830) + strElementId + ResourceStrings.ckz(-733978567) + GetContextRef(objNodes[i]), 18, string.Empty, string.Empty, DocumentBase.aj.CompareTotalOfElements, GetContextRef(objNodes[i]), new string[0]);
+                                AddResult(strTargetElement, ResourceStrings.ckz(-733976830) + strElementId + ResourceStrings.ckz(-733978567) + GetContextRef(objNodes[i]), 18, string.Empty, string.Empty, DocumentBase.RuleKind.CompareTotalOfElements, GetContextRef(objNodes[i]), new string[0]);
                             }
                         }
                         continue;
                     }
                     for (int i = 0; i < objTargetNodes.Count; i++)
                     {
-                        XmlNodeList objMatchNodes = ard.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973888), strElementId, GetContextRef(objTargetNodes[i])), are);
+                        XmlNodeList objMatchNodes = Instance.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973888), strElementId, GetContextRef(objTargetNodes[i])), lookupNamespaces);
                         if (objMatchNodes.Count > 0)
                         {
                             strAttributeValue = GetNodeAttribute(objMatchNodes[0]);
-                            if (ValueConverter.beq(objTargetNodes[i].InnerText) != ValueConverter.beq(objMatchNodes[0].InnerText))
+                            if (ValueConverter.ToDecimal(objTargetNodes[i].InnerText) != ValueConverter.ToDecimal(objMatchNodes[0].InnerText))
                             {
-                                arq(strElementId, ResourceStrings.ckz(-733976756) + strTargetElement + ResourceStrings.ckz(-733978481) + GetContextRef(objTargetNodes[i]), 18, string.Empty, strAttributeValue, DocumentBase.aj.CompareTotalOfElements, GetContextRef(objTargetNodes[i]), new string[0]);
+                                AddResult(strElementId, ResourceStrings.ckz(-733976756) + strTargetElement + ResourceStrings.ckz(-733978481) + GetContextRef(objTargetNodes[i]), 18, string.Empty, strAttributeValue, DocumentBase.RuleKind.CompareTotalOfElements, GetContextRef(objTargetNodes[i]), new string[0]);
                             }
                         }
                         else
                         {
-                            arq(strElementId, ResourceStrings.ckz(-733976756) + strTargetElement + ResourceStrings.ckz(-733978481) + GetContextRef(objTargetNodes[i]), 18, string.Empty, string.Empty, DocumentBase.aj.CompareTotalOfElements, GetContextRef(objTargetNodes[i]), new string[0]);
+                            AddResult(strElementId, ResourceStrings.ckz(-733976756) + strTargetElement + ResourceStrings.ckz(-733978481) + GetContextRef(objTargetNodes[i]), 18, string.Empty, string.Empty, DocumentBase.RuleKind.CompareTotalOfElements, GetContextRef(objTargetNodes[i]), new string[0]);
                         }
                     }
                     continue;
@@ -1296,10 +1296,10 @@ internal sealed class XbrlReportValidator : DocumentBase
                 if (strRule == ResourceStrings.ckz(-733972980))
                 {
                     decimal decValue = 0m;
-                    strTargetElement = ValueConverter.bew(dtRules.Rows[num][ResourceStrings.ckz(-733972778)]);
-                    strSecondTargetElement = ValueConverter.bew(dtRules.Rows[num][ResourceStrings.ckz(-733975407)]);
+                    strTargetElement = ValueConverter.ToText(dtRules.Rows[num][ResourceStrings.ckz(-733972778)]);
+                    strSecondTargetElement = ValueConverter.ToText(dtRules.Rows[num][ResourceStrings.ckz(-733975407)]);
                     // This rule runs only for document type 1.
-                    if (ValueConverter.bet(strDocumentType) != 1)
+                    if (ValueConverter.ToInt(strDocumentType) != 1)
                     {
                         continue;
                     }
@@ -1307,27 +1307,27 @@ internal sealed class XbrlReportValidator : DocumentBase
                     {
                         for (int i = 0; i < objNodes.Count; i++)
                         {
-                            decValue = ValueConverter.beq(objNodes[i].InnerText);
+                            decValue = ValueConverter.ToDecimal(objNodes[i].InnerText);
                             if (decValue <= 0m)
                             {
                                 continue;
                             }
                             strAttributeValue = GetNodeAttribute(objNodes[i]);
-                            objParentNodes = ard.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973888), strTargetElement, GetContextRef(objNodes[i])), are);
-                            XmlNodeList objSecondNodes = ard.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973888), strSecondTargetElement, GetContextRef(objNodes[i])), are);
+                            objParentNodes = Instance.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973888), strTargetElement, GetContextRef(objNodes[i])), lookupNamespaces);
+                            XmlNodeList objSecondNodes = Instance.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973888), strSecondTargetElement, GetContextRef(objNodes[i])), lookupNamespaces);
                             if (objParentNodes.Count > 0 && objSecondNodes.Count > 0)
                             {
                                 // A positive value must equal the sum of the two targets in its
                                 // context. If either target is missing, a different error is
                                 // raised that names both.
-                                if (ValueConverter.beq(objParentNodes[0].InnerText) + ValueConverter.beq(objSecondNodes[0].InnerText) != decValue)
+                                if (ValueConverter.ToDecimal(objParentNodes[0].InnerText) + ValueConverter.ToDecimal(objSecondNodes[0].InnerText) != decValue)
                                 {
-                                    arq(strElementId, ResourceStrings.ckz(-733976689) + strTargetElement + ResourceStrings.ckz(-733977935) + strSecondTargetElement + ResourceStrings.ckz(-733978481) + GetContextRef(objNodes[i]), 18, string.Empty, strAttributeValue, DocumentBase.aj.Summation, GetContextRef(objNodes[i]), new string[0]);
+                                    AddResult(strElementId, ResourceStrings.ckz(-733976689) + strTargetElement + ResourceStrings.ckz(-733977935) + strSecondTargetElement + ResourceStrings.ckz(-733978481) + GetContextRef(objNodes[i]), 18, string.Empty, strAttributeValue, DocumentBase.RuleKind.Summation, GetContextRef(objNodes[i]), new string[0]);
                                 }
                             }
                             else
                             {
-                                arq(strElementId, ResourceStrings.ckz(-733976636) + strTargetElement + ResourceStrings.ckz(-733977935) + strSecondTargetElement + ResourceStrings.ckz(-733977087) + GetContextRef(objNodes[i]), 18, string.Empty, strAttributeValue, DocumentBase.aj.NonNegativeAndLessThanElement, GetContextRef(objNodes[i]), new string[0]);
+                                AddResult(strElementId, ResourceStrings.ckz(-733976636) + strTargetElement + ResourceStrings.ckz(-733977935) + strSecondTargetElement + ResourceStrings.ckz(-733977087) + GetContextRef(objNodes[i]), 18, string.Empty, strAttributeValue, DocumentBase.RuleKind.NonNegativeAndLessThanElement, GetContextRef(objNodes[i]), new string[0]);
                             }
                         }
                     }
@@ -1336,27 +1336,27 @@ internal sealed class XbrlReportValidator : DocumentBase
                         // When the source element is absent, a positive first target is reported.
                         // Only when the first target is entirely absent is the second target
                         // checked instead.
-                        objParentNodes = ard.SelectNodes(ResourceStrings.ckz(-733973888) + strTargetElement, are);
+                        objParentNodes = Instance.SelectNodes(ResourceStrings.ckz(-733973888) + strTargetElement, lookupNamespaces);
                         if (objParentNodes.Count > 0)
                         {
                             for (int i = 0; i < objParentNodes.Count; i++)
                             {
                                 strAttributeValue = GetNodeAttribute(objParentNodes[i]);
-                                if (ValueConverter.beq(objParentNodes[i].InnerText) > 0m && objNodes.Count == 0)
+                                if (ValueConverter.ToDecimal(objParentNodes[i].InnerText) > 0m && objNodes.Count == 0)
                                 {
-                                    arq(strTargetElement, ResourceStrings.ckz(-733977003) + strElementId + ResourceStrings.ckz(-733976963) + strSecondTargetElement + ResourceStrings.ckz(-733976989) + GetContextRef(objParentNodes[i]) + ResourceStrings.ckz(-733921486), 18, string.Empty, strAttributeValue, DocumentBase.aj.NonNegativeAndLessThanElement, GetContextRef(objParentNodes[i]), new string[0]);
+                                    AddResult(strTargetElement, ResourceStrings.ckz(-733977003) + strElementId + ResourceStrings.ckz(-733976963) + strSecondTargetElement + ResourceStrings.ckz(-733976989) + GetContextRef(objParentNodes[i]) + ResourceStrings.ckz(-733921486), 18, string.Empty, strAttributeValue, DocumentBase.RuleKind.NonNegativeAndLessThanElement, GetContextRef(objParentNodes[i]), new string[0]);
                                 }
                             }
                         }
                         else
                         {
-                            XmlNodeList objSecondNodes = ard.SelectNodes(ResourceStrings.ckz(-733973888) + strSecondTargetElement, are);
+                            XmlNodeList objSecondNodes = Instance.SelectNodes(ResourceStrings.ckz(-733973888) + strSecondTargetElement, lookupNamespaces);
                             for (int i = 0; i < objSecondNodes.Count; i++)
                             {
                                 strAttributeValue = GetNodeAttribute(objSecondNodes[i]);
-                                if (ValueConverter.beq(objSecondNodes[i].InnerText) > 0m && objNodes.Count == 0)
+                                if (ValueConverter.ToDecimal(objSecondNodes[i].InnerText) > 0m && objNodes.Count == 0)
                                 {
-                                    arq(strSecondTargetElement, ResourceStrings.ckz(-733977003) + strElementId + ResourceStrings.ckz(-733976963) + strTargetElement + ResourceStrings.ckz(-733976989) + GetContextRef(objSecondNodes[i]) + ResourceStrings.ckz(-733921486), 18, string.Empty, strAttributeValue, DocumentBase.aj.NonNegativeAndLessThanElement, GetContextRef(objSecondNodes[i]), new string[0]);
+                                    AddResult(strSecondTargetElement, ResourceStrings.ckz(-733977003) + strElementId + ResourceStrings.ckz(-733976963) + strTargetElement + ResourceStrings.ckz(-733976989) + GetContextRef(objSecondNodes[i]) + ResourceStrings.ckz(-733921486), 18, string.Empty, strAttributeValue, DocumentBase.RuleKind.NonNegativeAndLessThanElement, GetContextRef(objSecondNodes[i]), new string[0]);
                                 }
                             }
                         }
@@ -1375,50 +1375,50 @@ internal sealed class XbrlReportValidator : DocumentBase
             {
                 // Second pass over script-data rows selected by the configured filter. It reports
                 // facts that the scope rules forbid for this report's nature.
-                if (!IsApplicable(objValidationTables, ValueConverter.bew(arrScopeRows[d][ResourceStrings.ckz(-733875166)])))
+                if (!IsApplicable(objValidationTables, ValueConverter.ToText(arrScopeRows[d][ResourceStrings.ckz(-733875166)])))
                 {
                     continue;
                 }
-                if (ValueConverter.bep(arrScopeRows[d][ResourceStrings.ckz(-733874842)]))
+                if (ValueConverter.ToBool(arrScopeRows[d][ResourceStrings.ckz(-733874842)]))
                 {
-                    objNodes = ard.SelectNodes(ResourceStrings.ckz(-733973868) + ValueConverter.bew(arrScopeRows[d][ResourceStrings.ckz(-733875463)]).Replace('_', ':'), are);
+                    objNodes = Instance.SelectNodes(ResourceStrings.ckz(-733973868) + ValueConverter.ToText(arrScopeRows[d][ResourceStrings.ckz(-733875463)]).Replace('_', ':'), lookupNamespaces);
                 }
                 else
                 {
-                    objNodes = ard.SelectNodes(ResourceStrings.ckz(-733973888) + ValueConverter.bew(arrScopeRows[d][ResourceStrings.ckz(-733875463)]).Replace('_', ':'), are);
+                    objNodes = Instance.SelectNodes(ResourceStrings.ckz(-733973888) + ValueConverter.ToText(arrScopeRows[d][ResourceStrings.ckz(-733875463)]).Replace('_', ':'), lookupNamespaces);
                 }
                 for (int i = 0; i < objNodes.Count; i++)
                 {
-                    intPeriod = ValueConverter.bew(arrScopeRows[d][ResourceStrings.ckz(-733874859)]).ToLower() == ResourceStrings.ckz(-733900477) ? 1 : 2;
-                    strPeriodContext = ValueConverter.bew(intPeriod == 1 ? arb.jt() : aqz.jt());
+                    intPeriod = ValueConverter.ToText(arrScopeRows[d][ResourceStrings.ckz(-733874859)]).ToLower() == ResourceStrings.ckz(-733900477) ? 1 : 2;
+                    strPeriodContext = ValueConverter.ToText(intPeriod == 1 ? currentInstant.GetId() : currentDuration.GetId());
                     strParentOccurrence = GetOccurrence(arrScopeRows[d], objNodes[i]);
                     strNodeContext = GetContextRef(objNodes[i]);
                     strAttributeValue = GetNodeAttribute(objNodes[i]);
                     // The call decides, from the element, its structure and whether the fact is in
                     // the expected period context, whether the fact is allowed. An allowed fact is
                     // skipped.
-                    if (objValidationTables.__n3acb87f2e76390033ddaa031(ValueConverter.bew(arrScopeRows[d][ResourceStrings.ckz(-733875463)]), ValueConverter.bew(arrScopeRows[d][ResourceStrings.ckz(-733875166)]), strNodeContext == strPeriodContext))
+                    if (objValidationTables.IsAllowedInScope(ValueConverter.ToText(arrScopeRows[d][ResourceStrings.ckz(-733875463)]), ValueConverter.ToText(arrScopeRows[d][ResourceStrings.ckz(-733875166)]), strNodeContext == strPeriodContext))
                     {
                         continue;
                     }
-                    if (strNatureOfReports.ToLower() == ValueConverter.bew(EntityScope.Consolidated).ToLower())
+                    if (strNatureOfReports.ToLower() == ValueConverter.ToText(EntityScope.Consolidated).ToLower())
                     {
                         strScopeMessage = ResourceStrings.ckz(-733976881) + strNodeContext + ResourceStrings.ckz(-733921486);
                         // Looks for an existing row with the same element, message and occurrence,
                         // so that a fact already reported is not added again.
-                        arrReportedRows = aqr.Select(ResourceStrings.ckz(-733996752) + ValueConverter.bew(arrScopeRows[d][ResourceStrings.ckz(-733875463)]) + ResourceStrings.ckz(-733996755) + strScopeMessage + ResourceStrings.ckz(-733996729) + strParentOccurrence + ResourceStrings.ckz(-733887272));
+                        arrReportedRows = results.Select(ResourceStrings.ckz(-733996752) + ValueConverter.ToText(arrScopeRows[d][ResourceStrings.ckz(-733875463)]) + ResourceStrings.ckz(-733996755) + strScopeMessage + ResourceStrings.ckz(-733996729) + strParentOccurrence + ResourceStrings.ckz(-733887272));
                         if (arrReportedRows.Length == 0)
                         {
-                            arq(ValueConverter.bew(arrScopeRows[d][ResourceStrings.ckz(-733875463)]), strScopeMessage, 2, strParentOccurrence, strAttributeValue, DocumentBase.aj.NotInConsolidatedDocument, strNodeContext, new string[0]);
+                            AddResult(ValueConverter.ToText(arrScopeRows[d][ResourceStrings.ckz(-733875463)]), strScopeMessage, 2, strParentOccurrence, strAttributeValue, DocumentBase.RuleKind.NotInConsolidatedDocument, strNodeContext, new string[0]);
                         }
                     }
-                    else if (strNatureOfReports.ToLower() == ValueConverter.bew(EntityScope.Standalone).ToLower())
+                    else if (strNatureOfReports.ToLower() == ValueConverter.ToText(EntityScope.Standalone).ToLower())
                     {
                         strScopeMessage = ResourceStrings.ckz(-733996699) + strNodeContext + ResourceStrings.ckz(-733921486);
-                        arrReportedRows = aqr.Select(ResourceStrings.ckz(-733996752) + ValueConverter.bew(arrScopeRows[d][ResourceStrings.ckz(-733875463)]) + ResourceStrings.ckz(-733996755) + strScopeMessage + ResourceStrings.ckz(-733996729) + strParentOccurrence + ResourceStrings.ckz(-733887272));
+                        arrReportedRows = results.Select(ResourceStrings.ckz(-733996752) + ValueConverter.ToText(arrScopeRows[d][ResourceStrings.ckz(-733875463)]) + ResourceStrings.ckz(-733996755) + strScopeMessage + ResourceStrings.ckz(-733996729) + strParentOccurrence + ResourceStrings.ckz(-733887272));
                         if (arrReportedRows.Length == 0)
                         {
-                            arq(ValueConverter.bew(arrScopeRows[d][ResourceStrings.ckz(-733875463)]), strScopeMessage, 2, strParentOccurrence, strAttributeValue, DocumentBase.aj.NotInPreviousYear, strNodeContext, new string[0]);
+                            AddResult(ValueConverter.ToText(arrScopeRows[d][ResourceStrings.ckz(-733875463)]), strScopeMessage, 2, strParentOccurrence, strAttributeValue, DocumentBase.RuleKind.NotInPreviousYear, strNodeContext, new string[0]);
                         }
                     }
                 }
@@ -1426,7 +1426,7 @@ internal sealed class XbrlReportValidator : DocumentBase
         }
 
         // Elements reported for one year must also be reported for the other year.
-        if (ara != null)
+        if (previousDuration != null)
         {
             DataRow[] arrPeriodRows = dtScriptData.Select(ResourceStrings.ckz(-733996620));
             bool hasCurrentDuration = false;
@@ -1435,11 +1435,11 @@ internal sealed class XbrlReportValidator : DocumentBase
             bool hasPreviousInstant = false;
             for (int m = 0; m < arrPeriodRows.Length; m++)
             {
-                string strPeriodElement = ValueConverter.bew(arrPeriodRows[m][ResourceStrings.ckz(-733875463)]);
-                string strPeriodStructure = ValueConverter.bew(arrPeriodRows[m][ResourceStrings.ckz(-733875166)]);
+                string strPeriodElement = ValueConverter.ToText(arrPeriodRows[m][ResourceStrings.ckz(-733875463)]);
+                string strPeriodStructure = ValueConverter.ToText(arrPeriodRows[m][ResourceStrings.ckz(-733875166)]);
                 // Skipped when the element name is empty, not allowed for the previous period, or
                 // listed in ReferenceData.ExcludedNames after lower-casing.
-                if (strPeriodElement == string.Empty || !objValidationTables.__n3acb87f2e76390033ddaa031(strPeriodElement, strPeriodStructure, false) || ReferenceData.ExcludedNames.IndexOf(strPeriodElement.ToLower()) != -1)
+                if (strPeriodElement == string.Empty || !objValidationTables.IsAllowedInScope(strPeriodElement, strPeriodStructure, false) || ReferenceData.ExcludedNames.IndexOf(strPeriodElement.ToLower()) != -1)
                 {
                     continue;
                 }
@@ -1452,7 +1452,7 @@ internal sealed class XbrlReportValidator : DocumentBase
                 {
                     continue;
                 }
-                XmlNodeList objPeriodNodes = ard.SelectNodes(ResourceStrings.ckz(-733973868) + strPeriodElement.Replace('_', ':'), are);
+                XmlNodeList objPeriodNodes = Instance.SelectNodes(ResourceStrings.ckz(-733973868) + strPeriodElement.Replace('_', ':'), lookupNamespaces);
                 if (objPeriodNodes.Count == 0)
                 {
                     continue;
@@ -1468,38 +1468,38 @@ internal sealed class XbrlReportValidator : DocumentBase
                     strParentOccurrence = GetOccurrence(arrPeriodRows[m], objPeriodNodes[o]);
                     strNodeContext = GetContextRef(objPeriodNodes[o]);
                     strAttributeValue = GetNodeAttribute(objPeriodNodes[o]);
-                    if (strNodeContext == aqz.jt())
+                    if (strNodeContext == currentDuration.GetId())
                     {
                         hasCurrentDuration = true;
                     }
-                    if (strNodeContext == arb.jt())
+                    if (strNodeContext == currentInstant.GetId())
                     {
                         hasCurrentInstant = true;
                     }
-                    if (strNodeContext == ara.jt())
+                    if (strNodeContext == previousDuration.GetId())
                     {
                         hasPreviousDuration = true;
                     }
-                    if (strNodeContext == arc.jt())
+                    if (strNodeContext == previousInstant.GetId())
                     {
                         hasPreviousInstant = true;
                     }
                 }
                 if (hasCurrentDuration && !hasPreviousDuration)
                 {
-                    funAddMissingPeriodRow(strPeriodElement, ResourceStrings.ckz(-733996596) + ara.jt() + ResourceStrings.ckz(-733921486), ara.jt(), strAttributeValue);
+                    funAddMissingPeriodRow(strPeriodElement, ResourceStrings.ckz(-733996596) + previousDuration.GetId() + ResourceStrings.ckz(-733921486), previousDuration.GetId(), strAttributeValue);
                 }
                 if (!hasCurrentDuration && hasPreviousDuration)
                 {
-                    funAddMissingPeriodRow(strPeriodElement, ResourceStrings.ckz(-733996993) + aqz.jt() + ResourceStrings.ckz(-733921486), aqz.jt(), strAttributeValue);
+                    funAddMissingPeriodRow(strPeriodElement, ResourceStrings.ckz(-733996993) + currentDuration.GetId() + ResourceStrings.ckz(-733921486), currentDuration.GetId(), strAttributeValue);
                 }
                 if (hasCurrentInstant && !hasPreviousInstant)
                 {
-                    funAddMissingPeriodRow(strPeriodElement, ResourceStrings.ckz(-733996596) + arc.jt() + ResourceStrings.ckz(-733921486), arc.jt(), strAttributeValue);
+                    funAddMissingPeriodRow(strPeriodElement, ResourceStrings.ckz(-733996596) + previousInstant.GetId() + ResourceStrings.ckz(-733921486), previousInstant.GetId(), strAttributeValue);
                 }
                 if (!hasCurrentInstant && hasPreviousInstant)
                 {
-                    funAddMissingPeriodRow(strPeriodElement, ResourceStrings.ckz(-733996993) + arb.jt() + ResourceStrings.ckz(-733921486), arb.jt(), strAttributeValue);
+                    funAddMissingPeriodRow(strPeriodElement, ResourceStrings.ckz(-733996993) + currentInstant.GetId() + ResourceStrings.ckz(-733921486), currentInstant.GetId(), strAttributeValue);
                 }
             }
         }
@@ -1520,8 +1520,8 @@ internal sealed class XbrlReportValidator : DocumentBase
             decimal decTotal = 0m;
             for (int x = 0; x < dtTotals.Rows.Count; x++)
             {
-                intGroupId = ValueConverter.bet(dtTotals.Rows[x][ResourceStrings.ckz(-733874427)]);
-                strCalcStructure = ValueConverter.bew(dtTotals.Rows[x][ResourceStrings.ckz(-733875166)]);
+                intGroupId = ValueConverter.ToInt(dtTotals.Rows[x][ResourceStrings.ckz(-733874427)]);
+                strCalcStructure = ValueConverter.ToText(dtTotals.Rows[x][ResourceStrings.ckz(-733875166)]);
                 // Calculation groups in the two cash-flow structures are skipped according to the
                 // cash-flow type, before the instance-type skips below.
                 if (strCalcStructure.ToLower() == ResourceStrings.ckz(-733902103).ToLower())
@@ -1535,7 +1535,7 @@ internal sealed class XbrlReportValidator : DocumentBase
                 {
                     continue;
                 }
-                if (objValidationTables.cfs(strCalcStructure) && ValueConverter.bet(strDocumentType) == 0)
+                if (objValidationTables.IsPrimaryStructure(strCalcStructure) && ValueConverter.ToInt(strDocumentType) == 0)
                 {
                     if (strCalcStructure.ToLower() == ResourceStrings.ckz(-733904264).ToLower())
                     {
@@ -1549,7 +1549,7 @@ internal sealed class XbrlReportValidator : DocumentBase
                         continue;
                     }
                 }
-                else if (objValidationTables.cft(strCalcStructure) && ValueConverter.bet(strDocumentType) == 1)
+                else if (objValidationTables.IsAlternateStructure(strCalcStructure) && ValueConverter.ToInt(strDocumentType) == 1)
                 {
                     if (strCalcStructure.ToLower() == ResourceStrings.ckz(-733939438).ToLower())
                     {
@@ -1564,13 +1564,13 @@ internal sealed class XbrlReportValidator : DocumentBase
                     }
                 }
 
-                string strTotalElement = ValueConverter.bew(dtTotals.Rows[x][ResourceStrings.ckz(-733874719)]);
-                objNodes = ard.SelectNodes(ResourceStrings.ckz(-733973888) + strTotalElement.Replace('_', ':'), are);
+                string strTotalElement = ValueConverter.ToText(dtTotals.Rows[x][ResourceStrings.ckz(-733874719)]);
+                objNodes = Instance.SelectNodes(ResourceStrings.ckz(-733973888) + strTotalElement.Replace('_', ':'), lookupNamespaces);
                 for (int y = 0; y < objNodes.Count; y++)
                 {
                     strAttributeValue = GetNodeAttribute(objNodes[y]);
                     decCalculated = 0m;
-                    decTotal = ValueConverter.beq(objNodes[y].InnerText);
+                    decTotal = ValueConverter.ToDecimal(objNodes[y].InnerText);
                     strNodeContext = GetContextRef(objNodes[y]);
                     dtCalculation.DefaultView.RowFilter = ResourceStrings.ckz(-733996887) + intGroupId;
                     strChildren = string.Empty;
@@ -1581,13 +1581,13 @@ internal sealed class XbrlReportValidator : DocumentBase
                     intMissingCount = 0;
                     for (int z = 0; z < dtCalculation.DefaultView.Count; z++)
                     {
-                        string strChildElement = ValueConverter.bew(dtCalculation.DefaultView[z][ResourceStrings.ckz(-733874719)]);
+                        string strChildElement = ValueConverter.ToText(dtCalculation.DefaultView[z][ResourceStrings.ckz(-733874719)]);
                         strChildren = strChildren + strChildElement + ResourceStrings.ckz(-733938543);
                         // Children are matched by the total's own context, with the configured
                         // separator in the XPath. Each child amount is multiplied by its weight,
                         // so a weight of -1 subtracts it. For example, children 100 (weight 1) and
                         // 30 (weight -1) give 70.
-                        objParentNodes = ard.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973888), strChildElement.Replace('_', ':'), ResourceStrings.ckz(-733996858), strNodeContext), are);
+                        objParentNodes = Instance.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973888), strChildElement.Replace('_', ':'), ResourceStrings.ckz(-733996858), strNodeContext), lookupNamespaces);
                         if (objParentNodes.Count == 0)
                         {
                             intMissingCount++;
@@ -1596,7 +1596,7 @@ internal sealed class XbrlReportValidator : DocumentBase
                         {
                             for (int a = 0; a < objParentNodes.Count; a++)
                             {
-                                decCalculated += ValueConverter.beq(objParentNodes[a].InnerText) * ValueConverter.beq(dtCalculation.DefaultView[z][ResourceStrings.ckz(-733875013)]);
+                                decCalculated += ValueConverter.ToDecimal(objParentNodes[a].InnerText) * ValueConverter.ToDecimal(dtCalculation.DefaultView[z][ResourceStrings.ckz(-733875013)]);
                             }
                         }
                     }
@@ -1607,20 +1607,20 @@ internal sealed class XbrlReportValidator : DocumentBase
                     {
                         if (decTotal != 0m)
                         {
-                            aqr = arq(strTotalElement, ResourceStrings.ckz(-733996802) + strTotalElement + ResourceStrings.ckz(-733996266) + strNodeContext + ResourceStrings.ckz(-733996228) + strChildren.Trim() + ResourceStrings.ckz(-733996222), 25, string.Empty, strAttributeValue, DocumentBase.aj.Summation, strNodeContext, new string[0]);
+                            results = AddResult(strTotalElement, ResourceStrings.ckz(-733996802) + strTotalElement + ResourceStrings.ckz(-733996266) + strNodeContext + ResourceStrings.ckz(-733996228) + strChildren.Trim() + ResourceStrings.ckz(-733996222), 25, string.Empty, strAttributeValue, DocumentBase.RuleKind.Summation, strNodeContext, new string[0]);
                         }
                     }
                     else if (decCalculated != decTotal)
                     {
-                        aqr = arq(strTotalElement, ResourceStrings.ckz(-733996185) + strNodeContext + ResourceStrings.ckz(-733921486), 25, string.Empty, strAttributeValue, DocumentBase.aj.Summation, strNodeContext, new string[0]);
+                        results = AddResult(strTotalElement, ResourceStrings.ckz(-733996185) + strNodeContext + ResourceStrings.ckz(-733921486), 25, string.Empty, strAttributeValue, DocumentBase.RuleKind.Summation, strNodeContext, new string[0]);
                     }
                 }
             }
         }
 
-        DataView dvResults = aqr.DefaultView;
+        DataView dvResults = results.DefaultView;
         // Results are sorted, and every row of the sorted view is then given a serial number
-        // starting at 1. The sorted copy is returned while aqr keeps its original order.
+        // starting at 1. The sorted copy is returned while results keeps its original order.
         dvResults.Sort = ResourceStrings.ckz(-733939852);
         for (int c = 0; c < dvResults.Count; c++)
         {
@@ -1654,7 +1654,7 @@ internal sealed class XbrlReportValidator : DocumentBase
     /// </summary>
     public DateTime ParseLatestDate(object contextRef)
     {
-        string stringDates = ValueConverter.bew(contextRef);
+        string stringDates = ValueConverter.ToText(contextRef);
         string[] elementValues;
 
         char[] trimMarks = new char[] { ',' };
@@ -1705,15 +1705,15 @@ internal sealed class XbrlReportValidator : DocumentBase
                 strOccurrence = string.Empty;
             }
 
-            if (!Regex.IsMatch(ValueConverter.bew(objNodes[index].InnerText), strPattern))
+            if (!Regex.IsMatch(ValueConverter.ToText(objNodes[index].InnerText), strPattern))
             {
-                arq(strElementId, ResourceStrings.ckz(-733996041) + objNodes[index].InnerText + ResourceStrings.ckz(-733996037) + GetContextRef(objNodes[index]) + ResourceStrings.ckz(-733921486), 13, strOccurrence, strAttribute, DocumentBase.aj.ValidPANNumber, GetContextRef(objNodes[index]), new string[0]);
+                AddResult(strElementId, ResourceStrings.ckz(-733996041) + objNodes[index].InnerText + ResourceStrings.ckz(-733996037) + GetContextRef(objNodes[index]) + ResourceStrings.ckz(-733921486), 13, strOccurrence, strAttribute, DocumentBase.RuleKind.ValidPANNumber, GetContextRef(objNodes[index]), new string[0]);
             }
         }
     }
 
     /// <summary>
-    /// A value above 100 or below 0 is out of range. beq-style parsing of text that is not numeric
+    /// A value above 100 or below 0 is out of range. ToDecimal-style parsing of text that is not numeric
     /// yields 0, which passes, so only numeric values outside the range are reported.
     /// </summary>
     private void funValidatePercent(string strElementId, XmlNodeList objNodes, bool isDocNil)
@@ -1735,9 +1735,9 @@ internal sealed class XbrlReportValidator : DocumentBase
                 strParentOccurrence = string.Empty;
             }
 
-            if (ValueConverter.ber(objNodes[index].InnerText) > 100d || ValueConverter.ber(objNodes[index].InnerText) < 0d)
+            if (ValueConverter.ToDouble(objNodes[index].InnerText) > 100d || ValueConverter.ToDouble(objNodes[index].InnerText) < 0d)
             {
-                arq(strElementId, ResourceStrings.ckz(-733996492) + strContextRef, 5, strParentOccurrence, strAttribute, DocumentBase.aj.Percent, strContextRef, new string[0]);
+                AddResult(strElementId, ResourceStrings.ckz(-733996492) + strContextRef, 5, strParentOccurrence, strAttribute, DocumentBase.RuleKind.Percent, strContextRef, new string[0]);
             }
         }
     }
@@ -1767,7 +1767,7 @@ internal sealed class XbrlReportValidator : DocumentBase
                 }
                 if (isDuplicate)
                 {
-                    aqr = arq(strElementId, ResourceStrings.ckz(-733996471) + strDuplicateValue + ResourceStrings.ckz(-733996442) + strParentElement + ResourceStrings.ckz(-733996390) + strContextRef + ResourceStrings.ckz(-733921486), 10, strParentElement.Replace(':', '_'), string.Empty, DocumentBase.aj.ElementUnique_InTuples, strContextRef, new string[0]);
+                    results = AddResult(strElementId, ResourceStrings.ckz(-733996471) + strDuplicateValue + ResourceStrings.ckz(-733996442) + strParentElement + ResourceStrings.ckz(-733996390) + strContextRef + ResourceStrings.ckz(-733921486), 10, strParentElement.Replace(':', '_'), string.Empty, DocumentBase.RuleKind.ElementUnique_InTuples, strContextRef, new string[0]);
                 }
             }
         }
@@ -1785,12 +1785,12 @@ internal sealed class XbrlReportValidator : DocumentBase
         {
             if (Array.IndexOf(arrChildNames, arrRequired[i].ToLower()) == -1)
             {
-                strMissingElements = strMissingElements + ValueConverter.bew(arrRequired[i]) + ResourceStrings.ckz(-733938543);
+                strMissingElements = strMissingElements + ValueConverter.ToText(arrRequired[i]) + ResourceStrings.ckz(-733938543);
             }
         }
         if (strMissingElements.Trim() != string.Empty)
         {
-            aqr = arq(strElementId, ResourceStrings.ckz(-733975190) + strChildContext + ResourceStrings.ckz(-733975100) + strMissingElements.Trim(), 9, string.Empty, ResourceStrings.ckz(-733943407) + strAttributeValue, DocumentBase.aj.AllDetailsOfTuple, string.Empty, new string[0]);
+            results = AddResult(strElementId, ResourceStrings.ckz(-733975190) + strChildContext + ResourceStrings.ckz(-733975100) + strMissingElements.Trim(), 9, string.Empty, ResourceStrings.ckz(-733943407) + strAttributeValue, DocumentBase.RuleKind.AllDetailsOfTuple, string.Empty, new string[0]);
         }
     }
 
@@ -1808,27 +1808,27 @@ internal sealed class XbrlReportValidator : DocumentBase
             string strAttributeValue = GetNodeAttribute(objNodes[i]);
             string strOccurrence = GetOccurrence(objRow, objNodes[i]);
             string strContextRef = GetContextRef(objNodes[i]);
-            XmlNodeList objParentNodes = ard.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973888), strParentElement + ResourceStrings.ckz(-733877437) + strTargetElement, strContextRef), are);
+            XmlNodeList objParentNodes = Instance.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973888), strParentElement + ResourceStrings.ckz(-733877437) + strTargetElement, strContextRef), lookupNamespaces);
             if (objParentNodes.Count > 0)
             {
                 // Reset for each node, so a total never carries over between contexts.
                 decTotal = 0m;
                 for (int j = 0; j < objParentNodes.Count; j++)
                 {
-                    XmlNodeList objTypeNodes = objParentNodes[j].ParentNode.SelectNodes(strTypeElement, are);
-                    if (objTypeNodes.Count > 0 && ValueConverter.bew(objTypeNodes[0].InnerText).ToLower() == strTypeValue)
+                    XmlNodeList objTypeNodes = objParentNodes[j].ParentNode.SelectNodes(strTypeElement, lookupNamespaces);
+                    if (objTypeNodes.Count > 0 && ValueConverter.ToText(objTypeNodes[0].InnerText).ToLower() == strTypeValue)
                     {
-                        decTotal += ValueConverter.beq(objParentNodes[j].InnerText);
+                        decTotal += ValueConverter.ToDecimal(objParentNodes[j].InnerText);
                     }
                 }
-                if (decTotal > 0m && ValueConverter.beq(objNodes[i].InnerText) != decTotal)
+                if (decTotal > 0m && ValueConverter.ToDecimal(objNodes[i].InnerText) != decTotal)
                 {
-                    arq(strElementId, strMessageStart + strElementId + strMessageValue + ValueConverter.beq(objNodes[i].InnerText) + strMessageTotal + decTotal + ResourceStrings.ckz(-733977803) + strParentElement + ResourceStrings.ckz(-733977817) + strContextRef + ResourceStrings.ckz(-733921486), 18, strOccurrence, strAttributeValue, DocumentBase.aj.Summation, strContextRef, new string[0]);
+                    AddResult(strElementId, strMessageStart + strElementId + strMessageValue + ValueConverter.ToDecimal(objNodes[i].InnerText) + strMessageTotal + decTotal + ResourceStrings.ckz(-733977803) + strParentElement + ResourceStrings.ckz(-733977817) + strContextRef + ResourceStrings.ckz(-733921486), 18, strOccurrence, strAttributeValue, DocumentBase.RuleKind.Summation, strContextRef, new string[0]);
                 }
             }
-            else if (ValueConverter.beq(objNodes[i].InnerText) > 0m)
+            else if (ValueConverter.ToDecimal(objNodes[i].InnerText) > 0m)
             {
-                arq(strElementId, ResourceStrings.ckz(-733978412) + strElementId + ResourceStrings.ckz(-733977768) + strTargetElement + ResourceStrings.ckz(-733977751) + strContextRef + ResourceStrings.ckz(-733921486), 18, strOccurrence, strAttributeValue, DocumentBase.aj.MandatoryDependency, strContextRef, new string[0]);
+                AddResult(strElementId, ResourceStrings.ckz(-733978412) + strElementId + ResourceStrings.ckz(-733977768) + strTargetElement + ResourceStrings.ckz(-733977751) + strContextRef + ResourceStrings.ckz(-733921486), 18, strOccurrence, strAttributeValue, DocumentBase.RuleKind.MandatoryDependency, strContextRef, new string[0]);
             }
         }
     }
@@ -1839,21 +1839,21 @@ internal sealed class XbrlReportValidator : DocumentBase
     /// </summary>
     private void funValidatePairSum(string strElementId, string strParentElement, string strFirstElement, string strSecondElement, string strContextRef, decimal decExpected, string strMessagePart)
     {
-        XmlNodeList objFirstNodes = ard.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973888), strFirstElement, strContextRef), are);
-        XmlNodeList objSecondNodes = ard.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973888), strSecondElement, strContextRef), are);
+        XmlNodeList objFirstNodes = Instance.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973888), strFirstElement, strContextRef), lookupNamespaces);
+        XmlNodeList objSecondNodes = Instance.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973888), strSecondElement, strContextRef), lookupNamespaces);
         decimal decSum = 0m;
 
         for (int i = 0; i < objFirstNodes.Count; i++)
         {
-            decSum += ValueConverter.beq(objFirstNodes[i].InnerText);
+            decSum += ValueConverter.ToDecimal(objFirstNodes[i].InnerText);
         }
         for (int i = 0; i < objSecondNodes.Count; i++)
         {
-            decSum += ValueConverter.beq(objSecondNodes[i].InnerText);
+            decSum += ValueConverter.ToDecimal(objSecondNodes[i].InnerText);
         }
         if (decExpected != decSum)
         {
-            arq(strElementId, ResourceStrings.ckz(-733977967) + strFirstElement + ResourceStrings.ckz(-733977935) + strSecondElement + strMessagePart + strParentElement + ResourceStrings.ckz(-733978481) + strContextRef + ResourceStrings.ckz(-733921486), 18, strParentElement.Replace(':', '_'), string.Empty, DocumentBase.aj.Summation, string.Empty, new string[0]);
+            AddResult(strElementId, ResourceStrings.ckz(-733977967) + strFirstElement + ResourceStrings.ckz(-733977935) + strSecondElement + strMessagePart + strParentElement + ResourceStrings.ckz(-733978481) + strContextRef + ResourceStrings.ckz(-733921486), 18, strParentElement.Replace(':', '_'), string.Empty, DocumentBase.RuleKind.Summation, string.Empty, new string[0]);
         }
     }
 
@@ -1868,12 +1868,12 @@ internal sealed class XbrlReportValidator : DocumentBase
 
         for (int i = 0; i < objNodes.Count; i++)
         {
-            objParentNodes = ard.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973888), strParentElement, ResourceStrings.ckz(-733977173), GetContextRef(objNodes[i])), are);
+            objParentNodes = Instance.SelectNodes(BuildContextXPath(ResourceStrings.ckz(-733973888), strParentElement, ResourceStrings.ckz(-733977173), GetContextRef(objNodes[i])), lookupNamespaces);
             if (objParentNodes.Count > 0)
             {
                 for (int j = 0; j < objParentNodes.Count; j++)
                 {
-                    XmlNodeList objTypeNodes = objParentNodes[j].ParentNode.SelectNodes(strElementId, are);
+                    XmlNodeList objTypeNodes = objParentNodes[j].ParentNode.SelectNodes(strElementId, lookupNamespaces);
                     if (objTypeNodes.Count > 0)
                     {
                         intMismatchCount = 0;
@@ -1889,9 +1889,9 @@ internal sealed class XbrlReportValidator : DocumentBase
                     }
                 }
             }
-            else if (ValueConverter.beq(objNodes[i].InnerText) > 0m)
+            else if (ValueConverter.ToDecimal(objNodes[i].InnerText) > 0m)
             {
-                arq(strElementId, ResourceStrings.ckz(-733977095) + strFirstElement + ResourceStrings.ckz(-733977111) + strSecondElement + ResourceStrings.ckz(-733977594) + strElementId + ResourceStrings.ckz(-733977554) + GetContextRef(objNodes[i]) + ResourceStrings.ckz(-733974225), 18, strParentElement.Replace(':', '_'), string.Empty, DocumentBase.aj.MandatoryDependency, string.Empty, new string[0]);
+                AddResult(strElementId, ResourceStrings.ckz(-733977095) + strFirstElement + ResourceStrings.ckz(-733977111) + strSecondElement + ResourceStrings.ckz(-733977594) + strElementId + ResourceStrings.ckz(-733977554) + GetContextRef(objNodes[i]) + ResourceStrings.ckz(-733974225), 18, strParentElement.Replace(':', '_'), string.Empty, DocumentBase.RuleKind.MandatoryDependency, string.Empty, new string[0]);
             }
         }
 
@@ -1901,10 +1901,10 @@ internal sealed class XbrlReportValidator : DocumentBase
         if (objParentNodes.Count == intMismatchCount && intMismatchCount != 0)
         {
             string strMessage = ResourceStrings.ckz(-733977487) + strFirstElement + ResourceStrings.ckz(-733974540) + strSecondElement + ResourceStrings.ckz(-733977504) + strElementId + ResourceStrings.ckz(-733977458) + strMismatchContext + ResourceStrings.ckz(-733921486);
-            DataRow[] arrRows = aqr.Select(ResourceStrings.ckz(-733977385) + strElementId.Replace(':', '_') + ResourceStrings.ckz(-733977394) + strMessage + ResourceStrings.ckz(-733977374) + strParentElement.Replace(':', '_') + ResourceStrings.ckz(-733886953));
+            DataRow[] arrRows = results.Select(ResourceStrings.ckz(-733977385) + strElementId.Replace(':', '_') + ResourceStrings.ckz(-733977394) + strMessage + ResourceStrings.ckz(-733977374) + strParentElement.Replace(':', '_') + ResourceStrings.ckz(-733886953));
             if (arrRows.Length == 0)
             {
-                arq(strElementId, strMessage, 18, strParentElement.Replace(':', '_'), string.Empty, DocumentBase.aj.MandatoryDependency, string.Empty, new string[0]);
+                AddResult(strElementId, strMessage, 18, strParentElement.Replace(':', '_'), string.Empty, DocumentBase.RuleKind.MandatoryDependency, string.Empty, new string[0]);
             }
         }
     }
@@ -1915,10 +1915,10 @@ internal sealed class XbrlReportValidator : DocumentBase
     /// </summary>
     private void funAddMissingPeriodRow(string strElementName, string strMessage, string strContextRef, string strAttributeValue)
     {
-        DataRow[] arrRows = aqr.Select(ResourceStrings.ckz(-733996752) + strElementName + ResourceStrings.ckz(-733977394) + strMessage + ResourceStrings.ckz(-733887272));
+        DataRow[] arrRows = results.Select(ResourceStrings.ckz(-733996752) + strElementName + ResourceStrings.ckz(-733977394) + strMessage + ResourceStrings.ckz(-733887272));
         if (arrRows.Length == 0)
         {
-            arq(strElementName, strMessage, 2, strParentOccurrence, strAttributeValue, DocumentBase.aj.NotInPreviousYear, strContextRef, new string[0]);
+            AddResult(strElementName, strMessage, 2, strParentOccurrence, strAttributeValue, DocumentBase.RuleKind.NotInPreviousYear, strContextRef, new string[0]);
         }
     }
 
@@ -1933,63 +1933,63 @@ internal sealed class XbrlReportValidator : DocumentBase
         string strContextKey = string.Empty;
         ReportContextBuilder objContext = new ReportContextBuilder();
 
-        // When the current instant context is missing, one is built at date aqw and keyed by the
-        // year pair it covers. A previous instant is built the same way at aqy when a previous
+        // When the current instant context is missing, one is built at date periodEnd and keyed by the
+        // year pair it covers. A previous instant is built the same way at previousPeriodEnd when a previous
         // duration exists, in a ReportContextBuilder of its own.
-        if (arb == null)
+        if (currentInstant == null)
         {
             strContextKey = string.Empty;
-            objContext.jw(PeriodKind.Instant);
-            objContext.kc(ValueConverter.bfc(aqw));
-            string strPreviousYear = ValueConverter.bew(aqw.Year - 1);
-            objContext.ju(ResourceStrings.ckz(-733996360) + strPreviousYear + ResourceStrings.ckz(-733996371) + ValueConverter.bew(aqw.Year));
-            strContextKey = ResourceStrings.ckz(-733996360) + strPreviousYear + ResourceStrings.ckz(-733996371) + ValueConverter.bew(aqw.Year);
-            aqs[strContextKey] = objContext;
-            arb = objContext;
+            objContext.SetPeriodKind(PeriodKind.Instant);
+            objContext.SetInstant(ValueConverter.ToDate(periodEnd));
+            string strPreviousYear = ValueConverter.ToText(periodEnd.Year - 1);
+            objContext.SetId(ResourceStrings.ckz(-733996360) + strPreviousYear + ResourceStrings.ckz(-733996371) + ValueConverter.ToText(periodEnd.Year));
+            strContextKey = ResourceStrings.ckz(-733996360) + strPreviousYear + ResourceStrings.ckz(-733996371) + ValueConverter.ToText(periodEnd.Year);
+            contexts[strContextKey] = objContext;
+            currentInstant = objContext;
         }
-        if (ara != null && arc == null)
+        if (previousDuration != null && previousInstant == null)
         {
             strContextKey = string.Empty;
             objContext = new ReportContextBuilder();
-            objContext.jw(PeriodKind.Instant);
-            objContext.kc(ValueConverter.bfc(aqy));
-            string strPreviousYear = ValueConverter.bew(aqy.Year - 1);
-            objContext.ju(ResourceStrings.ckz(-733996360) + strPreviousYear + ResourceStrings.ckz(-733996371) + ValueConverter.bew(aqy.Year));
-            strContextKey = ResourceStrings.ckz(-733996360) + strPreviousYear + ResourceStrings.ckz(-733996371) + ValueConverter.bew(aqy.Year);
-            aqs[strContextKey] = objContext;
-            arc = objContext;
+            objContext.SetPeriodKind(PeriodKind.Instant);
+            objContext.SetInstant(ValueConverter.ToDate(previousPeriodEnd));
+            string strPreviousYear = ValueConverter.ToText(previousPeriodEnd.Year - 1);
+            objContext.SetId(ResourceStrings.ckz(-733996360) + strPreviousYear + ResourceStrings.ckz(-733996371) + ValueConverter.ToText(previousPeriodEnd.Year));
+            strContextKey = ResourceStrings.ckz(-733996360) + strPreviousYear + ResourceStrings.ckz(-733996371) + ValueConverter.ToText(previousPeriodEnd.Year);
+            contexts[strContextKey] = objContext;
+            previousInstant = objContext;
         }
         // Without the current duration context, nothing can be matched, so the run stops after a
         // single no-context error that names the date range.
-        if (aqz == null)
+        if (currentDuration == null)
         {
-            arq(ResourceStrings.ckz(-733996335), ResourceStrings.ckz(-733996343) + aqv.ToString(ResourceStrings.ckz(-733973600)) + ResourceStrings.ckz(-733973551) + aqw.ToString(ResourceStrings.ckz(-733973600)) + ResourceStrings.ckz(-733921486), 0, string.Empty, string.Empty, DocumentBase.aj.NoContextFound, string.Empty, new string[0]);
+            AddResult(ResourceStrings.ckz(-733996335), ResourceStrings.ckz(-733996343) + periodStart.ToString(ResourceStrings.ckz(-733973600)) + ResourceStrings.ckz(-733973551) + periodEnd.ToString(ResourceStrings.ckz(-733973600)) + ResourceStrings.ckz(-733921486), 0, string.Empty, string.Empty, DocumentBase.RuleKind.NoContextFound, string.Empty, new string[0]);
             return true;
         }
 
-        objNodes = ard.SelectNodes(ResourceStrings.ckz(-733995745) + aqz.jt() + ResourceStrings.ckz(-733970544), are);
+        objNodes = Instance.SelectNodes(ResourceStrings.ckz(-733995745) + currentDuration.GetId() + ResourceStrings.ckz(-733970544), lookupNamespaces);
         if (objNodes.Count == 0)
         {
-            arq(ResourceStrings.ckz(-733995691), ResourceStrings.ckz(-733995699), 0, string.Empty, string.Empty, DocumentBase.aj.ContentOfReport, string.Empty, new string[0]);
+            AddResult(ResourceStrings.ckz(-733995691), ResourceStrings.ckz(-733995699), 0, string.Empty, string.Empty, DocumentBase.RuleKind.ContentOfReport, string.Empty, new string[0]);
             return true;
         }
         // The document type is taken from the first child's raw text and then replaced by a fixed
-        // code, which bet later reads as type 0 or type 1.
+        // code, which ToInt later reads as type 0 or type 1.
         strDocumentType = objNodes[0].ChildNodes[0].Value;
         if (strDocumentType == ResourceStrings.ckz(-733980165))
         {
             strDocumentType = ResourceStrings.ckz(-733928504);
-            objTypeNodes = ard.SelectNodes(ResourceStrings.ckz(-733995643) + aqz.jt() + ResourceStrings.ckz(-733970544), are);
+            objTypeNodes = Instance.SelectNodes(ResourceStrings.ckz(-733995643) + currentDuration.GetId() + ResourceStrings.ckz(-733970544), lookupNamespaces);
             if (objTypeNodes.Count == 0)
             {
-                arq(ResourceStrings.ckz(-733995554), ResourceStrings.ckz(-733995534), 0, string.Empty, string.Empty, DocumentBase.aj.TypeOfInstanceDocument, string.Empty, new string[0]);
+                AddResult(ResourceStrings.ckz(-733995554), ResourceStrings.ckz(-733995534), 0, string.Empty, string.Empty, DocumentBase.RuleKind.TypeOfInstanceDocument, string.Empty, new string[0]);
                 return true;
             }
             strInstanceType = objTypeNodes[0].InnerText;
-            objNodes = ard.SelectNodes(ResourceStrings.ckz(-733995983) + aqz.jt() + ResourceStrings.ckz(-733970544), are);
+            objNodes = Instance.SelectNodes(ResourceStrings.ckz(-733995983) + currentDuration.GetId() + ResourceStrings.ckz(-733970544), lookupNamespaces);
             if (objNodes.Count == 0)
             {
-                arq(ResourceStrings.ckz(-733995913), ResourceStrings.ckz(-733995888), 0, string.Empty, string.Empty, DocumentBase.aj.TypeOfCashFlowStatement, string.Empty, new string[0]);
+                AddResult(ResourceStrings.ckz(-733995913), ResourceStrings.ckz(-733995888), 0, string.Empty, string.Empty, DocumentBase.RuleKind.TypeOfCashFlowStatement, string.Empty, new string[0]);
                 return true;
             }
             strCashFlowType = objNodes[0].InnerText;
@@ -1997,31 +1997,31 @@ internal sealed class XbrlReportValidator : DocumentBase
         else
         {
             strDocumentType = ResourceStrings.ckz(-733879097);
-            objTypeNodes = ard.SelectNodes(ResourceStrings.ckz(-733995812) + aqz.jt() + ResourceStrings.ckz(-733970544), are);
+            objTypeNodes = Instance.SelectNodes(ResourceStrings.ckz(-733995812) + currentDuration.GetId() + ResourceStrings.ckz(-733970544), lookupNamespaces);
             if (objTypeNodes.Count == 0)
             {
-                arq(ResourceStrings.ckz(-733995248), ResourceStrings.ckz(-733995210), 0, string.Empty, string.Empty, DocumentBase.aj.TypeOfInstanceDocument, string.Empty, new string[0]);
+                AddResult(ResourceStrings.ckz(-733995248), ResourceStrings.ckz(-733995210), 0, string.Empty, string.Empty, DocumentBase.RuleKind.TypeOfInstanceDocument, string.Empty, new string[0]);
                 return true;
             }
             strAlternateInstanceType = objTypeNodes[0].InnerText;
         }
 
-        objNodes = ard.SelectNodes(ResourceStrings.ckz(-733995145) + aqz.jt() + ResourceStrings.ckz(-733970544), are);
+        objNodes = Instance.SelectNodes(ResourceStrings.ckz(-733995145) + currentDuration.GetId() + ResourceStrings.ckz(-733970544), lookupNamespaces);
         if (objNodes.Count == 0)
         {
-            arq(ResourceStrings.ckz(-733995078), ResourceStrings.ckz(-733995055), 0, string.Empty, string.Empty, DocumentBase.aj.NatureOfReport, string.Empty, new string[0]);
+            AddResult(ResourceStrings.ckz(-733995078), ResourceStrings.ckz(-733995055), 0, string.Empty, string.Empty, DocumentBase.RuleKind.NatureOfReport, string.Empty, new string[0]);
             return true;
         }
         strNatureOfReports = objNodes[0].ChildNodes[0].Value;
-        // Sets the scope on aqq. Unlike the local table set in BuildValidationTable, anything that
+        // Sets the scope on tables. Unlike the local table set in BuildValidationTable, anything that
         // is not the standalone name counts as consolidated here.
-        if (strNatureOfReports.ToLower() == ValueConverter.bew(EntityScope.Standalone).ToLower())
+        if (strNatureOfReports.ToLower() == ValueConverter.ToText(EntityScope.Standalone).ToLower())
         {
-            aqq.agn = EntityScope.Standalone;
+            tables.Scope = EntityScope.Standalone;
         }
         else
         {
-            aqq.agn = EntityScope.Consolidated;
+            tables.Scope = EntityScope.Consolidated;
         }
         return false;
     }
@@ -2029,8 +2029,8 @@ internal sealed class XbrlReportValidator : DocumentBase
     private bool IsApplicable(ValidationTableSet objTables, string strStructure)
     {
         // A structure applies when it belongs to the table for the current document type, checked
-        // with cfs for type 0 and cft for type 1.
-        return (objTables.cfs(strStructure) && ValueConverter.bet(strDocumentType) == 0) || (objTables.cft(strStructure) && ValueConverter.bet(strDocumentType) == 1);
+        // with IsPrimaryStructure for type 0 and IsAlternateStructure for type 1.
+        return (objTables.IsPrimaryStructure(strStructure) && ValueConverter.ToInt(strDocumentType) == 0) || (objTables.IsAlternateStructure(strStructure) && ValueConverter.ToInt(strDocumentType) == 1);
     }
 
     /// <summary>
@@ -2078,7 +2078,7 @@ internal sealed class XbrlReportValidator : DocumentBase
     /// </summary>
     private string GetOccurrence(DataRow objRow, XmlNode objNode)
     {
-        if (ValueConverter.bep(objRow[ResourceStrings.ckz(-733874842)]))
+        if (ValueConverter.ToBool(objRow[ResourceStrings.ckz(-733874842)]))
         {
             return objNode.ParentNode.Name.Replace(':', '_');
         }
@@ -2087,12 +2087,12 @@ internal sealed class XbrlReportValidator : DocumentBase
 
     private string GetContextRef(XmlNode objNode)
     {
-        return arr(objNode, ResourceStrings.ckz(-733972186));
+        return AttributeValue(objNode, ResourceStrings.ckz(-733972186));
     }
 
     private string GetNodeAttribute(XmlNode objNode)
     {
-        return arr(objNode, ResourceStrings.ckz(-733900544));
+        return AttributeValue(objNode, ResourceStrings.ckz(-733900544));
     }
 
     private static string BuildContextXPath(string strPrefix, string strElement, string strContextRef)

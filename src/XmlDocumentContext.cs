@@ -15,7 +15,7 @@ internal sealed partial class XmlDocumentContext : DocumentBase
     public XmlDocumentContext(string docVersion, string searchEngine, DateTime startPeriod, DateTime endPeriod, ConfigurationOptions reportType)
         : base(docVersion, searchEngine, startPeriod, endPeriod, reportType)
     {
-        LocalNames = new XmlCache();
+        tables = new XmlCache();
         // The manager must share Instance's NameTable so prefixed XPath queries resolve against
         // the same atomized names the document uses.
         lookupNamespaces = new System.Xml.XmlNamespaceManager(Instance.NameTable);

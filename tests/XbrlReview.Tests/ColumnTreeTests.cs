@@ -54,7 +54,7 @@ public class ColumnTreeTests
     // fg_id, bound to the grid, with one data column.
     private static ColumnTreeForm BindRows(ExportController editor, ColumnTreeForm form)
     {
-        form.ClonedTable = editor.btp.Copy();
+        form.ClonedTable = editor.ReportRows.Copy();
         form.ClonedTable.PrimaryKey = new DataColumn[] { form.ClonedTable.Columns["fg_id"] };
         form.ClonedTable.Columns.Add(Column);
         form.dataSet = new DataSet();

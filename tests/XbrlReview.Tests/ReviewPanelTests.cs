@@ -36,7 +36,7 @@ public class ReviewPanelTests
     private string SelectedInEditor(string column)
     {
         DataGridView list = editor.Controls.OfType<DataGridView>().Single();
-        return list.CurrentRow == null ? null : ValueConverter.bew(((DataRowView)list.CurrentRow.DataBoundItem)[column]);
+        return list.CurrentRow == null ? null : ValueConverter.ToText(((DataRowView)list.CurrentRow.DataBoundItem)[column]);
     }
 
     [Fact]
@@ -46,7 +46,7 @@ public class ReviewPanelTests
         RadGridView grid = OpenPanel(facts, out panel);
 
         // Rows are shown by period: the fact whose context is missing comes first.
-        Assert.Equal(new[] { "Borrowings", "Revenue", "Cash" }, grid.Rows.Select(row => ValueConverter.bew(row.Cells["Label"].Value)).ToArray());
+        Assert.Equal(new[] { "Borrowings", "Revenue", "Cash" }, grid.Rows.Select(row => ValueConverter.ToText(row.Cells["Label"].Value)).ToArray());
         DoubleClick(grid, 2, 1);
 
         Assert.Equal("2", SelectedInEditor("Row_Num"));
@@ -89,7 +89,7 @@ public class ReviewPanelTests
         DataTable unlinked = facts.Copy();
         unlinked.Rows[0]["ValueLink"] = string.Empty;
         RadGridView unlinkedGrid = OpenPanel(unlinked, out panel);
-        GridDataCellElement xpathOnly = unlinkedGrid.Rows.Single(row => ValueConverter.bew(row.Cells["Row_Num"].Value) == "1").CellElement(unlinkedGrid.Columns["Label"]);
+        GridDataCellElement xpathOnly = unlinkedGrid.Rows.Single(row => ValueConverter.ToText(row.Cells["Row_Num"].Value) == "1").CellElement(unlinkedGrid.Columns["Label"]);
         Assert.Equal("Copy XPath", xpathOnly.Children.Cast<RadButtonElement>().Single().Text);
     }
 
@@ -100,7 +100,7 @@ public class ReviewPanelTests
         RadGridView grid = OpenPanel(facts, out panel);
         DoubleClick(grid, 2, 1);
         ((Button)panel.Controls.Find("btnFilter", true)[0]).PerformClick();
-        Assert.Equal(new[] { "Cash" }, editor.Controls.OfType<DataGridView>().Single().Rows.Cast<DataGridViewRow>().Select(row => ValueConverter.bew(((DataRowView)row.DataBoundItem)["Label"])).ToArray());
+        Assert.Equal(new[] { "Cash" }, editor.Controls.OfType<DataGridView>().Single().Rows.Cast<DataGridViewRow>().Select(row => ValueConverter.ToText(((DataRowView)row.DataBoundItem)["Label"])).ToArray());
 
         editor.WindowState = FormWindowState.Minimized;
         ((Button)panel.Controls.Find("btnClose", true)[0]).PerformClick();

@@ -39,9 +39,9 @@ public class ValidationTests
         // With only the two years' durations, the missing instants are built each at its own date.
         XbrlReportValidator validator = new XbrlReportValidator(WriteInstance(Context("FY", "<xbrli:startDate>2023-04-01</xbrli:startDate><xbrli:endDate>2024-03-31</xbrli:endDate>") + Context("PY", "<xbrli:startDate>2022-04-01</xbrli:startDate><xbrli:endDate>2023-03-31</xbrli:endDate>"), string.Empty), string.Empty, new DateTime(2023, 4, 1), new DateTime(2024, 3, 31), ConfigurationOptions.Validate);
         validator.BuildValidationTable();
-        Func<string, string> instant = name => ((ReportContextBuilder)typeof(DocumentBase).GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(validator)).jt();
-        Assert.EndsWith("2024", instant("arb"));
-        Assert.EndsWith("2023", instant("arc"));
+        Func<string, string> instant = name => ((ReportContextBuilder)typeof(DocumentBase).GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(validator)).GetId();
+        Assert.EndsWith("2024", instant("currentInstant"));
+        Assert.EndsWith("2023", instant("previousInstant"));
     }
 
     [Fact]
@@ -63,9 +63,9 @@ public class ValidationTests
         ValidationResult result = new ValidationResult(instance, string.Empty, new DateTime(2023, 4, 1), new DateTime(2024, 3, 31), ConfigurationOptions.Validate);
         XmlDocumentContext context = new XmlDocumentContext(instance, string.Empty, new DateTime(2023, 4, 1), new DateTime(2024, 3, 31), ConfigurationOptions.Validate);
 
-        Assert.Equal(2, result.ard.SelectNodes("//xbrli:context", result.are).Count);
-        Assert.Single(result.ard.SelectNodes("//link:schemaRef", result.are));
-        Assert.Single(context.ard.SelectNodes("//*[@xsi:nil='true']", context.are));
+        Assert.Equal(2, result.Instance.SelectNodes("//xbrli:context", result.lookupNamespaces).Count);
+        Assert.Single(result.Instance.SelectNodes("//link:schemaRef", result.lookupNamespaces));
+        Assert.Single(context.Instance.SelectNodes("//*[@xsi:nil='true']", context.lookupNamespaces));
         Assert.Empty(result.BuildValidationTable().Rows);
 
         // A year later neither context of the period is there.
@@ -77,19 +77,19 @@ public class ValidationTests
     {
         public RuleProbe(string instance) : base(instance, string.Empty, new DateTime(2023, 4, 1), new DateTime(2024, 3, 31), ConfigurationOptions.Validate)
         {
-            are = new System.Xml.XmlNamespaceManager(ard.NameTable);
-            are.AddNamespace("in", "http://example.com/in");
+            lookupNamespaces = new System.Xml.XmlNamespaceManager(Instance.NameTable);
+            lookupNamespaces.AddNamespace("in", "http://example.com/in");
         }
 
         public DataTable Mandatory(string element, int period, bool isNil)
         {
-            arn(element, ard.SelectNodes("//" + element, are), period, isNil);
-            return aqr;
+            CheckMandatory(element, Instance.SelectNodes("//" + element, lookupNamespaces), period, isNil);
+            return results;
         }
 
         public bool NonNegative(string element, bool isNil)
         {
-            return aro(element, ard.SelectNodes("//" + element, are), isNil);
+            return CheckNonNegative(element, Instance.SelectNodes("//" + element, lookupNamespaces), isNil);
         }
     }
 
