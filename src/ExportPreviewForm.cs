@@ -26,19 +26,19 @@ public sealed class ExportPreviewForm : RadForm
     private RadButton button_Goto_Instance;
     private RadLabel W017GenericFactReview_Export_Label;
     private DataTable DetailsDataTable = new DataTable();
-    private FpSpread ws = new FpSpread();
+    private FpSpread spread = new FpSpread();
     private SaveFileDialog SaveFileDialog_InstanceReport = new SaveFileDialog();
     private bool withMenus;
-    private ExportController AuditTrailForm;
-    private ConfigurationOptions CI;
-    private int n;
-    public ExportPreviewForm(DataTable dataTable, bool _withMenus, Form _InstanceEditor, ConfigurationOptions _CI)
+    private ExportController InstanceEditor;
+    private ConfigurationOptions option;
+    private int sheetRow;
+    public ExportPreviewForm(DataTable dataTable, bool _withMenus, Form _InstanceEditor, ConfigurationOptions _option)
     {
         InitializeComponent();
         DetailsDataTable = dataTable;
         withMenus = _withMenus;
-        AuditTrailForm = _InstanceEditor as ExportController;
-        CI = _CI;
+        InstanceEditor = _InstanceEditor as ExportController;
+        option = _option;
         btnClose.ToolTipTextNeeded += delegate(object sender, ToolTipTextNeededEventArgs e)
         {
             e.ToolTipText = "Show Selected Fact at Instance";
@@ -95,7 +95,7 @@ public sealed class ExportPreviewForm : RadForm
         pnl.TabIndex = 0;
         pnl.Text = "pnl";
         gridControl.AutoSizeRows = true;
-        gridControl.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(191)))), ((int)(((byte)(219)))), ((int)(((byte)(255)))));
+        gridControl.BackColor = System.Drawing.Color.FromArgb(191, 219, 255);
         gridControl.Cursor = System.Windows.Forms.Cursors.Default;
         gridControl.Dock = System.Windows.Forms.DockStyle.Fill;
         gridControl.Font = new Font("Segoe UI", 8F);
@@ -186,7 +186,7 @@ public sealed class ExportPreviewForm : RadForm
         this.gridControl.Size = new Size(842, 484);
         this.gridControl.TabIndex = 0;
         this.gridControl.Text = "DListGrid";
-        this.gridControl.ToolTipTextNeeded += radGridView1_ToolTipTextNeeded;
+        this.gridControl.ToolTipTextNeeded += DListGrid_ToolTipTextNeeded;
         this.gridControl.CellFormatting += DListGrid_CellFormatting;
         this.gridControl.ViewRowFormatting += delegate(object sender, RowFormattingEventArgs e)
         {
@@ -208,7 +208,7 @@ public sealed class ExportPreviewForm : RadForm
         panel_Status.Name = "panel_Status";
         panel_Status.Size = new System.Drawing.Size(842, 32);
         panel_Status.TabIndex = 1;
-        W017GenericFactReview_Export_Label.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
+        W017GenericFactReview_Export_Label.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left;
         W017GenericFactReview_Export_Label.BackColor = System.Drawing.Color.Transparent;
         W017GenericFactReview_Export_Label.Location = new System.Drawing.Point(2, 14);
         W017GenericFactReview_Export_Label.Name = "W017GenericFactReview_Export_Label";
@@ -216,14 +216,14 @@ public sealed class ExportPreviewForm : RadForm
         W017GenericFactReview_Export_Label.TabIndex = 5;
         W017GenericFactReview_Export_Label.Text = "This report has been exported to {Excel File Path}";
         W017GenericFactReview_Export_Label.Visible = false;
-        button_Goto_Instance.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+        button_Goto_Instance.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right;
         button_Goto_Instance.Location = new System.Drawing.Point(612, 5);
         button_Goto_Instance.Name = "button_Goto_Instance";
         button_Goto_Instance.Size = new System.Drawing.Size(85, 24);
         button_Goto_Instance.TabIndex = 4;
         button_Goto_Instance.Text = "Go to Instance";
-        button_Goto_Instance.Click += enhanceButton_Goto_Instance_Click;
-        btnFilter.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+        button_Goto_Instance.Click += button_Goto_Instance_Click;
+        btnFilter.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right;
         btnFilter.Location = new System.Drawing.Point(701, 5);
         btnFilter.Name = "btnFilter";
         btnFilter.Size = new System.Drawing.Size(73, 24);
@@ -231,7 +231,7 @@ public sealed class ExportPreviewForm : RadForm
         btnFilter.Text = "Filter Off";
         btnFilter.Visible = false;
         btnFilter.Click += btnFilter_Click;
-        btnClose.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+        btnClose.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right;
         btnClose.Location = new System.Drawing.Point(551, 5);
         btnClose.Name = "btnClose";
         btnClose.Size = new System.Drawing.Size(57, 24);
@@ -240,13 +240,13 @@ public sealed class ExportPreviewForm : RadForm
         btnClose.Visible = false;
         btnClose.Click += delegate(object sender, EventArgs e)
         {
-            if (AuditTrailForm != null)
+            if (InstanceEditor != null)
             {
                 btnClose.Visible = false;
-                AuditTrailForm.TakeBackReview(this);
+                InstanceEditor.TakeBackReview(this);
             }
         };
-        lbl_XBRL_Loading_Status.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
+        lbl_XBRL_Loading_Status.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left;
         lbl_XBRL_Loading_Status.BackColor = System.Drawing.Color.Transparent;
         lbl_XBRL_Loading_Status.Font = new Font("Microsoft Sans Serif", 8.25F, FontStyle.Underline);
         lbl_XBRL_Loading_Status.ForeColor = System.Drawing.Color.Blue;
@@ -257,7 +257,7 @@ public sealed class ExportPreviewForm : RadForm
         lbl_XBRL_Loading_Status.TabIndex = 1;
         lbl_XBRL_Loading_Status.Text = "Please wait while XBRL Instance Loads";
         lbl_XBRL_Loading_Status.Visible = false;
-        btnSave.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+        btnSave.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right;
         btnSave.DialogResult = System.Windows.Forms.DialogResult.Cancel;
         btnSave.Location = new System.Drawing.Point(778, 5);
         btnSave.Name = "btnSave";
@@ -304,18 +304,18 @@ public sealed class ExportPreviewForm : RadForm
         ((System.ComponentModel.ISupportInitialize)(this)).EndInit();
         ResumeLayout(false);
     }
-    private void enhanceButton_Goto_Instance_Click(object sender, EventArgs e)
+    private void button_Goto_Instance_Click(object sender, EventArgs e)
     {
         // The sheet is laid out as a fixed block: a title at row 0, two label/value rows at 1 and
-        // 2, row 3 left blank and column headers at row 4. Data starts at row 5, so n begins at 5
+        // 2, row 3 left blank and column headers at row 4. Data starts at row 5, so sheetRow begins at 5
         // and advances once per table row; with 3 rows in DetailsDataTable the data fills rows 5
         // to 7.
-        n = 5;
+        sheetRow = 5;
         // The same FpSpread instance is reused on every click, so earlier sheets are dropped first
         // to keep each export to one sheet.
-        ws.Sheets.Clear();
+        spread.Sheets.Clear();
         SheetView reportSheet = new SheetView(ResourceStrings.ckz(-733954671));
-        ws.Sheets.Add(reportSheet);
+        spread.Sheets.Add(reportSheet);
         reportSheet.Cells[0, 0].Value = ResourceStrings.ckz(-733954671);
         reportSheet.Cells[0, 0].HorizontalAlignment = CellHorizontalAlignment.Center;
         reportSheet.Cells[0, 0].ColumnSpan = 3;
@@ -323,14 +323,14 @@ public sealed class ExportPreviewForm : RadForm
         reportSheet.Cells[1, 0].HorizontalAlignment = CellHorizontalAlignment.Left;
         reportSheet.Cells[1, 0].Value = ResourceStrings.ckz(-733954633);
         reportSheet.Cells[1, 1].HorizontalAlignment = CellHorizontalAlignment.Left;
-        // This reads row 0 of AuditTrailForm.ReportDetails, so that table needs at least one row here.
-        // AuditTrailForm is dereferenced without a null check, unlike the other handlers.
-        reportSheet.Cells[1, 1].Value = AuditTrailForm.ReportDetails.Rows[0][ResourceStrings.ckz(-733886124)];
+        // This reads row 0 of InstanceEditor.ReportDetails, so that table needs at least one row here.
+        // InstanceEditor is dereferenced without a null check, unlike the other handlers.
+        reportSheet.Cells[1, 1].Value = InstanceEditor.ReportDetails.Rows[0][ResourceStrings.ckz(-733886124)];
         reportSheet.Rows[1].Font = new Font(FontFamily.GenericSansSerif, 9F, FontStyle.Bold);
         reportSheet.Cells[2, 0].HorizontalAlignment = CellHorizontalAlignment.Left;
         reportSheet.Cells[2, 0].Value = ResourceStrings.ckz(-733954644);
         reportSheet.Cells[2, 1].HorizontalAlignment = CellHorizontalAlignment.Left;
-        reportSheet.Cells[2, 1].Value = ValueConverter.ToDate(DateTime.Now).ToString(ResourceStrings.ckz(-733954606));
+        reportSheet.Cells[2, 1].Value = DateTime.Now.ToString(ResourceStrings.ckz(-733954606));
         reportSheet.Rows[2].Font = new Font(FontFamily.GenericSansSerif, 9F, FontStyle.Bold);
         reportSheet.Cells[4, 0].HorizontalAlignment = CellHorizontalAlignment.Right;
         reportSheet.Cells[4, 0].Value = ResourceStrings.ckz(-733954572);
@@ -340,11 +340,11 @@ public sealed class ExportPreviewForm : RadForm
         int rowIndex;
         for (rowIndex = 0; rowIndex < DetailsDataTable.Rows.Count; rowIndex++)
         {
-            reportSheet.Cells[n, 0].HorizontalAlignment = CellHorizontalAlignment.Right;
-            reportSheet.Cells[n, 0].Value = ValueConverter.ToText(DetailsDataTable.Rows[rowIndex][ResourceStrings.ckz(-733940503)]);
-            reportSheet.Cells[n, 1].Value = ValueConverter.ToText(DetailsDataTable.Rows[rowIndex][ResourceStrings.ckz(-733939964)]);
-            reportSheet.Cells[n, 2].Value = ValueConverter.ToText(DetailsDataTable.Rows[rowIndex][ResourceStrings.ckz(-733939878)]);
-            n++;
+            reportSheet.Cells[sheetRow, 0].HorizontalAlignment = CellHorizontalAlignment.Right;
+            reportSheet.Cells[sheetRow, 0].Value = ValueConverter.ToText(DetailsDataTable.Rows[rowIndex][ResourceStrings.ckz(-733940503)]);
+            reportSheet.Cells[sheetRow, 1].Value = ValueConverter.ToText(DetailsDataTable.Rows[rowIndex][ResourceStrings.ckz(-733939964)]);
+            reportSheet.Cells[sheetRow, 2].Value = ValueConverter.ToText(DetailsDataTable.Rows[rowIndex][ResourceStrings.ckz(-733939878)]);
+            sheetRow++;
         }
         reportSheet.Columns[0].Width = 100F;
         // Column 1 takes its content width but never less than 350. A preferred width of 220
@@ -361,24 +361,24 @@ public sealed class ExportPreviewForm : RadForm
         {
             // If the stored directory does not exist, the dialog falls back to a fixed folder
             // instead of opening at a missing path.
-            if (Directory.Exists(AuditTrailForm.ExportFolder))
+            if (Directory.Exists(InstanceEditor.ExportFolder))
             {
-                SaveFileDialog_InstanceReport.InitialDirectory = AuditTrailForm.ExportFolder;
+                SaveFileDialog_InstanceReport.InitialDirectory = InstanceEditor.ExportFolder;
             }
             else
             {
                 SaveFileDialog_InstanceReport.InitialDirectory = ResourceStrings.ckz(-733890544);
             }
-            // Each Replace strips one fixed substring from AuditTrailForm.ReportName before it becomes
+            // Each Replace strips one fixed substring from InstanceEditor.ReportName before it becomes
             // part of the suggested file name. The order does not matter because each substring is
             // removed with an empty string.
-            reportName = AuditTrailForm.ReportName.Replace(ResourceStrings.ckz(-733900510), string.Empty).Replace(ResourceStrings.ckz(-733877437), string.Empty).Replace(ResourceStrings.ckz(-733886897), string.Empty).Replace(ResourceStrings.ckz(-733880938), string.Empty).Replace(ResourceStrings.ckz(-733909181), string.Empty).Replace(ResourceStrings.ckz(-733882324), string.Empty).Replace(ResourceStrings.ckz(-733900391), string.Empty).Replace(ResourceStrings.ckz(-733886905), string.Empty);
+            reportName = InstanceEditor.ReportName.Replace(ResourceStrings.ckz(-733900510), string.Empty).Replace(ResourceStrings.ckz(-733877437), string.Empty).Replace(ResourceStrings.ckz(-733886897), string.Empty).Replace(ResourceStrings.ckz(-733880938), string.Empty).Replace(ResourceStrings.ckz(-733909181), string.Empty).Replace(ResourceStrings.ckz(-733882324), string.Empty).Replace(ResourceStrings.ckz(-733900391), string.Empty).Replace(ResourceStrings.ckz(-733886905), string.Empty);
             SaveFileDialog_InstanceReport.FileName = string.Concat(new string[] {
                 ResourceStrings.ckz(-733955069),
                 reportName,
                 ResourceStrings.ckz(-733888123),
-                AuditTrailForm.ReportScope == EntityScope.Consolidated ? ResourceStrings.ckz(-733938976) : ResourceStrings.ckz(-733938954),
-                CI.ToString(),
+                InstanceEditor.ReportScope == EntityScope.Consolidated ? ResourceStrings.ckz(-733938976) : ResourceStrings.ckz(-733938954),
+                option.ToString(),
                 ResourceStrings.ckz(-733888123),
                 DateTime.Now.ToString(ResourceStrings.ckz(-733955016)),
                 ResourceStrings.ckz(-733888191)});
@@ -387,7 +387,7 @@ public sealed class ExportPreviewForm : RadForm
             // Cancelling leaves the built sheet in memory, and the next click rebuilds it anyway.
             if (SaveFileDialog_InstanceReport.ShowDialog() == DialogResult.OK && SaveFileDialog_InstanceReport.FileName != string.Empty)
             {
-                ws.SaveExcel(SaveFileDialog_InstanceReport.FileName);
+                spread.SaveExcel(SaveFileDialog_InstanceReport.FileName);
                 Logger.ShowMessage(ResourceStrings.ckz(-733954962));
             }
         }
@@ -404,7 +404,7 @@ public sealed class ExportPreviewForm : RadForm
         {
             return;
         }
-        if (AuditTrailForm != null)
+        if (InstanceEditor != null)
         {
             // The form minimises only when it is a top-level window, so the editor it jumps to
             // comes forward; an embedded instance stays as it is.
@@ -412,38 +412,38 @@ public sealed class ExportPreviewForm : RadForm
             {
                 WindowState = FormWindowState.Minimized;
             }
-            DataRowView AgentRowView = (e.Row.DataBoundItem as DataRowView);
-            // The presence of a Row_Num column decides which navigation call on AuditTrailForm is
+            DataRowView rowView = (e.Row.DataBoundItem as DataRowView);
+            // The presence of a Row_Num column decides which navigation call on InstanceEditor is
             // used. Rows that carry a non-empty FinanceReport get the fullest call, with the
             // statement, label and element details.
-            if (AgentRowView.Row.Table.Columns.Contains("Row_Num"))
+            if (rowView.Row.Table.Columns.Contains("Row_Num"))
             {
-                if (AgentRowView.Row.Table.Columns.Contains("FinanceReport") && (!ValueConverter.IsBlank(AgentRowView["FinanceReport"])))
+                if (rowView.Row.Table.Columns.Contains("FinanceReport") && (!ValueConverter.IsBlank(rowView["FinanceReport"])))
                 {
-                    AuditTrailForm.GoToFact(CI, ValueConverter.ToText(AgentRowView["FinanceReport"]), ValueConverter.ToText(AgentRowView["_StatementShortName"]), ValueConverter.ToText(AgentRowView["Label"]), ValueConverter.ToText(AgentRowView["Row_Num"]), ValueConverter.ToText(AgentRowView["ElementName"]), ValueConverter.ToText(AgentRowView["Value"]), ValueConverter.ToText(AgentRowView[ResourceStrings.ckz(-733954715)]));
+                    InstanceEditor.GoToFact(option, ValueConverter.ToText(rowView["FinanceReport"]), ValueConverter.ToText(rowView["_StatementShortName"]), ValueConverter.ToText(rowView["Label"]), ValueConverter.ToText(rowView["Row_Num"]), ValueConverter.ToText(rowView["ElementName"]), ValueConverter.ToText(rowView["Value"]), ValueConverter.ToText(rowView[ResourceStrings.ckz(-733954715)]));
                 }
                 else
                 {
-                    AuditTrailForm.GoToFact(CI, ValueConverter.ToText(AgentRowView["Row_Num"]), ValueConverter.ToText(AgentRowView["Value"]), ValueConverter.ToText(AgentRowView["ElementName"]));
+                    InstanceEditor.GoToFact(option, ValueConverter.ToText(rowView["Row_Num"]), ValueConverter.ToText(rowView["Value"]), ValueConverter.ToText(rowView["ElementName"]));
                 }
             }
             else
             {
-                AuditTrailForm.GoToFact(CI, ValueConverter.ToText(AgentRowView["Value"]), ValueConverter.ToText(AgentRowView["ElementName"]));
+                InstanceEditor.GoToFact(option, ValueConverter.ToText(rowView["Value"]), ValueConverter.ToText(rowView["ElementName"]));
             }
         }
     }
     private void btnSave_Click(object sender, EventArgs e)
     {
-        // The form closes before AuditTrailForm.ReviewSaved runs, so that call sees the form already
+        // The form closes before InstanceEditor.ReviewSaved runs, so that call sees the form already
         // closed. This button is also the form's CancelButton, so Esc takes the same path.
         Close();
-        if (AuditTrailForm != null)
+        if (InstanceEditor != null)
         {
-            AuditTrailForm.ReviewSaved();
+            InstanceEditor.ReviewSaved();
         }
     }
-    private void radGridView1_ToolTipTextNeeded(object sender, ToolTipTextNeededEventArgs e)
+    private void DListGrid_ToolTipTextNeeded(object sender, ToolTipTextNeededEventArgs e)
     {
         // This cast yields null for any sender other than a data cell, such as a header, and those
         // get no tooltip text.
@@ -462,9 +462,9 @@ public sealed class ExportPreviewForm : RadForm
     }
     private void btnFilter_Click(object sender, EventArgs e)
     {
-        if (AuditTrailForm != null)
+        if (InstanceEditor != null)
         {
-            AuditTrailForm.ToggleFilter(CI);
+            InstanceEditor.ToggleFilter(option);
         }
     }
     private void DListGrid_RowFormatting(object sender, RowFormattingEventArgs e)
@@ -473,9 +473,9 @@ public sealed class ExportPreviewForm : RadForm
     }
     private void DListGrid_CellFormatting(object sender, CellFormattingEventArgs e)
     {
-        string vAttachmentFullPath = string.Empty;
-        string vReference = string.Empty;
-        string vDescription = string.Empty;
+        string vXPath = string.Empty;
+        string vValueLink = string.Empty;
+        string vFilePath = string.Empty;
         if (e.Column == null)
         {
             return;
@@ -498,12 +498,11 @@ public sealed class ExportPreviewForm : RadForm
             // before this row's buttons are built. Otherwise links from another fact could remain
             // in the cell.
             e.CellElement.Children.Clear();
-            vDescription = string.Empty;
             // ItemArray positions 11, 1 and 3 depend on the column order of the bound DataTable,
             // not on the grid column names. Reordering the table's columns changes which values
             // appear here.
-            vDescription = row.Row.ItemArray[11].ToString();
-            if (File.Exists(vDescription))
+            vFilePath = row.Row.ItemArray[11].ToString();
+            if (File.Exists(vFilePath))
             {
                 // Children were just cleared, so this branch runs only if something added children
                 // in between; normally the else branch builds the link.
@@ -524,18 +523,18 @@ public sealed class ExportPreviewForm : RadForm
                     myButton.MouseEnter += delegate(object buttonSender, EventArgs buttonArgs)
                     {
                         gridControl.Cursor = Cursors.Hand;
-                        RadButtonElement xxa = (buttonSender as RadButtonElement);
-                        if (ValueConverter.ToText(xxa.Tag).Contains("instance.xml"))
+                        RadButtonElement linkButton = (buttonSender as RadButtonElement);
+                        if (ValueConverter.ToText(linkButton.Tag).Contains("instance.xml"))
                         {
-                            xxa.ForeColor = Color.Red;
-                            xxa.Font = new Font(xxa.Font, FontStyle.Regular);
+                            linkButton.ForeColor = Color.Red;
+                            linkButton.Font = new Font(linkButton.Font, FontStyle.Regular);
                         }
                     };
                     myButton.MouseLeave += myButton_MouseLeave;
                     myButton.Click += OnOpenFileClick;
                     e.CellElement.Children.Add(myButton);
                     myButton.Text = "Invalid file format";
-                    myButton.Tag = vDescription;
+                    myButton.Tag = vFilePath;
                     e.CellElement.ForeColor = System.Drawing.Color.Black;
                     myButton.AutoSize = false;
                     // The width comes from the cell text plus 20 pixels of padding, not from the
@@ -565,19 +564,18 @@ public sealed class ExportPreviewForm : RadForm
         {
             myButton = new RadButtonElement();
             e.CellElement.Children.Clear();
-            vReference = string.Empty;
-            vReference = row.Row.ItemArray[1].ToString();
-            if (vReference != string.Empty)
+            vValueLink = row.Row.ItemArray[1].ToString();
+            if (vValueLink != string.Empty)
             {
                 myButton.MouseHover += myButton_MouseHover;
-                myButton.MouseLeave += myButton_MouseLeave2;
+                myButton.MouseLeave += valueLinkButton_MouseLeave;
                 myButton.Click += delegate(object buttonSender, EventArgs buttonArgs)
                 {
-                    RadButtonElement a = (RadButtonElement)buttonSender;
+                    RadButtonElement button = (RadButtonElement)buttonSender;
                     // Tag is set to a non-empty string before the button is shown, yet the
                     // clipboard is cleared before the check, so an empty value would still wipe
                     // it.
-                    string messageText = (a.Tag).ToString();
+                    string messageText = button.Tag.ToString();
                     Clipboard.Clear();
                     if (messageText != "")
                     {
@@ -586,7 +584,7 @@ public sealed class ExportPreviewForm : RadForm
                 };
                 e.CellElement.Children.Add(myButton);
                 myButton.Text = "Copy Element Value Link";
-                myButton.Tag = vReference;
+                myButton.Tag = vValueLink;
                 e.CellElement.ForeColor = System.Drawing.Color.Black;
                 myButton.AutoSize = false;
                 myButton.Size = new System.Drawing.Size(120, 18);
@@ -597,9 +595,8 @@ public sealed class ExportPreviewForm : RadForm
                 myButton.BorderElement.Visibility = ElementVisibility.Collapsed;
             }
             RadButtonElement xButton = new RadButtonElement();
-            vAttachmentFullPath = string.Empty;
-            vAttachmentFullPath = row.Row.ItemArray[3].ToString();
-            if (vAttachmentFullPath != string.Empty)
+            vXPath = row.Row.ItemArray[3].ToString();
+            if (vXPath != string.Empty)
             {
                 xButton.MouseHover += xButton_MouseHover;
                 xButton.MouseLeave += delegate(object buttonSender, EventArgs buttonArgs)
@@ -611,9 +608,9 @@ public sealed class ExportPreviewForm : RadForm
                 };
                 xButton.Click += delegate(object buttonSender, EventArgs buttonArgs)
                 {
-                    RadButtonElement a = (RadButtonElement)buttonSender;
+                    RadButtonElement button = (RadButtonElement)buttonSender;
                     Clipboard.Clear();
-                    string messageText = (a.Tag).ToString();
+                    string messageText = button.Tag.ToString();
                     if (messageText != "")
                     {
                         Clipboard.SetText(messageText);
@@ -621,13 +618,13 @@ public sealed class ExportPreviewForm : RadForm
                 };
                 e.CellElement.Children.Add(xButton);
                 xButton.Text = "Copy XPath";
-                xButton.Tag = vAttachmentFullPath;
+                xButton.Tag = vXPath;
                 e.CellElement.ForeColor = System.Drawing.Color.Black;
                 xButton.AutoSize = false;
                 xButton.Size = new System.Drawing.Size(120, 18);
                 // The XPath link goes below the value link when that was added first; alone, it
                 // takes the top of the cell.
-                xButton.Location = new Point(0, vReference != string.Empty ? 25 : 0);
+                xButton.Location = new Point(0, vValueLink != string.Empty ? 25 : 0);
                 xButton.TextAlignment = System.Drawing.ContentAlignment.MiddleLeft;
                 xButton.ButtonFillElement.NumberOfColors = 1;
                 xButton.ForeColor = System.Drawing.Color.Blue;
@@ -638,8 +635,8 @@ public sealed class ExportPreviewForm : RadForm
     }
     protected void OnOpenFileClick(object sender, EventArgs e)
     {
-        RadButtonElement a = (RadButtonElement)sender;
-        String messageText = (a.Tag).ToString();
+        RadButtonElement button = (RadButtonElement)sender;
+        String messageText = button.Tag.ToString();
         // Process.Start opens the path with its associated application; the path was confirmed to
         // exist only when the cell was formatted.
         if (messageText != "")
@@ -666,7 +663,7 @@ public sealed class ExportPreviewForm : RadForm
         button.ForeColor = System.Drawing.Color.Red;
         button.Font = new Font(button.Font, FontStyle.Regular);
     }
-    private void myButton_MouseLeave2(object sender, EventArgs e)
+    private void valueLinkButton_MouseLeave(object sender, EventArgs e)
     {
         gridControl.Cursor = Cursors.Default;
         RadButtonElement button = (sender as RadButtonElement);
