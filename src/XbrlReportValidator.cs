@@ -103,7 +103,7 @@ internal sealed class XbrlReportValidator : DocumentBase
                 // (currentInstant), and 2 means the current duration context (currentDuration). Anything other than the
                 // single matching schema value becomes 2.
                 intPeriod = ValueConverter.ToText(objRow[ResourceStrings.ckz(-733874859)]).ToLower() == ResourceStrings.ckz(-733900477) ? 1 : 2;
-                strPeriodContext = ValueConverter.ToText(intPeriod == 1 ? currentInstant.GetId() : currentDuration.GetId());
+                strPeriodContext = intPeriod == 1 ? currentInstant.GetId() : currentDuration.GetId();
                 strParentElement = ValueConverter.ToText(dtRules.Rows[num][ResourceStrings.ckz(-733886597)]);
 
                 if (ValueConverter.ToBool(objRow[ResourceStrings.ckz(-733874842)]))
@@ -122,7 +122,7 @@ internal sealed class XbrlReportValidator : DocumentBase
 
                 // Applicability depends on the document type read in CheckDocumentInformation, so
                 // that method must have run first. BuildValidationTable calls it at the top.
-                if (!IsApplicable(objValidationTables, strStructure) || ValueConverter.ToText(strElementId) == string.Empty)
+                if (!IsApplicable(objValidationTables, strStructure) || strElementId == string.Empty)
                 {
                     continue;
                 }
@@ -263,7 +263,7 @@ internal sealed class XbrlReportValidator : DocumentBase
                     strTargetElement = ValueConverter.ToText(dtRules.Rows[num][ResourceStrings.ckz(-733972778)]);
                     // Split always returns at least one entry, so the length guard never fires. An
                     // empty target gives one empty name.
-                    string[] arrTargets = ValueConverter.ToText(strTargetElement).Split(',');
+                    string[] arrTargets = strTargetElement.Split(',');
                     if (arrTargets.Length <= 0)
                     {
                         continue;
@@ -310,7 +310,7 @@ internal sealed class XbrlReportValidator : DocumentBase
                     {
                         strAttributeValue = GetNodeAttribute(objNodes[i]);
                         strTargetElement = ValueConverter.ToText(dtRules.Rows[num][ResourceStrings.ckz(-733972778)]);
-                        if (ValueConverter.ToText(strParentElement) != string.Empty)
+                        if (strParentElement != string.Empty)
                         {
                             // Rows with a parent element are looked up as siblings under the same
                             // tuple instance. Other rows are looked up anywhere in the document
@@ -510,7 +510,7 @@ internal sealed class XbrlReportValidator : DocumentBase
                 if (strRule == ResourceStrings.ckz(-733973006))
                 {
                     strTargetElement = ValueConverter.ToText(dtRules.Rows[num][ResourceStrings.ckz(-733972778)]);
-                    if (ValueConverter.ToText(strTargetElement) == string.Empty || objNodes.Count <= 0)
+                    if (strTargetElement == string.Empty || objNodes.Count <= 0)
                     {
                         continue;
                     }
@@ -958,7 +958,7 @@ internal sealed class XbrlReportValidator : DocumentBase
                     bool hasValue = false;
                     // Runs only for the configured element in a report whose nature matches the
                     // configured text. Every other row using this rule is skipped.
-                    if (strNatureOfReports.ToLower() != ResourceStrings.ckz(-733972788) || ValueConverter.ToText(strElementId) != ResourceStrings.ckz(-733974889))
+                    if (strNatureOfReports.ToLower() != ResourceStrings.ckz(-733972788) || strElementId != ResourceStrings.ckz(-733974889))
                     {
                         continue;
                     }
@@ -1131,7 +1131,7 @@ internal sealed class XbrlReportValidator : DocumentBase
                     decimal decThirdType = 0m;
                     strTargetElement = ValueConverter.ToText(dtRules.Rows[num][ResourceStrings.ckz(-733972778)]);
                     strSecondTargetElement = ValueConverter.ToText(dtRules.Rows[num][ResourceStrings.ckz(-733975407)]);
-                    string[] arrSumElements = ValueConverter.ToText(strSecondTargetElement).Split(',');
+                    string[] arrSumElements = strSecondTargetElement.Split(',');
                     if (objNodes.Count <= 0)
                     {
                         continue;
@@ -1205,7 +1205,7 @@ internal sealed class XbrlReportValidator : DocumentBase
                     int intMismatchCount = 0;
                     strTargetElement = ValueConverter.ToText(dtRules.Rows[num][ResourceStrings.ckz(-733972778)]);
                     strSecondTargetElement = ValueConverter.ToText(dtRules.Rows[num][ResourceStrings.ckz(-733975407)]);
-                    string[] arrPairs = ValueConverter.ToText(strSecondTargetElement).Split(',');
+                    string[] arrPairs = strSecondTargetElement.Split(',');
                     string[] arrTypeValues = new string[] { ResourceStrings.ckz(-733978103), ResourceStrings.ckz(-733978028), ResourceStrings.ckz(-733978000) };
                     // Each pair is tried with its first element and then with its second element,
                     // if the first is absent. The three pairs are matched in order to the three
@@ -1390,7 +1390,7 @@ internal sealed class XbrlReportValidator : DocumentBase
                 for (int i = 0; i < objNodes.Count; i++)
                 {
                     intPeriod = ValueConverter.ToText(arrScopeRows[d][ResourceStrings.ckz(-733874859)]).ToLower() == ResourceStrings.ckz(-733900477) ? 1 : 2;
-                    strPeriodContext = ValueConverter.ToText(intPeriod == 1 ? currentInstant.GetId() : currentDuration.GetId());
+                    strPeriodContext = intPeriod == 1 ? currentInstant.GetId() : currentDuration.GetId();
                     strParentOccurrence = GetOccurrence(arrScopeRows[d], objNodes[i]);
                     strNodeContext = GetContextRef(objNodes[i]);
                     strAttributeValue = GetNodeAttribute(objNodes[i]);
@@ -1940,7 +1940,7 @@ internal sealed class XbrlReportValidator : DocumentBase
         {
             strContextKey = string.Empty;
             objContext.SetPeriodKind(PeriodKind.Instant);
-            objContext.SetInstant(ValueConverter.ToDate(periodEnd));
+            objContext.SetInstant(periodEnd);
             string strPreviousYear = ValueConverter.ToText(periodEnd.Year - 1);
             objContext.SetId(ResourceStrings.ckz(-733996360) + strPreviousYear + ResourceStrings.ckz(-733996371) + ValueConverter.ToText(periodEnd.Year));
             strContextKey = ResourceStrings.ckz(-733996360) + strPreviousYear + ResourceStrings.ckz(-733996371) + ValueConverter.ToText(periodEnd.Year);
@@ -1952,7 +1952,7 @@ internal sealed class XbrlReportValidator : DocumentBase
             strContextKey = string.Empty;
             objContext = new ReportContextBuilder();
             objContext.SetPeriodKind(PeriodKind.Instant);
-            objContext.SetInstant(ValueConverter.ToDate(previousPeriodEnd));
+            objContext.SetInstant(previousPeriodEnd);
             string strPreviousYear = ValueConverter.ToText(previousPeriodEnd.Year - 1);
             objContext.SetId(ResourceStrings.ckz(-733996360) + strPreviousYear + ResourceStrings.ckz(-733996371) + ValueConverter.ToText(previousPeriodEnd.Year));
             strContextKey = ResourceStrings.ckz(-733996360) + strPreviousYear + ResourceStrings.ckz(-733996371) + ValueConverter.ToText(previousPeriodEnd.Year);
