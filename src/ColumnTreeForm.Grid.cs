@@ -14,21 +14,21 @@ public sealed partial class ColumnTreeForm : RadForm
     {
         if (!(sender is RadGridView))
         {
-            ((System.Windows.Forms.Control)DataGrid).Cursor = System.Windows.Forms.Cursors.Default;
+            DataGrid.Cursor = System.Windows.Forms.Cursors.Default;
             return;
         }
 
         // A resize cursor is left as it is so column resizing is not interrupted.
-        if (((System.Windows.Forms.Control)DataGrid).Cursor == System.Windows.Forms.Cursors.SizeWE)
+        if (DataGrid.Cursor == System.Windows.Forms.Cursors.SizeWE)
         {
             return;
         }
 
-        Telerik.WinControls.RadElement element = ((Telerik.WinControls.ComponentElementTree)((Telerik.WinControls.RadControl)DataGrid).ElementTree).GetElementAtPoint(e.Location);
+        Telerik.WinControls.RadElement element = DataGrid.ElementTree.GetElementAtPoint(e.Location);
 
         if (element == null)
         {
-            ((System.Windows.Forms.Control)DataGrid).Cursor = System.Windows.Forms.Cursors.Default;
+            DataGrid.Cursor = System.Windows.Forms.Cursors.Default;
             return;
         }
         Telerik.WinControls.UI.GridHeaderCellElement headerCell = element as GridHeaderCellElement;
@@ -42,10 +42,10 @@ public sealed partial class ColumnTreeForm : RadForm
         // reordered.
         if (headerCell != null && headerCell.ColumnIndex >= FirstDataColumn)
         {
-            ((System.Windows.Forms.Control)DataGrid).Cursor = System.Windows.Forms.Cursors.SizeAll;
+            DataGrid.Cursor = System.Windows.Forms.Cursors.SizeAll;
             return;
         }
-        ((System.Windows.Forms.Control)DataGrid).Cursor = System.Windows.Forms.Cursors.Default;
+        DataGrid.Cursor = System.Windows.Forms.Cursors.Default;
     }
 
     private void OnColumnsChanging(object sender, Telerik.WinControls.Data.NotifyCollectionChangingEventArgs e)
@@ -137,10 +137,8 @@ public sealed partial class ColumnTreeForm : RadForm
     }
 
     /// <summary>
-    /// EXPANDS row children until 10 rows
+    /// Expands or collapses the row, and its children when there are 10 or fewer.
     /// </summary>
-    /// <param name="row"></param>
-    /// <param name="expand"></param>
     private void SetRowExpanded(GridViewRowInfo row, bool expand)
     {
         row.IsExpanded = expand;
@@ -281,7 +279,7 @@ public sealed partial class ColumnTreeForm : RadForm
             }
             // Rows with tuple id -904 are not edited in place: the edit is cancelled and a Clone
             // dialog edits this row together with its linked clone and minus rows.
-            if (ValueConverter.ToText(rowView["fg_tuple_id"]).ToString() == "-904")
+            if (ValueConverter.ToText(rowView["fg_tuple_id"]) == "-904")
             {
                 e.Cancel = true;
                 GridViewRowInfo cloneRow, minusRow;
@@ -530,26 +528,26 @@ public sealed partial class ColumnTreeForm : RadForm
 
     private void OnToolTipTextNeeded(object sender, ToolTipTextNeededEventArgs e)
     {
-        System.Windows.Forms.ToolTip tp = ((Telerik.WinControls.ComponentBehavior)((Telerik.WinControls.RadElementTree)((Telerik.WinControls.RadControl)DataGrid).ElementTree).ComponentTreeHandler.Behavior).ToolTip;
+        System.Windows.Forms.ToolTip toolTip = DataGrid.ElementTree.ComponentTreeHandler.Behavior.ToolTip;
         // Tooltips stay up for 20 seconds so long descriptions can be read.
-        tp.AutoPopDelay = 20000;
+        toolTip.AutoPopDelay = 20000;
 
         if (sender is GridDataCellElement)
         {
             GridDataCellElement element = sender as GridDataCellElement;
-            string gTextItem = element.Text;
+            string text = element.Text;
             // For link text the tooltip shows only the part after the last slash.
-            if (gTextItem.StartsWith("http"))
+            if (text.StartsWith("http"))
             {
-                gTextItem = gTextItem.Substring(gTextItem.LastIndexOf('/') + 1);
+                text = text.Substring(text.LastIndexOf('/') + 1);
             }
-            e.ToolTipText = gTextItem;
+            e.ToolTipText = text;
         }
         else if (sender is GridHeaderCellElement)
         {
             GridHeaderCellElement element = sender as GridHeaderCellElement;
-            string gTextItem = element.Text;
-            e.ToolTipText = gTextItem;
+            string text = element.Text;
+            e.ToolTipText = text;
         }
     }
 }
