@@ -6,10 +6,10 @@ internal sealed partial class ValidationResult : DocumentBase
 
     private string _name = string.Empty;
     private string _path = string.Empty;
-    private ReportDataSource _schema = DataSourceFactory.Create(true);
+    private ReportDataSource _dataSource = DataSourceFactory.Create(true);
 
-    public ValidationResult(string path, string str, DateTime time, DateTime end, ConfigurationOptions val)
-        : base(path, str, time, end, val)
+    public ValidationResult(string instancePath, string entryPath, DateTime start, DateTime end, ConfigurationOptions option)
+        : base(instancePath, entryPath, start, end, option)
     {
         tables = new NamespaceTable();
         // The manager is built on Instance's name table, so it must be created after the base

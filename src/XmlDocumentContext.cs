@@ -12,8 +12,8 @@ internal sealed partial class XmlDocumentContext : DocumentBase
     private string Year = string.Empty;
     private ReportDataSource dataSource = DataSourceFactory.Create(true);
 
-    public XmlDocumentContext(string docVersion, string searchEngine, DateTime startPeriod, DateTime endPeriod, ConfigurationOptions reportType)
-        : base(docVersion, searchEngine, startPeriod, endPeriod, reportType)
+    public XmlDocumentContext(string instancePath, string entryPath, DateTime startPeriod, DateTime endPeriod, ConfigurationOptions option)
+        : base(instancePath, entryPath, startPeriod, endPeriod, option)
     {
         tables = new XmlCache();
         // The manager must share Instance's NameTable so prefixed XPath queries resolve against
