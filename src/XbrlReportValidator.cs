@@ -1679,8 +1679,7 @@ internal sealed class XbrlReportValidator : DocumentBase
 
         // If no entry compares higher than the seed, the seed itself is parsed and returned, so it
         // must also match the date format.
-        DateTime maximumDate = DateTime.ParseExact(maxString, ResourceStrings.ckz(-733973600), null);
-        return maximumDate;
+        return DateTime.ParseExact(maxString, ResourceStrings.ckz(-733973600), null);
     }
 
     /// <summary>
